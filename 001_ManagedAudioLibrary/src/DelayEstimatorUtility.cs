@@ -1,0 +1,10 @@
+namespace ManagedAudioLibrary
+{
+    /// <summary>
+    /// Declares no members, so an instance holds no state and no native object.
+    /// </summary>
+    public class DelayEstimatorUtility
+    {
+
+    }
+}
