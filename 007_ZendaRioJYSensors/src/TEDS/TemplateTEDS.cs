@@ -9,7 +9,7 @@ namespace ZendaRio.JY.Sensors.TEDS
     /// </summary>
     public class TemplateTEDS : ITEDSTemplateMetadata
     {
-        internal TemplateTEDSInfoImport _templateTEDSInfoImport = null;
+        internal TemplateTEDSInfoImport _templateTEDSInfoImport;
 
         internal TEDSPropertyImport[] _propertiesImport = null;
 
