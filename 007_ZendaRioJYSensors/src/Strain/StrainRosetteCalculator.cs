@@ -142,11 +142,12 @@ namespace ZendaRio.JY.Sensors.Strain
                             e1 = mean + tmp;
                             e2 = mean - tmp;
 
-                            // When a and b are about equal, the angle is fixed at 45 degrees
-                            // instead of coming from Atan2 with a near-zero x.
+                            // When a and b are about equal, the angle is fixed at 45 degrees, or
+                            // -45 for a negative shear term, instead of coming from Atan2 with a
+                            // near-zero x.
                             if (Math.Abs(a - b) < 1e-10)
                             {
-                                phi_0 = 45;
+                                phi_0 = c < 0 ? -45 : 45;
                             }
                             else
                             {
@@ -189,8 +190,9 @@ namespace ZendaRio.JY.Sensors.Strain
 
                             if (Math.Abs(a0 - b0) < 1e-10)
                             {
-                                // For the delta rosette the fallback angle is 30 degrees, not 45.
-                                phi_0 = 30;
+                                // As for the rectangular rosette, a0 and b0 are the normal strains
+                                // along the axes, so the fallback angle is 45 degrees or -45.
+                                phi_0 = c0 < 0 ? -45 : 45;
                             }
                             else
                             {
