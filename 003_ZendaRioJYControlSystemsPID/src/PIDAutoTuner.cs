@@ -64,7 +64,7 @@ namespace ZendaRio.JY.ControlSystems.PID
             }
 
             // 激励起点: 之前的缓存保留初值作为基准
-            _excitationStartIndex = (int)(bufferSize * DeadTimeFloorRatio);
+            _excitationStartIndex = Math.Max(1, (int)(bufferSize * DeadTimeFloorRatio));
             _bufferWrPtr = _excitationStartIndex;
             this.BufferFull = false;
         }
@@ -1223,12 +1223,17 @@ namespace ZendaRio.JY.ControlSystems.PID
         {
             double d = 0.0;
             // Each term is the relative difference, capped at the smaller magnitude of the two
-            // values. When the reference is 0, the division gives infinity or NaN. For example,
+            // values; equal values (both 0 in a PI or P result) add nothing. For example,
             // ref Kc = 2 and Kc = 3 give min(0.5, 2) = 0.5.
-            d += Math.Min(Math.Abs((refResult.Kc - Kc) / refResult.Kc), Math.Min(Math.Abs(refResult.Kc), Math.Abs(Kc)));
-            d += Math.Min(Math.Abs((refResult.Ti - Ti) / refResult.Ti), Math.Min(Math.Abs(refResult.Ti), Math.Abs(Ti)));
-            d += Math.Min(Math.Abs((refResult.Td - Td) / refResult.Td), Math.Min(Math.Abs(refResult.Td), Math.Abs(Td)));
+            d += RelativeDifference(refResult.Kc, Kc);
+            d += RelativeDifference(refResult.Ti, Ti);
+            d += RelativeDifference(refResult.Td, Td);
             return d;
+        }
+
+        private static double RelativeDifference(double reference, double value)
+        {
+            return reference == value ? 0 : Math.Min(Math.Abs((reference - value) / reference), Math.Min(Math.Abs(reference), Math.Abs(value)));
         }
     }
 

@@ -45,7 +45,7 @@ namespace ZendaRio.JY.ControlSystems.PID
         public double Ti { get; private set; }
         public double Td { get; private set; }
 
-        public double Gamma1 { get; private set; }      // the setting for setpoint lag (filter)
+        public double Gamma1 { get; private set; } = 1;  // the setting for setpoint lag (filter)
         public double Gamma2 { get; private set; }      // the setting for PV lag (filter)
         /// <summary>
         /// Derivative filter factor
@@ -108,9 +108,10 @@ namespace ZendaRio.JY.ControlSystems.PID
         /// </summary>
         public void Reset()
         {
-            // Only the flag is cleared; the next ComputePID drops D, skips the PV filter and
-            // restarts the integral from U_P + U_D.
+            // The next ComputePID drops D, skips the PV filter and restarts the integral from
+            // U_P + U_D.
             _firstRun = true;
+            U_I = 0;
         }
 
         public void SetPID(double Kc, double Ti, double Td)

@@ -55,7 +55,8 @@ namespace ZendaRio.JY.ControlSystems.PID
             {
                 newBufferSize = 1;
             }
-            _delayElement = new DelayElement(newBufferSize, Settings.InitialProcessVariable);
+            // The delay sits before the gain, so it holds the input that keeps the initial PV.
+            _delayElement = new DelayElement(newBufferSize, Settings.Kstatic != 0 ? Settings.InitialProcessVariable / Settings.Kstatic : 0);
 
             // second order oscillators
             if (Settings.SecondOrderOscillators != null && Settings.SecondOrderOscillators.Length > 0)
