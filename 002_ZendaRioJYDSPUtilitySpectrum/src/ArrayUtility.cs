@@ -5644,7 +5644,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         /// <param name="count"></param>
         /// <param name="rowWise"></param>
         /// <returns></returns>
-        static public T[,] Replicate<T>(T[] src, int count, Direction direction)
+        static public T[,] Replicate<T>(this T[] src, int count, Direction direction)
         {
             T[,] temp;
 
@@ -5675,7 +5675,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         /// <param name="rowFactor"></param>
         /// <param name="colFactor"></param>
         /// <returns></returns>
-        static public T[,] Replicate<T>(T[,] src, int rowFactor = 1, int colFactor = 1)
+        static public T[,] Replicate<T>(this T[,] src, int rowFactor = 1, int colFactor = 1)
         {
             int rows = src.GetLength(0);
             int cols = src.GetLength(1);
@@ -6117,7 +6117,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         /// <param name="rows"></param>
         /// <param name="direction"></param>
         /// <returns></returns>
-        static public T[,] Reshape<T>(T[,] x, int rows, Direction direction = Direction.Column)
+        static public T[,] Reshape<T>(this T[,] x, int rows, Direction direction = Direction.Column)
         {
             if (x.Length == 0 || rows == 0)
             {
@@ -6199,7 +6199,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         /// <param name="x"></param>
         /// <param name="asc">true升序false降序</param>
         /// <returns></returns>
-        static public (int[] ordered ,int[] indices) Sort(int[] x,SortDirection sortDirection = SortDirection.Ascend)
+        static public (int[] ordered ,int[] indices) Sort(this int[] x,SortDirection sortDirection = SortDirection.Ascend)
         {
             // Uses the position as the key, so duplicate values are kept. The sorted order is read
             // back by enumerating the rebuilt Dictionary, which relies on its enumeration
@@ -6884,7 +6884,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         /// <typeparam name="T"></typeparam>
         /// <param name="x"></param>
         /// <returns></returns>
-        static public (T value, int index) Max<T>(T[] x) where T : struct, IComparable<T>
+        static public Extremum<T> Max<T>(this T[] x) where T : struct, IComparable<T>
         {
             if (x.Length == 0)
             {
@@ -7148,7 +7148,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         /// <typeparam name="T"></typeparam>
         /// <param name="x"></param>
         /// <returns></returns>
-        static public (T value, int index) Min<T>(T[] x) where T : struct, IComparable<T>
+        static public Extremum<T> Min<T>(this T[] x) where T : struct, IComparable<T>
         {
             if (x.Length == 0)
             {
@@ -7548,7 +7548,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         /// <param name="index"></param>
         /// <param name="direction"></param>
         /// <returns></returns>
-        static public void ReplaceSubArray<T>(T[] src, ref T[,] dst, int index, Direction direction)
+        static public void ReplaceSubArray<T>(this T[] src, ref T[,] dst, int index, Direction direction)
         {
             int rows = dst.GetLength(0);
             int cols = dst.GetLength(1);

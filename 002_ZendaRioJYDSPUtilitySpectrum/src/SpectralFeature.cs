@@ -1,5 +1,6 @@
 using MathNet.Numerics.LinearAlgebra.Double;
 using System;
+using ZendaRio.JY.DSP.Utility.Filter1D.Transform;
 using static System.Math;
 using static System.Linq.Enumerable;
 
@@ -324,7 +325,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             double[] powerCum = new double[psdPower.Length + 1];
             // powerCum[0] stays 0, so powerCum[i] is the power below edge f[i]. It has one more
             // entry than there are bins.
-            Array.Copy(psdPower.CumSum(keepHead: false), 0, powerCum, 1, psdPower.Length);
+            Array.Copy(psdPower.CumSum(reverse: false), 0, powerCum, 1, psdPower.Length);
 
             double[] f = new double[freqVector.Length + 1];
             f[0] = freqVector[0];
@@ -366,7 +367,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             double[] psdPower = psd.Zip(freqWidth, (a, b) => a * b).ToArray();
             double[] powerCum = new double[psdPower.Length + 1];
             //迭代积分
-            Array.Copy(psdPower.CumSum(keepHead: false), 0, powerCum, 1, psdPower.Length);
+            Array.Copy(psdPower.CumSum(reverse: false), 0, powerCum, 1, psdPower.Length);
             double[] f = new double[freqVector.Length + 1];
             f[0] = freqVector[0];
             f[f.Length - 1] = freqVector.Last();
@@ -427,7 +428,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             refPSD *= Pow(10, bwPoint / 10);//功率等级
 
             double[] powerCum = new double[psdPower.Length + 1];
-            Array.Copy(psdPower.CumSum(keepHead: false), 0, powerCum, 1, psdPower.Length);
+            Array.Copy(psdPower.CumSum(reverse: false), 0, powerCum, 1, psdPower.Length);
             double[] f = new double[freqVector.Length + 1];
             f[0] = freqVector[0];
             f[f.Length - 1] = freqVector.Last();

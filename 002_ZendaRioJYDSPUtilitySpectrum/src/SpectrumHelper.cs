@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
 using MathNet.Numerics;
-using ZendaRio.JY.ArrayUtility;
+using ZendaRio.JY.DSP.Utility.Filter1D.Transform;
 
 namespace ZendaRio.JY.DSP.Utility.Spectrum
 {
@@ -30,14 +30,14 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             FrequencyRange freqRange, ExportMode exportMode, bool reassigned = false)
         {
             //applywindow
-            (Complex[] Yx, double[] F) YxF = ComputeDFT(ArrayUtility.ArrayUtility.Multiply(x, window), nfft, sampleRate);
+            (Complex[] Yx, double[] F) YxF = ComputeDFT(ArrayUtility.Multiply(x, window), nfft, sampleRate);
             Complex[] Yx = YxF.Yx;
             double[] F = YxF.F;
             double[] Fcorr = null;
             if (reassigned)
             {
                 Fcorr = new double[Yx.Length];
-                Complex[] Y = ComputeDFT(ArrayUtility.ArrayUtility.Multiply(x, Windows.DTWindow(window, sampleRate)), nfft, sampleRate).Yx;
+                Complex[] Y = ComputeDFT(ArrayUtility.Multiply(x, Windows.DTWindow(window, sampleRate)), nfft, sampleRate).Yx;
                 for (int i = 0; i < Fcorr.Length; i++)
                 {
                     // This is the reassignment offset: minus the imaginary part of the ratio
@@ -53,7 +53,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 }
                 // The nominal bin frequency is added here, so Fcorr holds absolute corrected
                 // frequencies rather than offsets.
-                ArrayUtility.ArrayUtility.Add(ref Fcorr, F);
+                ArrayUtility.Add(ref Fcorr, F);
             }
             double U;
             switch (exportMode)
@@ -64,7 +64,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                         // With reassignment, the power spectrum is normalised by nfft times the
                         // window energy. Without it, the normalisation is (sum of window)^2, so a
                         // bin-centred sinusoid reads its peak power.
-                        U = nfft * ArrayUtility.ArrayUtility.Power(window, 2).Sum();
+                        U = nfft * ArrayUtility.Power(window, 2).Sum();
                     }
                     else
                     {
@@ -74,7 +74,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 default:
                     // Density normalisation is by window energy (sum of w^2). Division by the
                     // sample rate happens later, in ComputePSD.
-                    U = ArrayUtility.ArrayUtility.Power(window, 2).Sum();
+                    U = ArrayUtility.Power(window, 2).Sum();
                     break;
             }
             Complex[] Pxx = new Complex[Yx.Length];
@@ -82,7 +82,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             if (y != null)
             {
                 //Cross Periodogram
-                (Complex[] Yy, double[] F) YyF = ComputeDFT(ArrayUtility.ArrayUtility.Multiply(y, window), nfft, sampleRate);
+                (Complex[] Yy, double[] F) YyF = ComputeDFT(ArrayUtility.Multiply(y, window), nfft, sampleRate);
                 Complex[] Yy = YyF.Yy;
                 // F is recomputed from the same nfft and sampleRate, so it equals the F from x.
                 F = YyF.F;
@@ -118,14 +118,14 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             FrequencyRange freqRange, ExportMode exportMode, bool reassigned = false)
         {
             //applywindow
-            (Complex[] Yx, double[] F) YxF = ComputeDFT(ArrayUtility.ArrayUtility.Multiply(x, window), nfft, sampleRate);
+            (Complex[] Yx, double[] F) YxF = ComputeDFT(ArrayUtility.Multiply(x, window), nfft, sampleRate);
             Complex[] Yx = YxF.Yx;
             double[] F = YxF.F;
             double[] Fcorr = null;
             if (reassigned)
             {
                 Fcorr = new double[Yx.Length];
-                Complex[] Y = ComputeDFT(ArrayUtility.ArrayUtility.Multiply(x, Windows.DTWindow(window, sampleRate)), nfft, sampleRate).Yx;
+                Complex[] Y = ComputeDFT(ArrayUtility.Multiply(x, Windows.DTWindow(window, sampleRate)), nfft, sampleRate).Yx;
                 for (int i = 0; i < Fcorr.Length; i++)
                 {
                     Fcorr[i] = -(Y[i] / Yx[i]).Imaginary;
@@ -136,7 +136,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 }
                 // This is the same sum as the in-place Add in the real overload: absolute
                 // corrected frequency equals nominal plus offset.
-                Fcorr = ArrayUtility.ArrayUtility.Add(F, Fcorr);
+                Fcorr = ArrayUtility.Add(F, Fcorr);
             }
             double U;
             switch (exportMode)
@@ -144,7 +144,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 case ExportMode.PowerSpectrum:
                     if (reassigned)
                     {
-                        U = nfft * ArrayUtility.ArrayUtility.Power(window, 2).Sum();
+                        U = nfft * ArrayUtility.Power(window, 2).Sum();
                     }
                     else
                     {
@@ -152,7 +152,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     }
                     break;
                 default:
-                    U = ArrayUtility.ArrayUtility.Power(window, 2).Sum();
+                    U = ArrayUtility.Power(window, 2).Sum();
                     break;
             }
             Complex[] Pxx = new Complex[Yx.Length];
@@ -160,7 +160,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             if (y != null)
             {
                 //Cross Periodogram
-                (Complex[] Yy, double[] F) YyF = ComputeDFT(ArrayUtility.ArrayUtility.Multiply(y, window), nfft, sampleRate);
+                (Complex[] Yy, double[] F) YyF = ComputeDFT(ArrayUtility.Multiply(y, window), nfft, sampleRate);
                 Complex[] Yy = YyF.Yy;
                 F = YyF.F;
                 for (int i = 0; i < Pxx.Length; i++)
@@ -189,7 +189,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             FrequencyRange freqRange, ExportMode exportMode, bool reassigned = false)
         {
             //applywindow
-            double[,] xw = ArrayUtility.ArrayUtility.Multiply(x, window, Direction.Column);
+            double[,] xw = ArrayUtility.Multiply(x, window, Direction.Column);
             (Complex[,] Yx, double[] F) YxF = ComputeDFT(xw, nfft, sampleRate);
             Complex[,] Yx = YxF.Yx;
             double[] F = YxF.F;
@@ -199,7 +199,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             double[,] Fcorr = new double[M, N];
             if (reassigned)
             {
-                Complex[,] Y = ComputeDFT(ArrayUtility.ArrayUtility.Multiply(ArrayUtility.ArrayUtility.Replicate(xw, 1, 1), Windows.DTWindow(window, sampleRate), Direction.Column), nfft, sampleRate).Yx;
+                Complex[,] Y = ComputeDFT(ArrayUtility.Multiply(ArrayUtility.Replicate(xw, 1, 1), Windows.DTWindow(window, sampleRate), Direction.Column), nfft, sampleRate).Yx;
                 for (int i = 0; i < M; i++)
                 {
                     for (int j = 0; j < N; j++)
@@ -215,7 +215,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 }
                 // The frequency vector F is added to every column, so each channel gets absolute
                 // corrected frequencies.
-                ArrayUtility.ArrayUtility.Add(ref Fcorr, F, Direction.Column);
+                ArrayUtility.Add(ref Fcorr, F, Direction.Column);
             }
             double U;
             switch (exportMode)
@@ -223,7 +223,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 case ExportMode.PowerSpectrum:
                     if (reassigned)
                     {
-                        U = nfft * ArrayUtility.ArrayUtility.Power(window, 2).Sum();
+                        U = nfft * ArrayUtility.Power(window, 2).Sum();
                     }
                     else
                     {
@@ -231,7 +231,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     }
                     break;
                 default:
-                    U = ArrayUtility.ArrayUtility.Power(window, 2).Sum();
+                    U = ArrayUtility.Power(window, 2).Sum();
                     break;
             }
             Complex[,] Pxx = new Complex[Yx.GetLength(0), Yx.GetLength(1)];
@@ -239,7 +239,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             if (y != null)
             {
                 //XY
-                (Complex[,] Yy, double[] F) YyF = ComputeDFT(ArrayUtility.ArrayUtility.Multiply(y, window, Direction.Column), nfft, sampleRate);
+                (Complex[,] Yy, double[] F) YyF = ComputeDFT(ArrayUtility.Multiply(y, window, Direction.Column), nfft, sampleRate);
                 Complex[,] Yy = YyF.Yy;
                 F = YyF.F;
                 for (int i = 0; i < Yx.GetLength(0); i++)
@@ -274,7 +274,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             FrequencyRange freqRange, ExportMode exportMode, bool reassigned = false)
         {
             //applywindow
-            Complex[,] xw = ArrayUtility.ArrayUtility.Multiply(x, window, Direction.Column);
+            Complex[,] xw = ArrayUtility.Multiply(x, window, Direction.Column);
             (Complex[,] Yx, double[] F) YxF = ComputeDFT(xw, nfft, sampleRate);
             Complex[,] Yx = YxF.Yx;
             double[] F = YxF.F;
@@ -282,7 +282,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             double[,] Fcorr = new double[M, N];
             if (reassigned)
             {
-                Complex[,] Y = ComputeDFT(ArrayUtility.ArrayUtility.Multiply(x, Windows.DTWindow(window, sampleRate), Direction.Column), nfft, sampleRate).Yx;
+                Complex[,] Y = ComputeDFT(ArrayUtility.Multiply(x, Windows.DTWindow(window, sampleRate), Direction.Column), nfft, sampleRate).Yx;
                 for (int i = 0; i < M; i++)
                 {
                     for (int j = 0; j < N; j++)
@@ -294,7 +294,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                         }
                     }
                 }
-                ArrayUtility.ArrayUtility.Add(ref Fcorr, F, Direction.Column);
+                ArrayUtility.Add(ref Fcorr, F, Direction.Column);
             }
             double U;
             switch (exportMode)
@@ -302,7 +302,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 case ExportMode.PowerSpectrum:
                     if (reassigned)
                     {
-                        U = nfft * ArrayUtility.ArrayUtility.Power(window, 2).Sum();
+                        U = nfft * ArrayUtility.Power(window, 2).Sum();
                     }
                     else
                     {
@@ -310,7 +310,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     }
                     break;
                 default:
-                    U = ArrayUtility.ArrayUtility.Power(window, 2).Sum();
+                    U = ArrayUtility.Power(window, 2).Sum();
                     break;
             }
             // M and N are taken again from the DFT result, which has nfft rows and not the segment
@@ -321,7 +321,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             if (y != null)
             {
                 //計算交叉周期图
-                (Complex[,] Yy, double[] F) YyF = ComputeDFT(ArrayUtility.ArrayUtility.Multiply(y, window, Direction.Column), nfft, sampleRate);
+                (Complex[,] Yy, double[] F) YyF = ComputeDFT(ArrayUtility.Multiply(y, window, Direction.Column), nfft, sampleRate);
                 Complex[,] Yy = YyF.Yy;
                 F = YyF.F;
                 for (int i = 0; i < M; i++)
@@ -366,7 +366,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             // input is zero-padded, so the transform always sees exactly nfft samples.
             if (x.Length > nfft)
             {
-                xDataWrapped = ArrayUtility.ArrayUtility.DataWrap(x, nfft);
+                xDataWrapped = ArrayUtility.DataWrap(x, nfft);
 
             }
             else
@@ -385,7 +385,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             Complex[] xDataWrapped;
             if (x.Length > nfft)
             {
-                xDataWrapped = ArrayUtility.ArrayUtility.DataWrap(x, nfft);
+                xDataWrapped = ArrayUtility.DataWrap(x, nfft);
 
             }
             else
@@ -415,7 +415,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             {
                 for (int i = 0; i < N; i++)
                 {
-                    double[] xPerChannel = ArrayUtility.ArrayUtility.DataWrap(x.SubArray(i, Direction.Column), nfft);
+                    double[] xPerChannel = ArrayUtility.DataWrap(x.SubArray(i, Direction.Column), nfft);
                     xDataWrapped.SetColumn(i, xPerChannel);
                 }
             }
@@ -437,7 +437,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             {
                 for (int i = 0; i < N; i++)
                 {
-                    Complex[] xPerChannel = ArrayUtility.ArrayUtility.DataWrap(x.SubArray(i, Direction.Column), nfft);
+                    Complex[] xPerChannel = ArrayUtility.DataWrap(x.SubArray(i, Direction.Column), nfft);
                     xDataWrapped.SetColumn(i, xPerChannel);
                 }
             }
@@ -470,7 +470,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             int m = freqPoints.Length;
             // Points count as uniform when their deviation from a linear grid is within 3 ulp of
             // the largest point. For example, {0, 1, 2} deviates by 0 and qualifies.
-            bool isUniform = (ArrayUtility.ArrayUtility.Absolute(freqPoints.Substract(MathNet.Numerics.Generate.LinearSpaced(m, f1, f2))).Max()) / (ArrayUtility.ArrayUtility.Absolute(freqPoints).Max()) < 3 * 2.2204e-16;
+            bool isUniform = (ArrayUtility.Absolute(freqPoints.Substract(MathNet.Numerics.Generate.LinearSpaced(m, f1, f2))).Max()) / (ArrayUtility.Absolute(freqPoints).Max()) < 3 * 2.2204e-16;
             // The chirp-Z path is chosen only for many points. With 100 samples and 100 points,
             // the FFT length is 256 and the threshold is 80·8 = 640 points.
             bool computeByFFT = freqPoints.Length > 80 * Math.Log(Euclid.CeilingToPowerOfTwo(x.Length + freqPoints.Length - 1), 2);
@@ -625,11 +625,11 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 // is returned unscaled.
                 if (!double.IsNaN(sampleRate))
                 {
-                    ArrayUtility.ArrayUtility.Divide(ref Sxx, sampleRate);
+                    ArrayUtility.Divide(ref Sxx, sampleRate);
                 }
                 else
                 {
-                    ArrayUtility.ArrayUtility.Divide(ref Sxx, 2 * Math.PI);
+                    ArrayUtility.Divide(ref Sxx, 2 * Math.PI);
                 }
             }
 
@@ -708,13 +708,13 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                         // built from zeros.
                         f = new double[points];
                         groupSize = hasFN ? last : last - 1;
-                        f = ArrayUtility.ArrayUtility.BuildArray(
-                            ArrayUtility.ArrayUtility.Negate(ArrayUtility.ArrayUtility.SubArray(f, 1, (groupSize - 1))), ArrayUtility.ArrayUtility.SubArray(f, 0, last));
+                        f = ArrayUtility.BuildArray(
+                            ArrayUtility.Negate(ArrayUtility.SubArray(f, 1, (groupSize - 1))), ArrayUtility.SubArray(f, 0, last));
                     }
                     break;
                 default:
                     // One-sided
-                    f = ArrayUtility.ArrayUtility.SubArray(f, 0, last);
+                    f = ArrayUtility.SubArray(f, 0, last);
                     if (centerDC)
                     {
                         if (lastIsMultipleOf4)
@@ -726,8 +726,8 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                             middle -= 1;
                             groupSize = middle;
                         }
-                        f = ArrayUtility.ArrayUtility.BuildArray(
-                            ArrayUtility.ArrayUtility.Negate(ArrayUtility.ArrayUtility.SubArray(f, 1, (int)(groupSize - 1))), ArrayUtility.ArrayUtility.SubArray(f, 0, middle));
+                        f = ArrayUtility.BuildArray(
+                            ArrayUtility.Negate(ArrayUtility.SubArray(f, 1, (int)(groupSize - 1))), ArrayUtility.SubArray(f, 0, middle));
                         // When points is not a multiple of 4, the last centred value is forced to
                         // fs/4.
                         if ((points % 4) != 0)
@@ -769,7 +769,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                         }
                         // The index mirrors bins N-2 down to 1 in front of bins 0..N-1, which
                         // rebuilds a symmetric spectrum around DC.
-                        index = ArrayUtility.ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32(N - 2, -1, 1), MathNet.Numerics.Generate.LinearRangeInt32(0, N - 1));
+                        index = ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32(N - 2, -1, 1), MathNet.Numerics.Generate.LinearRangeInt32(0, N - 1));
                     }
                     else
                     {
@@ -777,7 +777,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                         {
                             pxx[i] /= 2;
                         }
-                        index = ArrayUtility.ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32(N - 1, -1, 1), MathNet.Numerics.Generate.LinearRangeInt32(0, N - 1));
+                        index = ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32(N - 1, -1, 1), MathNet.Numerics.Generate.LinearRangeInt32(0, N - 1));
                     }
                     break;
 
@@ -786,18 +786,18 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     {
                         // For even N, the upper half N/2+1..N-1 is moved in front of 0..N/2,
                         // putting Nyquist at the end. N = 8 gives order 5, 6, 7, 0, 1, 2, 3, 4.
-                        index = ArrayUtility.ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32(N / 2 + 1, N - 1), MathNet.Numerics.Generate.LinearRangeInt32(0, N / 2));
+                        index = ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32(N / 2 + 1, N - 1), MathNet.Numerics.Generate.LinearRangeInt32(0, N / 2));
                     }
                     else
                     {
                         // For odd N the split is at (N+1)/2. N = 7 gives 4, 5, 6, 0, 1, 2, 3.
-                        index = ArrayUtility.ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32((N + 1) / 2, N - 1), MathNet.Numerics.Generate.LinearRangeInt32(0, (N + 1) / 2 - 1));
+                        index = ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32((N + 1) / 2, N - 1), MathNet.Numerics.Generate.LinearRangeInt32(0, (N + 1) / 2 - 1));
 
                     }
                     break;
             }
-            pxxCentered = ArrayUtility.ArrayUtility.SubArray(pxx, index);
-            fCentered = ArrayUtility.ArrayUtility.SubArray(f, index);
+            pxxCentered = ArrayUtility.SubArray(pxx, index);
+            fCentered = ArrayUtility.SubArray(f, index);
             if (double.IsNaN(sampleRate))
             {
                 sampleRate = 2 * Math.PI;
@@ -855,7 +855,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                             }
                         }
                         // Indices here are 1-based and converted with index[i] - 1 when read.
-                        index = ArrayUtility.ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32(N - 1, -1, 2), MathNet.Numerics.Generate.LinearRangeInt32(1, N));
+                        index = ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32(N - 1, -1, 2), MathNet.Numerics.Generate.LinearRangeInt32(1, N));
                     }
                     else
                     {
@@ -866,17 +866,17 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                                 pxx[i, j] /= 2;
                             }
                         }
-                        index = ArrayUtility.ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32(N, -1, 2), MathNet.Numerics.Generate.LinearRangeInt32(1, N));
+                        index = ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32(N, -1, 2), MathNet.Numerics.Generate.LinearRangeInt32(1, N));
                     }
                     break;
                 default:
                     if (nIsEven)
                     {
-                        index = ArrayUtility.ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32(N / 2 + 2, N), MathNet.Numerics.Generate.LinearRangeInt32(1, N / 2 + 1));
+                        index = ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32(N / 2 + 2, N), MathNet.Numerics.Generate.LinearRangeInt32(1, N / 2 + 1));
                     }
                     else
                     {
-                        index = ArrayUtility.ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32((N + 1) / 2 + 1, N), MathNet.Numerics.Generate.LinearRangeInt32(1, (N + 1) / 2));
+                        index = ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32((N + 1) / 2 + 1, N), MathNet.Numerics.Generate.LinearRangeInt32(1, (N + 1) / 2));
                     }
                     break;
             }
@@ -942,15 +942,15 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     {
                         // The mirror excludes DC and, for even nfft, Nyquist, so neither appears
                         // twice.
-                        fCentered = ArrayUtility.ArrayUtility.BuildArray(
-                          ArrayUtility.ArrayUtility.Negate(ArrayUtility.ArrayUtility.Reverse(ArrayUtility.ArrayUtility.SubArray(f, 1, N - 2))),
-                          ArrayUtility.ArrayUtility.SubArray(f, 0, N));
+                        fCentered = ArrayUtility.BuildArray(
+                          ArrayUtility.Negate(ArrayUtility.Reverse(ArrayUtility.SubArray(f, 1, N - 2))),
+                          ArrayUtility.SubArray(f, 0, N));
                     }
                     else
                     {
-                        fCentered = ArrayUtility.ArrayUtility.BuildArray(
-                          ArrayUtility.ArrayUtility.Negate(ArrayUtility.ArrayUtility.Reverse(ArrayUtility.ArrayUtility.SubArray(f, 1, N - 1))),
-                          ArrayUtility.ArrayUtility.SubArray(f, 0, N));
+                        fCentered = ArrayUtility.BuildArray(
+                          ArrayUtility.Negate(ArrayUtility.Reverse(ArrayUtility.SubArray(f, 1, N - 1))),
+                          ArrayUtility.SubArray(f, 0, N));
                     }
                     break;
                 default:
@@ -958,11 +958,11 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     {
                         // For even N the order is bins N/2+1..N-1 followed by 0..N/2. The values
                         // are only reordered, not shifted by fs.
-                        fCentered = ArrayUtility.ArrayUtility.BuildArray(ArrayUtility.ArrayUtility.SubArray(f, N / 2 + 1, N - (N / 2 + 1)), ArrayUtility.ArrayUtility.SubArray(f, 0, N / 2 + 1));
+                        fCentered = ArrayUtility.BuildArray(ArrayUtility.SubArray(f, N / 2 + 1, N - (N / 2 + 1)), ArrayUtility.SubArray(f, 0, N / 2 + 1));
                     }
                     else
                     {
-                        fCentered = ArrayUtility.ArrayUtility.BuildArray(ArrayUtility.ArrayUtility.SubArray(f, (N - 1) / 2, N - (N - 1) / 2), ArrayUtility.ArrayUtility.SubArray(f, 0, (N + 1) / 2));
+                        fCentered = ArrayUtility.BuildArray(ArrayUtility.SubArray(f, (N - 1) / 2, N - (N - 1) / 2), ArrayUtility.SubArray(f, 0, (N + 1) / 2));
                     }
                     break;
             }
@@ -1127,13 +1127,13 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 case TraceMode.MaxHold:
                     // Max hold starts every bin at negative infinity, so the first segment always
                     // replaces it. Only the real part is kept from then on.
-                    Pxx = ArrayUtility.ArrayUtility.RealToComplex(MathNet.Numerics.Generate.Repeat(nfft, double.NegativeInfinity));
+                    Pxx = ArrayUtility.RealToComplex(MathNet.Numerics.Generate.Repeat(nfft, double.NegativeInfinity));
                     break;
                 case TraceMode.MinHold:
                     // Min hold starts at positive infinity so the first segment always wins. An
                     // empty segment list (k = 0) leaves infinities, which are then divided by
                     // zero.
-                    Pxx = ArrayUtility.ArrayUtility.RealToComplex(MathNet.Numerics.Generate.Repeat(nfft, double.PositiveInfinity));
+                    Pxx = ArrayUtility.RealToComplex(MathNet.Numerics.Generate.Repeat(nfft, double.PositiveInfinity));
                     break;
                 default:
                     Pxx = new Complex[nfft];
@@ -1157,7 +1157,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 switch (traceMode)
                 {
                     case TraceMode.Average:
-                        ArrayUtility.ArrayUtility.Add(ref Pxx, Pxx1);
+                        ArrayUtility.Add(ref Pxx, Pxx1);
                         break;
                     case TraceMode.MaxHold:
                         for (int j = 0; j < Pxx.Length; j++)
@@ -1194,10 +1194,10 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             switch (traceMode)
             {
                 case TraceMode.MaxHold:
-                    Pxx = ArrayUtility.ArrayUtility.RealToComplex(MathNet.Numerics.Generate.Repeat(nfft, double.NegativeInfinity));
+                    Pxx = ArrayUtility.RealToComplex(MathNet.Numerics.Generate.Repeat(nfft, double.NegativeInfinity));
                     break;
                 case TraceMode.MinHold:
-                    Pxx = ArrayUtility.ArrayUtility.RealToComplex(MathNet.Numerics.Generate.Repeat(nfft, double.PositiveInfinity));
+                    Pxx = ArrayUtility.RealToComplex(MathNet.Numerics.Generate.Repeat(nfft, double.PositiveInfinity));
                     break;
                 default:
                     Pxx = new Complex[nfft];
@@ -1219,7 +1219,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 switch (traceMode)
                 {
                     case TraceMode.Average:
-                        ArrayUtility.ArrayUtility.Add(ref Pxx, Pxx1);
+                        ArrayUtility.Add(ref Pxx, Pxx1);
                         break;
                     case TraceMode.MaxHold:
                         for (int j = 0; j < Pxx.Length; j++)
@@ -1263,10 +1263,10 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             switch (traceMode)
             {
                 case TraceMode.MaxHold:
-                    Pxx = ArrayUtility.ArrayUtility.RealToComplex(ArrayUtility.ArrayUtility.Replicate(MathNet.Numerics.Generate.Repeat(nfft, double.NegativeInfinity), N, Direction.Column));
+                    Pxx = ArrayUtility.RealToComplex(ArrayUtility.Replicate(MathNet.Numerics.Generate.Repeat(nfft, double.NegativeInfinity), N, Direction.Column));
                     break;
                 case TraceMode.MinHold:
-                    Pxx = ArrayUtility.ArrayUtility.RealToComplex(ArrayUtility.ArrayUtility.Replicate(MathNet.Numerics.Generate.Repeat(nfft, double.PositiveInfinity), N, Direction.Column));
+                    Pxx = ArrayUtility.RealToComplex(ArrayUtility.Replicate(MathNet.Numerics.Generate.Repeat(nfft, double.PositiveInfinity), N, Direction.Column));
                     break;
                 default:
                     Pxx = new Complex[nfft, N];
@@ -1309,7 +1309,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 }
             }
             // Multiplying by 1/k is the same as the Divide(k) used by the other overloads.
-            ArrayUtility.ArrayUtility.Multiply(ref Pxx, new Complex(1.0 / k, 0));
+            ArrayUtility.Multiply(ref Pxx, new Complex(1.0 / k, 0));
             F = PSDFreqVec(nfft, sampleRate, FreqVecRange.Whole);
 
             return ComputePSD(Pxx, F, nfft, sampleRate, freqRange, exportMode);
@@ -1324,10 +1324,10 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             switch (traceMode)
             {
                 case TraceMode.MaxHold:
-                    Pxx = ArrayUtility.ArrayUtility.RealToComplex(ArrayUtility.ArrayUtility.Replicate(MathNet.Numerics.Generate.Repeat(nfft, double.NegativeInfinity), N, Direction.Column));
+                    Pxx = ArrayUtility.RealToComplex(ArrayUtility.Replicate(MathNet.Numerics.Generate.Repeat(nfft, double.NegativeInfinity), N, Direction.Column));
                     break;
                 case TraceMode.MinHold:
-                    Pxx = ArrayUtility.ArrayUtility.RealToComplex(ArrayUtility.ArrayUtility.Replicate(MathNet.Numerics.Generate.Repeat(nfft, double.PositiveInfinity), N, Direction.Column));
+                    Pxx = ArrayUtility.RealToComplex(ArrayUtility.Replicate(MathNet.Numerics.Generate.Repeat(nfft, double.PositiveInfinity), N, Direction.Column));
                     break;
                 default:
                     Pxx = new Complex[nfft, N];
@@ -1367,7 +1367,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     }
                 }
             }
-            ArrayUtility.ArrayUtility.Divide(ref Pxx, k);
+            ArrayUtility.Divide(ref Pxx, k);
             F = PSDFreqVec(nfft, sampleRate, FreqVecRange.Whole);
 
             return ComputePSD(Pxx, F, nfft, sampleRate, freqRange, exportMode);
@@ -1388,7 +1388,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                         // The corrected frequency is mapped to the nearest bin on F's grid.
                         // Two-sided spectra wrap modulo N, so frequencies past the end fold back
                         // to the start.
-                        floc[i] = (int)ArrayUtility.ArrayUtility.Mod(Math.Round((fcorr[i] - fs) * (N - 1) / (fe - fs)), N);
+                        floc[i] = (int)ArrayUtility.Mod(Math.Round((fcorr[i] - fs) * (N - 1) / (fe - fs)), N);
                     }
                     break;
                 default:
@@ -1413,12 +1413,12 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 }
             }
             int[] index = tempList.ToArray();
-            floc = ArrayUtility.ArrayUtility.SubArray(floc, index);
-            index1 = ArrayUtility.ArrayUtility.SubArray(index1, index);
-            pxx = ArrayUtility.ArrayUtility.SubArray(pxx, index);
+            floc = ArrayUtility.SubArray(floc, index);
+            index1 = ArrayUtility.SubArray(index1, index);
+            pxx = ArrayUtility.SubArray(pxx, index);
             // AccumArray sums all power that lands on the same corrected bin. Bins that receive
             // nothing stay zero.
-            return ArrayUtility.ArrayUtility.SubArray(ArrayUtility.ArrayUtility.AccumArray(floc, index1, pxx, new int[] { N, 1 }), 0, Direction.Column);
+            return ArrayUtility.SubArray(ArrayUtility.AccumArray(floc, index1, pxx, new int[] { N, 1 }), 0, Direction.Column);
         }
 
         internal static Complex[,] ReassignPeriodogram(Complex[,] pxx, double[] f, double[,] fcorr, FrequencyRange freqRange)
@@ -1429,7 +1429,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             double fe = f.Last();
             // fcorr is flattened column by column so it lines up with the column-flattened pxx
             // further down.
-            double[] corr = ArrayUtility.ArrayUtility.Reshape(fcorr, Direction.Column);
+            double[] corr = ArrayUtility.Reshape(fcorr, Direction.Column);
             int[] floc = new int[corr.Length];
 
             switch (freqRange)
@@ -1438,7 +1438,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
 
                     for (int i = 0; i < floc.Length; i++)
                     {
-                        floc[i] = (int)ArrayUtility.ArrayUtility.Mod(Math.Round((corr[i] - fs) * (N - 1) / (fe - fs)), N);
+                        floc[i] = (int)ArrayUtility.Mod(Math.Round((corr[i] - fs) * (N - 1) / (fe - fs)), N);
                     }
                     break;
                 default:
@@ -1451,7 +1451,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             // Each element is given its channel number (1..M) as the column index, so every
             // channel's power accumulates into its own column.
             int[,] index1 = MathNet.Numerics.Generate.LinearRangeInt32(1, M).Replicate(N, Direction.Column);
-            Complex[] pxx1 = ArrayUtility.ArrayUtility.Reshape(pxx, Direction.Column);
+            Complex[] pxx1 = ArrayUtility.Reshape(pxx, Direction.Column);
             List<int> tempList = new List<int>();
             for (int i = 0; i < floc.Length; i++)
             {
@@ -1460,12 +1460,12 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     tempList.Add(i);
                 }
             }
-            floc = ArrayUtility.ArrayUtility.SubArray(floc, tempList.ToArray());
-            int[] index12 = ArrayUtility.ArrayUtility.Reshape(index1, Direction.Column);
-            index12 = ArrayUtility.ArrayUtility.SubArray(index12, tempList.ToArray());//accumarray需要的index1参数，需要处理为列向量
-            pxx1 = ArrayUtility.ArrayUtility.SubArray(pxx1, tempList.ToArray());
+            floc = ArrayUtility.SubArray(floc, tempList.ToArray());
+            int[] index12 = ArrayUtility.Reshape(index1, Direction.Column);
+            index12 = ArrayUtility.SubArray(index12, tempList.ToArray());//accumarray需要的index1参数，需要处理为列向量
+            pxx1 = ArrayUtility.SubArray(pxx1, tempList.ToArray());
             // The result is N×M: per channel, power summed at the corrected bin locations.
-            return ArrayUtility.ArrayUtility.AccumArray(floc, index12, pxx1, new int[] { N, M });
+            return ArrayUtility.AccumArray(floc, index12, pxx1, new int[] { N, M });
         }
 
         /// <summary>
@@ -1475,7 +1475,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         /// <returns>每个样点的频宽</returns>
         internal static double[] SpectralFreqWidth(double[] w)
         {
-            var diffW = ArrayUtility.ArrayUtility.Diff(w);
+            var diffW = ArrayUtility.Diff(w);
             // The mean spacing fills the missing width, since Diff returns one fewer element than
             // w.
             double deltaW = (w.Last() - w[0]) / (w.Length - 1);
@@ -1483,11 +1483,11 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             // w = {0, 1, 3}, widths are {1.5, 1, 2}.
             if (w[0] == 0)
             {
-                diffW = ArrayUtility.ArrayUtility.BuildArray(new double[] { deltaW }, diffW);
+                diffW = ArrayUtility.BuildArray(new double[] { deltaW }, diffW);
             }
             else
             {
-                diffW = ArrayUtility.ArrayUtility.BuildArray(diffW, new double[] { deltaW });
+                diffW = ArrayUtility.BuildArray(diffW, new double[] { deltaW });
             }
             return diffW;
         }

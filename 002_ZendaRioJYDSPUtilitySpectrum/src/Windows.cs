@@ -2,10 +2,12 @@ using MathNet.Numerics;
 using MathNet.Numerics.LinearAlgebra;
 using MathNet.Numerics.Statistics;
 using System;
+using ZendaRio.JY.DSP.Utility.Filter1D.Transform;
 using System.Linq;
 using System.Numerics;
+using ZendaRio.JY.DSP.Utility.Spectrum;
 
-namespace ZendaRio.JY.DSP.Utility.Spectrum
+namespace ZendaRio.JY.DSP.Utility
 {
     /// <summary>
     /// 频谱分析窗函数集合
@@ -523,6 +525,28 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             }
 
             return result;
+        }
+        /// <summary>
+        /// 计算窗系数（同GetCoefficients，不归一化）
+        /// </summary>
+        public static double[] GetWindow(WindowType windowType, int width, double windowParam, bool symmetric)
+        {
+            return GetCoefficients(windowType, width, windowParam, symmetric);
+        }
+        /// <summary>
+        /// 由阻带衰减（dB）计算凯泽窗的β（Kaiser经验公式）
+        /// </summary>
+        public static double Kaiser_beta(double attenuation)
+        {
+            if (attenuation > 50)
+            {
+                return 0.1102 * (attenuation - 8.7);
+            }
+            if (attenuation > 21)
+            {
+                return 0.5842 * Math.Pow(attenuation - 21, 0.4) + 0.07886 * (attenuation - 21);
+            }
+            return 0;
         }
         /// <summary>
         /// 计算ENBW
