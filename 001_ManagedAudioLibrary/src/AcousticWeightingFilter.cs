@@ -54,6 +54,14 @@ namespace ManagedAudioLibrary
     public class NoWeightingFilter : AcousticWeightingFilter
     {
         /// <summary>
+        /// Copies the power spectrum unweighted.
+        /// </summary>
+        public override void filter(UInt32 spectrumLength, double sampleRate, double[] powerSpectrum, double[] wtPowerSpectrum)
+        {
+            AcousticWeightingUtility.Weight(spectrumLength, sampleRate, powerSpectrum, wtPowerSpectrum, f => 1.0);
+        }
+
+        /// <summary>
         /// Lets the finally run even when native code raises a corrupted-state exception, so the
         /// base release is not skipped.
         /// </summary>
@@ -74,6 +82,15 @@ namespace ManagedAudioLibrary
 
     public class AWeightingFilter : AcousticWeightingFilter
     {
+        /// <summary>
+        /// Applies the IEC 61672 A weighting to a power spectrum (see AcousticWeightingUtility.Weight
+        /// for the bin spacing).
+        /// </summary>
+        public override void filter(UInt32 spectrumLength, double sampleRate, double[] powerSpectrum, double[] wtPowerSpectrum)
+        {
+            AcousticWeightingUtility.Weight(spectrumLength, sampleRate, powerSpectrum, wtPowerSpectrum, AcousticWeightingUtility.A);
+        }
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool bIsDisposing)
         {
@@ -89,6 +106,15 @@ namespace ManagedAudioLibrary
 
     public class BWeightingFilter : AcousticWeightingFilter
     {
+        /// <summary>
+        /// Applies the IEC 61672 B weighting to a power spectrum (see AcousticWeightingUtility.Weight
+        /// for the bin spacing).
+        /// </summary>
+        public override void filter(UInt32 spectrumLength, double sampleRate, double[] powerSpectrum, double[] wtPowerSpectrum)
+        {
+            AcousticWeightingUtility.Weight(spectrumLength, sampleRate, powerSpectrum, wtPowerSpectrum, AcousticWeightingUtility.B);
+        }
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool bIsDisposing)
         {
@@ -104,6 +130,15 @@ namespace ManagedAudioLibrary
 
     public class CWeightingFilter : AcousticWeightingFilter
     {
+        /// <summary>
+        /// Applies the IEC 61672 C weighting to a power spectrum (see AcousticWeightingUtility.Weight
+        /// for the bin spacing).
+        /// </summary>
+        public override void filter(UInt32 spectrumLength, double sampleRate, double[] powerSpectrum, double[] wtPowerSpectrum)
+        {
+            AcousticWeightingUtility.Weight(spectrumLength, sampleRate, powerSpectrum, wtPowerSpectrum, AcousticWeightingUtility.C);
+        }
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool bIsDisposing)
         {
@@ -117,8 +152,40 @@ namespace ManagedAudioLibrary
         }
     }
 
+    /// <summary>
+    /// The IEC 61672 A, B and C weighting curves in their analytic form (poles at 20.6, 107.7,
+    /// 737.9 and 12194 Hz, and 158.5 Hz for B), as squared magnitudes normalised to 1 at 1 kHz.
+    /// </summary>
     public class AcousticWeightingUtility
     {
+        internal static double A(double f) { return Normalised(f, g => C2(g) * g * g / ((g + 107.7 * 107.7) * (g + 737.9 * 737.9))); }
+        internal static double B(double f) { return Normalised(f, g => C2(g) * g / (g + 158.5 * 158.5)); }
+        internal static double C(double f) { return Normalised(f, C2); }
 
+        /// <summary>
+        /// Squared magnitude of the C curve before normalisation, at f² = g.
+        /// </summary>
+        private static double C2(double g)
+        {
+            double c = 12194.0 * 12194.0 * g / ((g + 20.6 * 20.6) * (g + 12194.0 * 12194.0));
+            return c * c;
+        }
+
+        private static double Normalised(double f, Func<double, double> squaredMagnitude)
+        {
+            return squaredMagnitude(f * f) / squaredMagnitude(1000.0 * 1000.0);
+        }
+
+        /// <summary>
+        /// wtPowerSpectrum[i] = powerSpectrum[i] * gain(f_i) for the first spectrumLength bins, with
+        /// f_i = i * sampleRate / (2 * spectrumLength): the spectrum is taken as the lower half of an
+        /// FFT of 2 * spectrumLength points, from DC up to one bin below sampleRate / 2.
+        /// </summary>
+        internal static void Weight(UInt32 spectrumLength, double sampleRate, double[] powerSpectrum, double[] wtPowerSpectrum, Func<double, double> gain)
+        {
+            double df = sampleRate / (2.0 * spectrumLength);
+            for (int i = 0; i < spectrumLength; i++)
+                wtPowerSpectrum[i] = powerSpectrum[i] * gain(i * df);
+        }
     }
 }

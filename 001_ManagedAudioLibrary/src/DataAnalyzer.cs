@@ -43,6 +43,17 @@ namespace ManagedAudioLibrary
 
         #region methods
         public abstract void Analyze(double[] data, UInt32 dataLength);
+
+        /// <summary>
+        /// The argument check every Analyze makes: data must be given and hold dataLength samples.
+        /// </summary>
+        protected static void CheckData(double[] data, UInt32 dataLength)
+        {
+            if (data == null)
+                throw new ArgumentNullException(nameof(data));
+            if (dataLength > data.Length)
+                throw new ArgumentOutOfRangeException(nameof(dataLength), dataLength, "dataLength exceeds data.Length.");
+        }
         #endregion
     }
 }

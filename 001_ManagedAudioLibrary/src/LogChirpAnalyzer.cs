@@ -5,6 +5,8 @@ namespace ManagedAudioLibrary
 {
     public class LogChirpAnalyzer : DataAnalyzer
     {
+        public override void Analyze(double[] data, System.UInt32 dataLength) { CheckData(data, dataLength); }
+
         /// <summary>
         /// Lets the finally run when native code raises a corrupted-state exception.
         /// </summary>

@@ -5,6 +5,8 @@ namespace ManagedAudioLibrary
 {
     public class SignalAnalyzer : DataAnalyzer
     {
+        public override void Analyze(double[] data, System.UInt32 dataLength) { CheckData(data, dataLength); }
+
         /// <summary>
         /// This is private and empty. The base class frees the native object through
         /// base.Dispose(true).

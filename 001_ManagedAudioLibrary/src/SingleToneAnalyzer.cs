@@ -5,6 +5,9 @@ namespace ManagedAudioLibrary
 {
     public class SingleToneAnalyzer : SignalAnalyzer, ISingleToneDataProperty
     {
+        private double targetToneFrequency, targetSampleRate;
+        public void SetTargetToneFrequency(double frequency, double sampleRate) { targetToneFrequency = frequency; targetSampleRate = sampleRate; }
+
         /// <summary>
         /// Keeps the finally running when native code raises a corrupted-state exception.
         /// </summary>

@@ -33,5 +33,12 @@ namespace ManagedAudioLibrary
             }
         }
         #endregion
+
+        #region IUnmanagedHandler
+        public virtual IntPtr GetNativePtr()
+        {
+            return new IntPtr(nativeObject);
+        }
+        #endregion
     }
 }

@@ -5,6 +5,12 @@ namespace ManagedAudioLibrary
 {
     public class SteppedSineMismatchAnalyzer : DataAnalyzer, ISteppedSineDataProperty
     {
+        public override void Analyze(double[] data, System.UInt32 dataLength) { CheckData(data, dataLength); }
+        private uint transientCounts;
+        private bool optimizeSpectrumLength;
+        public void SetTransientCounts(uint transientCounts) { this.transientCounts = transientCounts; }
+        public void OptimizeSpectrumLength([MarshalAs(UnmanagedType.U1)] bool enable) { optimizeSpectrumLength = enable; }
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool bIsDisposing)
         {

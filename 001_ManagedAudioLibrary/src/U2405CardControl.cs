@@ -5,6 +5,13 @@ namespace ManagedAudioLibrary
 {
     public class U2405CardControl : CardControl, IAiConfiguration
     {
+        /// <summary>
+        /// 4 analog input channels.
+        /// </summary>
+        public U2405CardControl() { device = new CardDevice(4, 0); }
+        public override void SetCardNumber(ushort number) { device.CardNumber = number; }
+        public override System.UInt16 GetCardNumber() { return device.CardNumber; }
+
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool bIsDisposing)
         {

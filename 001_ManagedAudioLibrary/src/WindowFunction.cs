@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
+using ZendaRio.JY.DSP.Utility;
 
 namespace ManagedAudioLibrary
 {
@@ -53,6 +54,14 @@ namespace ManagedAudioLibrary
     public class NoWindow : WindowFunction
     {
         /// <summary>
+        /// Copies data to winData.
+        /// </summary>
+        public override void Window(UInt32 dataLength, double[] data, double[] winData)
+        {
+            WindowFunctionUtility.Apply(dataLength, data, winData, null);
+        }
+
+        /// <summary>
         /// This is private and empty, so it does not override the base release. The delete runs in
         /// base.Dispose(true).
         /// </summary>
@@ -77,6 +86,14 @@ namespace ManagedAudioLibrary
 
     public class HanningWindow : WindowFunction
     {
+        /// <summary>
+        /// Applies the periodic Hann window.
+        /// </summary>
+        public override void Window(UInt32 dataLength, double[] data, double[] winData)
+        {
+            WindowFunctionUtility.Apply(dataLength, data, winData, n => Windows.Hann(n));
+        }
+
         private void ReleaseUnmanagedResource() { }
 
         [HandleProcessCorruptedStateExceptions]
@@ -94,6 +111,14 @@ namespace ManagedAudioLibrary
 
     public class HammingWindow : WindowFunction
     {
+        /// <summary>
+        /// Applies the periodic Hamming window.
+        /// </summary>
+        public override void Window(UInt32 dataLength, double[] data, double[] winData)
+        {
+            WindowFunctionUtility.Apply(dataLength, data, winData, n => Windows.Hamming(n));
+        }
+
         private void ReleaseUnmanagedResource() { }
 
         [HandleProcessCorruptedStateExceptions]
@@ -111,6 +136,14 @@ namespace ManagedAudioLibrary
 
     public class KaiserWindow : WindowFunction
     {
+        /// <summary>
+        /// Applies the periodic Kaiser window with part 002's default beta (0.5); no setter for beta exists.
+        /// </summary>
+        public override void Window(UInt32 dataLength, double[] data, double[] winData)
+        {
+            WindowFunctionUtility.Apply(dataLength, data, winData, n => Windows.Kaiser(n));
+        }
+
         private void ReleaseUnmanagedResource() { }
 
         [HandleProcessCorruptedStateExceptions]
@@ -128,6 +161,14 @@ namespace ManagedAudioLibrary
 
     public class TukeyWindow : WindowFunction
     {
+        /// <summary>
+        /// Applies the periodic Tukey window with part 002's default taper ratio (0.5); no setter for it exists.
+        /// </summary>
+        public override void Window(UInt32 dataLength, double[] data, double[] winData)
+        {
+            WindowFunctionUtility.Apply(dataLength, data, winData, n => Windows.Tukey(n));
+        }
+
         private void ReleaseUnmanagedResource() { }
 
         [HandleProcessCorruptedStateExceptions]
@@ -145,5 +186,17 @@ namespace ManagedAudioLibrary
 
     public class WindowFunctionUtility
     {
+        /// <summary>
+        /// winData[i] = data[i] * w[i] for i below dataLength, with w = window(dataLength); a null
+        /// window copies the data. A dataLength beyond either array is rejected.
+        /// </summary>
+        internal static void Apply(UInt32 dataLength, double[] data, double[] winData, Func<int, double[]> window)
+        {
+            if (dataLength > data.Length || dataLength > winData.Length)
+                throw new ArgumentOutOfRangeException(nameof(dataLength), dataLength, "dataLength exceeds data or winData.");
+            double[] w = window?.Invoke((int)dataLength);
+            for (int i = 0; i < dataLength; i++)
+                winData[i] = w == null ? data[i] : data[i] * w[i];
+        }
     }
 }
