@@ -7,6 +7,7 @@ namespace Examples
     {
         private static void Main(string[] args)
         {
+            SpectrumExample.Run();
             PidExample.Run();
         }
     }

@@ -110,7 +110,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         {
             var w = Windows.Kaiser(x.Length, 38, false);
             var enbw = Windows.ENBW(w, sampleRate);
-            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrum, false);
+            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
             var freqVector = fff;
             // Doubling bin 0 keeps the DC lobe the largest near 0 Hz, so the first search masks it
             // before the fundamental is sought.
@@ -232,7 +232,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             var w = Windows.Kaiser(x.Length, 38, false);//The computations are based on the kaiser window
             var enbw = Windows.ENBW(w, sampleRate);
 
-            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrum, false);
+            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
             var freqVector = fff;
             return ComputeSINAD(pxx, freqVector, enbw);
         }
@@ -307,7 +307,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             var w = Windows.Kaiser(x.Length, 38, false);//The computations are based on the kaiser window
             var enbw = Windows.ENBW(w, sampleRate);
 
-            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrum, false);
+            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
             var freqVector = fff;
 
             var aliasFs = omitAliases ? sampleRate : double.NaN;
@@ -441,7 +441,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             var w = Windows.Kaiser(x.Length, 38, false);//The computations are based on the kaiser window
             var enbw = Windows.ENBW(w, sampleRate);
 
-            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrum, false);
+            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
             var freqVector = fff;
             var aliasFs = omitAliases ? sampleRate : double.NaN;
             return ComputeTHD(pxx, freqVector, enbw, nHarm, aliasFs);
@@ -552,7 +552,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
 
             var w = Windows.Kaiser(x.Length, 38, false);//The computations are based on the kaiser window
             var enbw = Windows.ENBW(w, sampleRate);
-            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrum, false);
+            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
             var freqVector = fff;
             return ComputeTOI(pxx, freqVector, enbw);
         }
@@ -694,7 +694,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 // it and its two neighbours is taken as the peak, allowing for one bin of
                 // frequency error.
                 var minIdx = Math.Max(0, index1 - 1);
-                var maxIDx = Math.Min(index1 + 1, f.Length);
+                var maxIDx = Math.Min(index1 + 1, f.Length - 1);
                 (_, var trueIdx) = psd.SubArray(minIdx, maxIDx + 1 - minIdx).Max();
                 index1 = minIdx + trueIdx;
             }
@@ -736,7 +736,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 ampl = SpectralFeature.BandPower(search2, search1, null, PowerUnits.V2, 50);
             else// Otherwise, make approximate and remove some trailing spur energy
             {
-                if (fundStopIdx > 1 && fundStopIdx < psd.Length)//Make sure fundStopIdx isn't at either edge of the vector.
+                if (fundStopIdx > 0 && fundStopIdx < psd.Length - 1)//Make sure fundStopIdx isn't at either edge of the vector.
                     ampl = psd[fundStopIdx] * (f[fundStopIdx + 1] - f[fundStopIdx - 1]) / 2.0;
                 else
                     ampl = psd[fundStopIdx] * f.Diff().Mean();

@@ -478,8 +478,8 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             //使用ChirpZ算法计算
             if (isUniform && computeByFFT)
             {
-                Complex A = Complex.Exp(2 * Complex.ImaginaryOne * f1 / sampleRate);
-                Complex W = Complex.Exp(2 * Complex.ImaginaryOne * (f1 - f2)) / ((freqPoints.Length - 1) * sampleRate);
+                Complex A = Complex.Exp(2 * Math.PI * Complex.ImaginaryOne * f1 / sampleRate);
+                Complex W = Complex.Exp(2 * Math.PI * Complex.ImaginaryOne * (f1 - f2) / ((freqPoints.Length - 1) * sampleRate));
                 Xk = Fourier.ChirpZ(x, W, A, freqPoints.Length);
             }
             //直接做DFT运算

@@ -607,9 +607,8 @@ namespace ZendaRio.JY.DSP.Utility
             {
                 return new double[0, 0];
             }
-            // The window length here is the total element count of x, not the length of one row or
-            // column.
-            var window = GetCoefficients(windowType, x.Length, windowParam, false, true);
+            // Each column is one signal, so the window is as long as a column.
+            var window = GetCoefficients(windowType, x.GetLength(0), windowParam, false, true);
             return x.Multiply(window, Direction.Column);
         }
 
