@@ -8,6 +8,7 @@ namespace Examples
         private static void Main(string[] args)
         {
             AudioExample.Run();
+            SpectrumExample.Run();
             PidExample.Run();
         }
     }
