@@ -7,6 +7,8 @@ namespace Examples
     {
         private static void Main(string[] args)
         {
+            AudioExample.Run();
+            SpectrumExample.Run();
             PidExample.Run();
             SensorsExample.Run();
         }
