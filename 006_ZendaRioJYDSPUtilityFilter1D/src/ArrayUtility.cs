@@ -2067,7 +2067,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         /// <param name="x"></param>
         /// <param name="size">数组的目标大小</param>
         /// <returns></returns>
-        internal static T[] Center<T>(T[] x, int size) where T : struct, IEquatable<T>, IFormattable
+        internal static T[] Center<T>(this T[] x, int size) where T : struct, IEquatable<T>, IFormattable
         {
             if (size <= 0)
                 return new T[0];
@@ -2575,7 +2575,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         /// <param name="x"></param>
         /// <param name="sortDirection"></param>
         /// <returns></returns>
-        internal static (double[], int[]) Sort(double[] x, SortDirection sortDirection = SortDirection.Ascend)
+        internal static (double[], int[]) Sort(this double[] x, SortDirection sortDirection = SortDirection.Ascend)
         {
             Dictionary<int, double> dict = new Dictionary<int, double>();
             int[] index;
@@ -2602,7 +2602,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         /// <param name="sortDirection"></param>
         /// <param name="method">比较的方式，值越大用对应的幅值、实部或虚部大小作为比较依据反之越小</param>
         /// <returns></returns>
-        internal static (Complex[], int[]) Sort(Complex[] x, SortDirection sortDirection = SortDirection.Ascend, ComparisonMethod method = ComparisonMethod.Abs)
+        internal static (Complex[], int[]) Sort(this Complex[] x, SortDirection sortDirection = SortDirection.Ascend, ComparisonMethod method = ComparisonMethod.Abs)
         {
             Dictionary<int, Complex> dict = new Dictionary<int, Complex>();
             int[] index;

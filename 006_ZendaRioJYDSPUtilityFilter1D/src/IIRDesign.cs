@@ -374,7 +374,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 			Complex[] zz = z.ToArray();
 			for (int i = 0; i < z.Length; i++)
 			{
-				int index = pp.Select(num => num - pp1[i]).ToArray().Abs().Min().Item2;
+				int index = ArrayUtility.Min(pp.Select(num => num - pp1[i]).ToArray().Abs()).Item2;
 				zz[i] = pp[index];
 				// A used zero is set to infinity so it cannot be picked again.
 				pp[index] = Double.PositiveInfinity;
@@ -696,11 +696,11 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 			{
 				// Digital: the root with the least distance from the unit circle. Analog: the
 				// least distance from the imaginary axis, which is the least damped.
-				index = p.Select(num => Math.Abs(1.0 - Complex.Abs(num))).ToArray().Min().Item2;
+				index = ArrayUtility.Min(p.Select(num => Math.Abs(1.0 - Complex.Abs(num))).ToArray()).Item2;
 			}
 			else
 			{
-				index = p.Select(num => Math.Abs(num.Real)).ToArray().Min().Item2;
+				index = ArrayUtility.Min(p.Select(num => Math.Abs(num.Real)).ToArray()).Item2;
 			}
 			return index;
 		}
@@ -1645,9 +1645,9 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
 			(int order, double[] wn) = OrderEstimation(wp, ws, rp, rs, designMethod, sampleRate);
 
-			// The band type is cast from an int: 0 is lowpass, 1 highpass, 2 bandpass, 3 bandstop.
+			// The band type is cast from an int: 0 is lowpass, 1 highpass, 2 bandstop, 3 bandpass.
 			// This cast depends on the IIRBandType enum values following that order. A passband
-			// edge at or above the stopband edge gives highpass or bandstop.
+			// edge at or above the stopband edge gives highpass or bandpass.
 			int filterType = 2 * (wp.Length - 1);
 			if (wp[0] >= ws[0])
 			{

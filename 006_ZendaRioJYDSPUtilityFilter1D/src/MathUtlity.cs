@@ -261,7 +261,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         /// </summary>
         /// <param name="roots">Polynomial zeros</param>
         /// <returns>Computed polynomial.</returns>
-        internal static Complex[] PolyFromRoots(Complex[] roots)
+        internal static Complex[] PolyFromRoots(this Complex[] roots)
         {
             int zeroCount = roots.Length;
             Complex[] poly = new Complex[zeroCount + 1];
@@ -400,7 +400,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         /// </summary>
         /// <param name="z"></param>
         /// <returns></returns>
-        internal static (Complex[] zp, Complex[] zr) SplitComplexReal(Complex[] z)
+        internal static (Complex[] zp, Complex[] zr) SplitComplexReal(this Complex[] z)
         {
             if (z.Length == 0)
                 return (z, z);

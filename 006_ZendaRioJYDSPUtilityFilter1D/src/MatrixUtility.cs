@@ -653,7 +653,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             return res;
         }
 
-        internal static Matrix<T> FoldByDirection<T>(Matrix<T> x,FoldDirection direction=FoldDirection.Horizontal) where T : struct, IEquatable<T>, IFormattable
+        internal static Matrix<T> FoldByDirection<T>(this Matrix<T> x,FoldDirection direction=FoldDirection.Horizontal) where T : struct, IEquatable<T>, IFormattable
         {
             var res = CreateMatrix.Dense<T>(x.RowCount, x.ColumnCount);
             if(direction==FoldDirection.Horizontal)

@@ -462,7 +462,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 				double[] paddedSignalStart = x.Take(order + 1).Skip(1).Reverse()
 					.Select(num => 2 * x[0] - num).ToArray();
 				double[] hz;
-				(paddedSignalStart, hz) = FIRFiltering.FIRFilter(b, paddedSignalStart);
+				(paddedSignalStart, hz) = FIRFiltering.FIRFilter(b, paddedSignalStart, null);
 				double[] temp;
 				(temp, hz) = FIRFiltering.FIRFilter(b, x,hz);
 				// Odd reflection about the last sample extends the signal so that outputs delayed
@@ -622,7 +622,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 				paddedSignalStart[i]=2 * x[0] - x[j];
 			}
 			double[] hz;
-			(paddedSignalStart, hz)=FIRFiltering.FIRFilter(h, paddedSignalStart);
+			(paddedSignalStart, hz)=FIRFiltering.FIRFilter(h, paddedSignalStart, null);
 			(interp, hz)=FIRFiltering.FIRFilter(h,interp, hz);
 			// Outputs are shifted left by order*r to cancel the filter delay.
 			for (int i = 0, j = order * interpFactor; i < (x.Length - order) * interpFactor; i++, j++)

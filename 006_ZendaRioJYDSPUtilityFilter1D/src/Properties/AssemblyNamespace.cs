@@ -1,0 +1,3 @@
+namespace ZendaRio.JY.DSP.Utility.Filter1D.Properties
+{
+}
