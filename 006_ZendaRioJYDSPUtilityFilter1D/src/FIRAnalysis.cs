@@ -45,7 +45,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         /// <returns>frequency points (w) and group delay .</returns>
         public static (double[] frequencyPoints, double[] groupDelay) GroupDelay(double[] b, double sampleRate = 2.0, int n = 512, bool whole = false)
         {
-            return IIRAnalysis.GroupDelay(b, new double[] { 1 }, sampleRate, n, whole);
+            var (groupDelay, frequencyPoints) = IIRAnalysis.GroupDelay(b, new double[] { 1 }, sampleRate, n, whole);
+            return (frequencyPoints, groupDelay);
         }
         /// <summary>
         /// Computes bode the magnitude response response h in decibels from complex frequency response and radian frequency vector of a nomalized digital FIR filter.
@@ -83,7 +84,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         /// <returns>the zero-phase response (zp), phase response prior to zero-padding (p), and the frequency vector (w).</returns>
         public static (double[] zp, double[] p, double[] w) ZeroPhaseResponse(double[] b, double sampleRate = 2.0, int n = 512, bool whole = false)
         {
-            return IIRAnalysis.ZeroPhaseResponse(b, new double[] { 1 }, sampleRate, n, whole);
+            var (zp, w, p) = IIRAnalysis.ZeroPhaseResponse(b, new double[] { 1 }, sampleRate, n, whole);
+            return (zp, p, w);
         }
         /// <summary>
         /// Computes the time response of a digital FIR filter given its numerator and denominator coefficients in vectors b and a, respectively.

@@ -221,8 +221,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             double coscoef = Math.Sqrt(2);
             double offset;
 
-            // bands /= sample_rate / 2
-            bands = ArrayUtility.Divide(bands, sampleRate / 2);
+            // bands /= sample_rate / 2, then to radians (0..pi)
+            bands = ArrayUtility.Divide(bands, sampleRate / 2).Select(num => num * Math.PI).ToArray();
 
             Vector<double> des;
             double[] c;

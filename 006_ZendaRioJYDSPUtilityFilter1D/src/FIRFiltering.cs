@@ -139,7 +139,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             int start = 0;
             while (start < nx)
             {
-                int last = Math.Min(start + ngrp - 1, nx);
+                int last = Math.Min(start + ngrp - 1, nx - 1);
                 Complex[,] Xk;
                 if (last == start)
                 {

@@ -220,7 +220,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         /// </summary>
         /// <param name="a">系数矩阵</param>
         /// <returns></returns>
-        internal static bool IsStable(double[] a)
+        public static bool IsStable(double[] a)
         {
             if (a.Length == 0)
                 throw new Exception("系数数组不能为空");

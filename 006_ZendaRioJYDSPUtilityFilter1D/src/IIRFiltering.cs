@@ -25,9 +25,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         /// <returns>滤波后的数组，长度与x一致</returns>
         public static double[] IIRFilter(double[] b, double[] a, double[] x)
         {
-            // Plain difference equation y[n] = Σ b[j]·x[n-j] − Σ a[j]·y[n-j] with j ≥ 1 in the
-            // second sum; a[0] is not divided out here, and samples before x[0] and y[0] count as
-            // zero.
+            // Plain difference equation y[n] = (Σ b[j]·x[n-j] − Σ a[j]·y[n-j]) / a[0] with j ≥ 1 in
+            // the second sum; samples before x[0] and y[0] count as zero.
             double[] result = new double[x.Length];
             for (int i = 0; i < x.Length; i++)
             {
@@ -39,9 +38,6 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                     irow = i - j;
                     if (irow < 0) break;
                     sum += b[j] * x[irow];
-                    // Stops adding further taps once the partial sum exceeds 1e10; only a large
-                    // positive sum triggers this.
-                    if (sum > 1e10) break;//截断算法，防止信号刚开始不稳定
                 }
                 //y[n]的前y.Length-1个系数
                 if (a != null && a.Length > 0)
@@ -54,8 +50,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                         // result[irow] holds an earlier output, so the samples must be computed in
                         // increasing order.
                         sum -= a[j] * result[irow];
-                        if (sum > 1e10) break;//截断算法，防止信号刚开始不稳定
                     }
+                    sum /= a[0];
                 }
                 result[i] = sum;
             }
@@ -84,7 +80,6 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                         irow = k - j;
                         if (irow < 0) break;
                         sum += b[j] * x[irow,i];
-                        if (sum > 1e10) break;//截断算法，防止信号刚开始不稳定
                     }
                     //y[n]的前y.Length-1个系数
                     if (a != null && a.Length > 0)
@@ -95,8 +90,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                             irow = k - j;
                             if (irow < 0) break;
                             sum -= a[j] * result[irow,i];
-                            if (sum > 1e10) break;//截断算法，防止信号刚开始不稳定
                         }
+                        sum /= a[0];
                     }
                     result[k, i] = sum;
                 }

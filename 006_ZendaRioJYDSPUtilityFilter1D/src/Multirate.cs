@@ -29,7 +29,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 		public static double[] FIRInterpolation(int r, int p, double alpha)
 		{
 			// N = 2*r*p - 1 taps; for example r = 4, p = 3 gives 23.
-			int N = 2 * r * p - 1; // FIR滤波器阶数
+			int N = 2 * r * p - 1; // FIR滤波器系数长度
 			List<double> W = new List<double>();
 			List<double> FIn = new List<double>();
 			// With alpha == 1 the band edges are fixed: passband gain r up to 1/(2r), then zero
@@ -61,7 +61,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
 			// Band edges are given on a 0..0.5 scale here and doubled to the 0..1 scale that
 			// LeastSquare is called with.
-			return FIRDesign.LeastSquare(N, FIn.Select(num => 2 * num).ToArray(),W.ToArray());
+			return FIRDesign.LeastSquare(N - 1, FIn.Select(num => 2 * num).ToArray(),W.ToArray());
 		}
 
 		/// <summary>
