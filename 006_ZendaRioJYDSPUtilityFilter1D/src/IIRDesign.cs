@@ -616,8 +616,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 		public static (double[] b, double[] a) sos2tf(double[,] sos)
 		{
 			int nsec = sos.GetLength(0);
-			Polynomial a = new Polynomial(1);
-			Polynomial b = new Polynomial(1);
+			Polynomial a = new Polynomial(1.0);
+			Polynomial b = new Polynomial(1.0);
 			double[] btemp = new double[3];
 			double[] atemp = new double[sos.GetLength(1) - btemp.Length];
 			

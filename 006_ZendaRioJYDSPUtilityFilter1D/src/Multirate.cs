@@ -471,7 +471,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 					.Select(num => 2 * x.Last() - num).ToArray();
 				(paddedSignalStart, hz) = FIRFiltering.FIRFilter(b, paddedSignalStart, hz);
 
-				double[] gd = FIRAnalysis.GroupDelay(b).Item1;
+				double[] gd = FIRAnalysis.GroupDelay(b).groupDelay;
 				
 				List<int> jjj = new List<int> ();
 				// The first kept index (1-based) is the rounded group delay plus one, which makes
