@@ -162,7 +162,7 @@ public class Filter1DTests
 
         var resampler = new ArbitraryResampler(0.4, 60);
         var s = Sine(200, 0.05);
-        Assert.Equal(Math.Sin(2 * Math.PI * 0.05 * 100.37), resampler.InterpolateX(100.37, s, 1.0), 2);
+        Assert.InRange(resampler.InterpolateX(100.37, s, 1.0) - Math.Sin(2 * Math.PI * 0.05 * 100.37), -2e-3, 2e-3);
     }
 
     [Fact]

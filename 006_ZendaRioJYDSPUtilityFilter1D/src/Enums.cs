@@ -12,11 +12,11 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
     public enum FIRBandType { Lowpass, Highpass, Bandpass, Bandstop, DC_pass, DC_stop }
 
-    public enum InterpMethod { Linear, Cubic, Akima, Pchip, Spline }
+    internal enum InterpMethod { Linear, Cubic, Akima, Pchip, Spline }
 
-    public enum Shape { Full, Same, Valid }
+    internal enum Shape { Full, Same, Valid }
 
-    public enum Algorithm { Direct, FrequencyDomain }
+    internal enum Algorithm { Direct, FrequencyDomain }
 
     public enum RippleScale { Linear, dB }
 
@@ -26,11 +26,11 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
     public enum RCosShape { Normal, Sqrt }
 
-    public enum FoldDirection { Horizontal, Vertical }
+    internal enum FoldDirection { Horizontal, Vertical }
 
-    public enum RotateDirection { Clockwise, Counterclockwise }
+    internal enum RotateDirection { Clockwise, Counterclockwise }
 
-    public enum DialogalType { Primary, Secondary }
+    internal enum DialogalType { Primary, Secondary }
 
     public enum SmoothingType { MovingAverage, Exponential }
 
