@@ -10,6 +10,7 @@ namespace Examples
             AudioExample.Run();
             SpectrumExample.Run();
             PidExample.Run();
+            FilterExample.Run();
             SensorsExample.Run();
         }
     }
