@@ -19,7 +19,7 @@ namespace ZendaRio.JY.DSP.SoundVibration
         public static ToneAnalysisResult ToneAnalysis(double[] timewaveform, double dt = 1.0, int highestHarmonic = 10, bool resultInDB = true)
         {
             var result = new ToneAnalysisResult();
-            // The array holds the fundamental plus highestHarmonic harmonics, so it has
+            // The array holds DC, the fundamental and harmonics 2 … highestHarmonic, so it has
             // highestHarmonic + 1 entries.
             double[] componentsLevel = new double[highestHarmonic + 1];
             double detectedFundamentalFreq;

@@ -84,7 +84,7 @@ namespace ZendaRio.JY.DSP.TimeSeriesAnalysis
                 for (int j = 0; j < frameCepstrum.Length; j++)
                 {
                     if (dBOn)
-                        cepstrogram[i, j] = 20 * Math.Log10(frameCepstrum[j]);
+                        cepstrogram[i, j] = 20 * Math.Log10(Math.Abs(frameCepstrum[j]));
                     else
                         cepstrogram[i, j] = frameCepstrum[j];
                 }
@@ -192,8 +192,8 @@ namespace ZendaRio.JY.DSP.TimeSeriesAnalysis
             BasicFFT.RealFFT(cepstrum, ref spectrum);
             double[] magn = new double[spectrumLength];
             double[] phase = new double[spectrumLength];
-            // The slope is rebuilt over N/2 bins for every N. It matches the forward transform
-            // only for even lengths.
+            // The slope is rebuilt over N/2 bins, which for odd N equals the forward's N/2 + 0.5
+            // because N/2.0 keeps the half.
             double distance = (nyquist - dc) / (dataLength / 2.0);
             double temp = 0.0;
             double m = 0.0;

@@ -51,7 +51,8 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
                 if (i==0)
                 {
                     ed.Add(rawEdgeTimes[i]);
-                    dt_current = rawEdgeTimes[i];
+                    // The reference interval starts as the first edge interval.
+                    dt_current = rawEdgeTimes.Length > 1 ? rawEdgeTimes[1] - rawEdgeTimes[0] : 0;
                 }
                 else if (i< rawEdgeTimes.Length-1)
                 {

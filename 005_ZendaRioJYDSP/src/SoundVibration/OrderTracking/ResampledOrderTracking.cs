@@ -241,8 +241,8 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
             if (orders is null || orders.Length == 0)
                 return;
 
-            // Highest order held in the spectrogram is the kept bin count times the order step.
-            double maxOrderDetect = orderSpectrogramComplex.GetLength(1) * orderSpectrogramOrderStep;
+            // Highest order held in the spectrogram is the last kept bin times the order step.
+            double maxOrderDetect = (orderSpectrogramComplex.GetLength(1) - 1) * orderSpectrogramOrderStep;
 
             if (orders.Max() > maxOrderDetect)
             {
@@ -258,8 +258,7 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
                 ordersAmplitudes[i] = new double[orderSpectrogramComplex.GetLength(0)];
                 ordersPhases[i] = new double[orderSpectrogramComplex.GetLength(0)];
 
-                // Each order is read from its nearest bin. An order equal to the maximum rounds to
-                // an index one past the last kept bin.
+                // Each order is read from its nearest bin; the maximum order reads the last kept bin.
                 int idx = (int)Math.Round(orders[i] / orderSpectrogramOrderStep);
 
                 for (int _j = 0; _j < orderSpectrogramComplex.GetLength(0); _j++)
