@@ -10,6 +10,7 @@ namespace ZendaRio.JY.DSP.SoundVibration.Acoustic
     {
         double _dt;
         double[] _meanSquare;
+        double[] _held;
 
         /// <summary>
         /// Time weighting type. Changing it keeps the running state.
@@ -35,6 +36,7 @@ namespace ZendaRio.JY.DSP.SoundVibration.Acoustic
         public void Config(int numOfChannels)
         {
             _meanSquare = new double[numOfChannels];
+            _held = new double[numOfChannels];
             ResultLevel = new double[numOfChannels];
         }
 
@@ -45,20 +47,23 @@ namespace ZendaRio.JY.DSP.SoundVibration.Acoustic
         {
             if (_meanSquare == null || _meanSquare.Length != inputSignal.Length)
                 Config(inputSignal.Length);
-            // Per-sample smoothing factors 1 - e^(-dt/τ).
-            double rise = 1 - Math.Exp(-_dt / (Type == TimeWeightingType.Slow ? 1.0 : Type == TimeWeightingType.Fast ? 0.125 : 0.035));
-            double fall = Type == TimeWeightingType.Impulsive ? 1 - Math.Exp(-_dt / 1.5) : rise;
+            // Per-sample smoothing factor 1 - e^(-dt/τ). IMPULSE averages with 35 ms and then
+            // holds the peak, which decays with 1.5 s.
+            double tau = Type == TimeWeightingType.Slow ? 1.0 : Type == TimeWeightingType.Fast ? 0.125 : 0.035;
+            double alpha = 1 - Math.Exp(-_dt / tau);
+            double decay = Math.Exp(-_dt / 1.5);
             for (int ch = 0; ch < inputSignal.Length; ch++)
             {
-                double ms = _meanSquare[ch];
+                double ms = _meanSquare[ch], held = _held[ch];
                 double[] x = inputSignal[ch];
                 for (int i = 0; i < x.Length; i++)
                 {
-                    double sq = x[i] * x[i];
-                    ms += (sq - ms) * (sq > ms ? rise : fall);
+                    ms += (x[i] * x[i] - ms) * alpha;
+                    held = Math.Max(ms, held * decay);
                 }
                 _meanSquare[ch] = ms;
-                ResultLevel[ch] = Math.Sqrt(ms);
+                _held[ch] = held;
+                ResultLevel[ch] = Math.Sqrt(Type == TimeWeightingType.Impulsive ? held : ms);
             }
         }
     }

@@ -1,0 +1,110 @@
+using System;
+using System.Linq;
+using System.Numerics;
+using Xunit;
+using ZendaRio.JY.DSP;
+using ZendaRio.JY.DSP.SoundVibration;
+using ZendaRio.JY.DSP.SoundVibration.Acoustic;
+using ZendaRio.JY.DSP.SoundVibration.OrderTracking;
+using ZendaRio.JY.DSP.TimeSeriesAnalysis;
+
+public class DspTests
+{
+    static double[] Sine(int n, double fs, double f, double amp, double phase = 0) =>
+        Enumerable.Range(0, n).Select(i => amp * Math.Sin(2 * Math.PI * f * i / fs + phase)).ToArray();
+
+    static double Rms(double[] x) => Math.Sqrt(x.Average(v => v * v));
+
+    [Fact]
+    public void SoundLevels_94dBTone_Reads94dBA_OverallAndIn1kHzBand()
+    {
+        var analyzer = new AcousticAnalyzer(1, 48000);
+        analyzer.SetFrequencyWeighting(FrequencyWeightingType.A);
+        analyzer.SetChannelSensitivities(new[] { 50.0 });          // 50 mV/Pa
+        analyzer.SetTimeWeightings(TimeWeightingType.Fast);
+        analyzer.EnableOverallLevels(true, true, true);
+        int n = analyzer.GetElementaryProcessLength(0.1);
+        // 94 dB SPL = 1 Pa RMS = 50 mV RMS at the microphone output.
+        double[] tone = Sine(n * 12, 48000, 1000, 0.05 * Math.Sqrt(2));
+        OctaveAnalysisResult result = null;
+        for (int b = 0; b < 12; b++)
+            analyzer.Process(tone.Skip(b * n).Take(n).ToArray(), ref result);
+        int band = Array.IndexOf(analyzer.GetNthOctaveNominalCenterFrequencies(), 1000.0);
+        Assert.Equal(94, result.OverallLevel, 0.2);
+        Assert.Equal(94, result.OverallLevelImpulsive, 0.3);
+        Assert.Equal(94, result.OverallUnweightedLevel, 0.2);
+        Assert.Equal(94, result.OctaveLevels[band], 0.3);
+        Assert.True(result.OctaveLevels[band - 3] < 60 && result.OctaveLevels[band + 3] < 60);
+    }
+
+    [Fact]
+    public void FrequencyWeighting_BodeAndProcess_MatchIec61672()
+    {
+        var filter = new FrequencyWeightingFilter(48000);
+        double Mag(double[] mag, double[] f, double at) => mag[Array.FindIndex(f, v => v >= at)];
+        Assert.Equal(0, Mag(filter.AWeightingBodeMag, filter.AWeightingBodeFreq, 1000), 0.1);
+        Assert.Equal(-19.1, Mag(filter.AWeightingBodeMag, filter.AWeightingBodeFreq, 100), 0.3);
+        Assert.Equal(-5.6, Mag(filter.BWeightingBodeMag, filter.BWeightingBodeFreq, 100), 0.3);
+        Assert.Equal(-0.3, Mag(filter.CWeightingBodeMag, filter.CWeightingBodeFreq, 100), 0.3);
+
+        // The very first block already reads its level: the start state follows the first sample.
+        filter.Config(1, FrequencyWeightingType.A);
+        var output = new double[1][] { new double[4800] };
+        filter.Process(new[] { Sine(4800, 48000, 1000, 1) }, ref output);
+        Assert.Equal(Math.Sqrt(0.5), Rms(output[0]), 0.01);
+    }
+
+    [Fact]
+    public void ToneAnalysis_ToneWithSecondHarmonic_GivesThdSinadEnob()
+    {
+        var rnd = new Random(1);
+        double[] x = Sine(4800, 48000, 1000, 1).Zip(Sine(4800, 48000, 2000, 0.01), (a, b) => a + b + 1e-4 * (rnd.NextDouble() - 0.5)).ToArray();
+        var tone = HarmonicAnalyzer.ToneAnalysis(x, 1 / 48000.0, 5);
+        Assert.Equal(-40, tone.THD, 0.5);
+        Assert.True(tone.SINAD > 39 && tone.SINAD < 40.5);
+        Assert.Equal((tone.SINAD - 1.76) / 6.02, tone.ENOB, 6);
+        Assert.True(tone.SNR > 70);
+
+        double[] levels = new double[6];
+        HarmonicAnalyzer.ToneAnalysis(x, 1 / 48000.0, out double f0, out double thd, ref levels, 5);
+        Assert.Equal(1000, f0, 0.5);
+        Assert.Equal(tone.THD, thd, 6);
+        Assert.Equal(1, levels[1], 0.01);
+        Assert.Equal(0.01, levels[2], 0.001);
+    }
+
+    [Fact]
+    public void Rainflow_AstmSequence_CountsOneFullAndSixHalfCycles()
+    {
+        var r = RainflowCounter.Analysis(new double[] { -2, 1, -3, 5, -1, 3, -4, 4, -2 }, 2.0, 4);
+        var full = r.Cycles.Single(c => c.Count == 1);
+        Assert.Equal(4, full.Range);
+        Assert.Equal(1, full.Mean);
+        Assert.Equal(2.0, full.StartTime);        // sample 4 at 2 samples/s
+        Assert.Equal(6, r.Cycles.Count(c => c.Count == 0.5));
+        Assert.Equal(4, r.RainflowMatrix.Cast<double>().Sum());
+        Assert.Equal(9, r.RangeBins[4]);
+    }
+
+    [Fact]
+    public void Tachometers_TenRevolutionsPerSecond_Give600Rpm()
+    {
+        var analog = new AnalogTachometerAnalyzer(Sine(10000, 1000, 10, 1), 1000);
+        analog.Analyze(1);
+        Assert.All(analog.TachoSpeedRPM, v => Assert.Equal(600, v, 1e-6));
+
+        // Edges 0.1 s apart that do not start at t = 0 keep every edge.
+        var digital = new DigitalTachometerAnalyzer(Enumerable.Range(0, 20).Select(i => 0.25 + 0.1 * i).ToArray());
+        digital.Analyze(1);
+        Assert.Equal(20, digital.TachoSpeedTime.Length);
+        Assert.All(digital.TachoSpeedRPM, v => Assert.Equal(600, v, 1e-6));
+
+        // A spurious edge between two real ones is skipped; decimation by 2 at 2 pulses/rev halves the pulses.
+        var edges = Enumerable.Range(0, 20).Select(i => 0.25 + 0.05 * i).ToList();
+        edges.Insert(7, edges[6] + 0.01);
+        digital = new DigitalTachometerAnalyzer(edges.ToArray(), 2);
+        digital.Analyze(1, 2);
+        Assert.Equal(10, digital.TachoSpeedTime.Length);
+        Assert.All(digital.TachoSpeedRPM, v => Assert.Equal(600, v, 1e-6));
+    }
+}
