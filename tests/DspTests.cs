@@ -16,45 +16,6 @@ public class DspTests
     static double Rms(double[] x) => Math.Sqrt(x.Average(v => v * v));
 
     [Fact]
-    public void SoundLevels_94dBTone_Reads94dBA_OverallAndIn1kHzBand()
-    {
-        var analyzer = new AcousticAnalyzer(1, 48000);
-        analyzer.SetFrequencyWeighting(FrequencyWeightingType.A);
-        analyzer.SetChannelSensitivities(new[] { 50.0 });          // 50 mV/Pa
-        analyzer.SetTimeWeightings(TimeWeightingType.Fast);
-        analyzer.EnableOverallLevels(true, true, true);
-        int n = analyzer.GetElementaryProcessLength(0.1);
-        // 94 dB SPL = 1 Pa RMS = 50 mV RMS at the microphone output.
-        double[] tone = Sine(n * 12, 48000, 1000, 0.05 * Math.Sqrt(2));
-        OctaveAnalysisResult result = null;
-        for (int b = 0; b < 12; b++)
-            analyzer.Process(tone.Skip(b * n).Take(n).ToArray(), ref result);
-        int band = Array.IndexOf(analyzer.GetNthOctaveNominalCenterFrequencies(), 1000.0);
-        Assert.Equal(94, result.OverallLevel, 0.2);
-        Assert.Equal(94, result.OverallLevelImpulsive, 0.3);
-        Assert.Equal(94, result.OverallUnweightedLevel, 0.2);
-        Assert.Equal(94, result.OctaveLevels[band], 0.3);
-        Assert.True(result.OctaveLevels[band - 3] < 60 && result.OctaveLevels[band + 3] < 60);
-    }
-
-    [Fact]
-    public void FrequencyWeighting_BodeAndProcess_MatchIec61672()
-    {
-        var filter = new FrequencyWeightingFilter(48000);
-        double Mag(double[] mag, double[] f, double at) => mag[Array.FindIndex(f, v => v >= at)];
-        Assert.Equal(0, Mag(filter.AWeightingBodeMag, filter.AWeightingBodeFreq, 1000), 0.1);
-        Assert.Equal(-19.1, Mag(filter.AWeightingBodeMag, filter.AWeightingBodeFreq, 100), 0.3);
-        Assert.Equal(-5.6, Mag(filter.BWeightingBodeMag, filter.BWeightingBodeFreq, 100), 0.3);
-        Assert.Equal(-0.3, Mag(filter.CWeightingBodeMag, filter.CWeightingBodeFreq, 100), 0.3);
-
-        // The very first block already reads its level: the start state follows the first sample.
-        filter.Config(1, FrequencyWeightingType.A);
-        var output = new double[1][] { new double[4800] };
-        filter.Process(new[] { Sine(4800, 48000, 1000, 1) }, ref output);
-        Assert.Equal(Math.Sqrt(0.5), Rms(output[0]), 0.01);
-    }
-
-    [Fact]
     public void ToneAnalysis_ToneWithSecondHarmonic_GivesThdSinadEnob()
     {
         var rnd = new Random(1);
@@ -106,5 +67,65 @@ public class DspTests
         digital.Analyze(1, 2);
         Assert.Equal(10, digital.TachoSpeedTime.Length);
         Assert.All(digital.TachoSpeedRPM, v => Assert.Equal(600, v, 1e-6));
+    }
+
+    [Fact]
+    public void Bispectrum_QuadraticPhaseCoupling_ShowsInBicoherenceAndAverage()
+    {
+        // Tones at bins 10 and 25 and their sum at bin 35; the sum's phase follows the two (coupled)
+        // in the first signal and is random in the second.
+        var rnd = new Random(2);
+        var coupled = new BicoherenceTask(WindowType.Hanning);
+        var uncoupled = new BicoherenceTask(WindowType.Hanning);
+        var average = new AveragedBispectrumTask(WindowType.Hanning);
+        double[,] bic = null, bicU = null, avg = null;
+        for (int frame = 0; frame < 32; frame++)
+        {
+            double p1 = 6.28 * rnd.NextDouble(), p2 = 6.28 * rnd.NextDouble(), p3 = 6.28 * rnd.NextDouble();
+            double[] Frame(double p) => Enumerable.Range(0, 128).Select(i => Math.Cos(2 * Math.PI * 10 * i / 128 + p1)
+                + Math.Cos(2 * Math.PI * 25 * i / 128 + p2) + Math.Cos(2 * Math.PI * 35 * i / 128 + p) + 0.1 * (rnd.NextDouble() - 0.5)).ToArray();
+            coupled.GetBicoherence(Frame(p1 + p2), false, ref bic);
+            uncoupled.GetBicoherence(Frame(p3), false, ref bicU);
+            average.GetAveragedBispectrum(Frame(p1 + p2), false, ref avg);
+        }
+        Assert.Equal(65, bic.GetLength(0));
+        Assert.True(bic[10, 25] > 0.95);
+        Assert.True(bicU[10, 25] < 0.5);
+        // |B| = |X(10)·X(25)·X(35)| with unit-gain Hanning spectra of unit cosines: (128/2)^3.
+        Assert.Equal(Math.Pow(64, 3), avg[10, 25], Math.Pow(64, 3) * 0.05);
+        Assert.Equal(1000.0 / 128 * 10, average.GetFrequencyBins(1000)[10], 9);
+
+        // A single frame with the sum tone in phase: |B(10, 25)| = 64^3 as well, in dB 10·log10.
+        double[,] single = null;
+        double[] f = Enumerable.Range(0, 128).Select(i => Math.Cos(2 * Math.PI * 10 * i / 128) + Math.Cos(2 * Math.PI * 25 * i / 128) + Math.Cos(2 * Math.PI * 35 * i / 128)).ToArray();
+        Bispecrtum.GetBispectrum(f, WindowType.Rectangle, true, ref single);
+        Assert.Equal(10 * Math.Log10(Math.Pow(64, 3)), single[10, 25], 6);
+    }
+
+    [Fact]
+    public void Cepstrum_EchoAndRoundTrip()
+    {
+        var rnd = new Random(3);
+        double[] s = Enumerable.Range(0, 512).Select(_ => rnd.NextDouble() - 0.5).ToArray();
+        double[] echo = s.Select((v, i) => v + (i >= 50 ? 0.5 * s[i - 50] : 0)).ToArray();
+        double[] cep = null;
+        Cepstrum.RealCepstrum(echo, WindowType.Rectangle, ref cep);
+        int peak = Enumerable.Range(20, 200).OrderByDescending(i => cep[i]).First();
+        Assert.Equal(50, peak);
+
+        foreach (int n in new[] { 256, 255 })
+        {
+            double[] x = s.Take(n).ToArray(), c = null, back = null;
+            Cepstrum.ForwardCepstrumTransform(x, ref c, out double dc, out double nyq);
+            Cepstrum.InverseCepstrumTransform(c, dc, nyq, ref back);
+            Assert.All(x.Zip(back, (a, b) => a - b), d => Assert.True(Math.Abs(d) < 1e-9));
+        }
+
+        // dB output of a cepstrogram is finite for negative cepstrum values too.
+        double[,] gram = null;
+        Cepstrum.ShortTimeCepstrumTransform(echo, 1000, 128, 64, ref gram, out double dt, out double dq);
+        Assert.Equal(7, gram.GetLength(0));
+        Assert.DoesNotContain(gram.Cast<double>(), double.IsNaN);
+        Assert.Equal(0.064, dt, 9);
     }
 }

@@ -1,4 +1,4 @@
-using MathNet.Numerics.IntegralTransforms;
+using ZendaRio.JY.DSP.Utility.Filter1D.Transform;
 using System;
 using System.Numerics;
 
@@ -15,10 +15,7 @@ namespace ZendaRio.JY.DSP.Fundamental
         /// </summary>
         public static void RealFFT(double[] x, ref Complex[] spectrum)
         {
-            Complex[] full = new Complex[x.Length];
-            for (int i = 0; i < x.Length; i++)
-                full[i] = x[i];
-            Fourier.Forward(full, FourierOptions.Matlab);
+            Complex[] full = Fourier.Forward(x);
             if (spectrum == null)
                 spectrum = new Complex[x.Length / 2 + 1];
             Array.Copy(full, spectrum, Math.Min(spectrum.Length, full.Length));
@@ -38,7 +35,7 @@ namespace ZendaRio.JY.DSP.Fundamental
                 if (k > 0 && n - k > n / 2)
                     full[n - k] = Complex.Conjugate(spectrum[k]);
             }
-            Fourier.Inverse(full, FourierOptions.Matlab);
+            full = Fourier.Inverse(full);
             for (int i = 0; i < n; i++)
                 x[i] = full[i].Real;
         }

@@ -1,4 +1,4 @@
-using ZendaRio.JY.DSP.Utility.Spectrum;
+using ZendaRio.JY.DSP.Utility;
 using System.Numerics;
 
 namespace ZendaRio.JY.DSP.Fundamental

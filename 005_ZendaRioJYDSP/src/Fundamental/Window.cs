@@ -1,4 +1,4 @@
-using ZendaRio.JY.DSP.Utility.Spectrum;
+using ZendaRio.JY.DSP.Utility;
 
 namespace ZendaRio.JY.DSP.Fundamental
 {
