@@ -8,6 +8,7 @@ namespace Examples
         private static void Main(string[] args)
         {
             PidExample.Run();
+            DspExample.Run();
         }
     }
 }

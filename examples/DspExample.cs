@@ -1,0 +1,24 @@
+using System;
+using System.Linq;
+using ZendaRio.JY.DSP.SoundVibration;
+using ZendaRio.JY.DSP.SoundVibration.Acoustic;
+
+namespace Examples
+{
+    internal static class DspExample
+    {
+        public static void Run()
+        {
+            // Tone analysis of a 1 kHz tone with a 1 % second harmonic, sampled at 48 kHz.
+            double fs = 48000;
+            double[] x = Enumerable.Range(0, 4800).Select(i => Math.Sin(2 * Math.PI * 1000 * i / fs) + 0.01 * Math.Sin(2 * Math.PI * 2000 * i / fs)).ToArray();
+            var tone = HarmonicAnalyzer.ToneAnalysis(x, 1 / fs, 5);
+            Console.WriteLine($"005 DSP: tone THD {tone.THD:F1} dB, SINAD {tone.SINAD:F1} dB, ENOB {tone.ENOB:F1} bits");
+
+            // Rainflow count of a load history.
+            var rainflow = RainflowCounter.Analysis(new double[] { -2, 1, -3, 5, -1, 3, -4, 4, -2 });
+            Console.WriteLine($"005 DSP: rainflow {rainflow.Cycles.Count(c => c.Count == 1)} full and {rainflow.Cycles.Count(c => c.Count == 0.5)} half cycles, " +
+                              "largest range " + rainflow.Cycles.Max(c => c.Range));
+        }
+    }
+}
