@@ -7,8 +7,10 @@ namespace Examples
     {
         private static void Main(string[] args)
         {
+            SpectrumExample.Run();
             PidExample.Run();
             DspExample.Run();
+            FilterExample.Run();
         }
     }
 }

@@ -16,6 +16,49 @@ public class DspTests
     static double Rms(double[] x) => Math.Sqrt(x.Average(v => v * v));
 
     [Fact]
+    public void SoundLevels_94dBTone_Reads94dBA_OverallAndIn1kHzBand()
+    {
+        var analyzer = new AcousticAnalyzer(1, 48000);
+        analyzer.SetFrequencyWeighting(FrequencyWeightingType.A);
+        analyzer.SetChannelSensitivities(new[] { 50.0 });          // 50 mV/Pa
+        analyzer.SetTimeWeightings(TimeWeightingType.Fast);
+        analyzer.EnableOverallLevels(true, true, true);
+        int n = analyzer.GetElementaryProcessLength(0.1);
+        // 94 dB SPL = 1 Pa RMS = 50 mV RMS at the microphone output.
+        double[] tone = Sine(n * 12, 48000, 1000, 0.05 * Math.Sqrt(2));
+        OctaveAnalysisResult result = null;
+        for (int b = 0; b < 12; b++)
+            analyzer.Process(tone.Skip(b * n).Take(n).ToArray(), ref result);
+        int band = Array.IndexOf(analyzer.GetNthOctaveNominalCenterFrequencies(), 1000.0);
+        Assert.Equal(94, result.OverallLevel, 0.2);
+        Assert.Equal(94, result.OverallLevelImpulsive, 0.3);
+        Assert.Equal(94, result.OverallUnweightedLevel, 0.2);
+        Assert.Equal(94, result.OctaveLevels[band], 0.3);
+        Assert.True(result.OctaveLevels[band - 3] < 60 && result.OctaveLevels[band + 3] < 60);
+    }
+
+    [Fact]
+    public void FrequencyWeighting_BodeAndProcess_MatchIec61672()
+    {
+        var filter = new FrequencyWeightingFilter(48000);
+        double Mag(double[] mag, double[] f, double at)
+        {
+            int k = Array.FindIndex(f, v => v >= at);
+            return mag[k - 1] + (mag[k] - mag[k - 1]) * (at - f[k - 1]) / (f[k] - f[k - 1]);
+        }
+        Assert.Equal(0, Mag(filter.AWeightingBodeMag, filter.AWeightingBodeFreq, 1000), 0.1);
+        Assert.Equal(-19.1, Mag(filter.AWeightingBodeMag, filter.AWeightingBodeFreq, 100), 0.3);
+        Assert.Equal(-5.6, Mag(filter.BWeightingBodeMag, filter.BWeightingBodeFreq, 100), 0.3);
+        Assert.Equal(-0.3, Mag(filter.CWeightingBodeMag, filter.CWeightingBodeFreq, 100), 0.3);
+
+        // The very first block already reads its level: the start state follows the first sample.
+        filter.Config(1, FrequencyWeightingType.A);
+        var output = new double[1][] { new double[4800] };
+        filter.Process(new[] { Sine(4800, 48000, 1000, 1e-3) }, ref output);
+        Assert.Equal(Math.Sqrt(0.5) * 1e-3, Rms(output[0]), 1e-5);
+    }
+
+    [Fact]
     public void ToneAnalysis_ToneWithSecondHarmonic_GivesThdSinadEnob()
     {
         var rnd = new Random(1);

@@ -29,7 +29,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 		public static double[] FIRInterpolation(int r, int p, double alpha)
 		{
 			// N = 2*r*p - 1 taps; for example r = 4, p = 3 gives 23.
-			int N = 2 * r * p - 1; // FIR滤波器阶数
+			int N = 2 * r * p - 1; // FIR滤波器系数长度
 			List<double> W = new List<double>();
 			List<double> FIn = new List<double>();
 			// With alpha == 1 the band edges are fixed: passband gain r up to 1/(2r), then zero
@@ -61,7 +61,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
 			// Band edges are given on a 0..0.5 scale here and doubled to the 0..1 scale that
 			// LeastSquare is called with.
-			return FIRDesign.LeastSquare(N, FIn.Select(num => 2 * num).ToArray(),W.ToArray());
+			return FIRDesign.LeastSquare(N - 1, FIn.Select(num => 2 * num).ToArray(),W.ToArray());
 		}
 
 		/// <summary>
@@ -462,7 +462,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 				double[] paddedSignalStart = x.Take(order + 1).Skip(1).Reverse()
 					.Select(num => 2 * x[0] - num).ToArray();
 				double[] hz;
-				(paddedSignalStart, hz) = FIRFiltering.FIRFilter(b, paddedSignalStart);
+				(paddedSignalStart, hz) = FIRFiltering.FIRFilter(b, paddedSignalStart, null);
 				double[] temp;
 				(temp, hz) = FIRFiltering.FIRFilter(b, x,hz);
 				// Odd reflection about the last sample extends the signal so that outputs delayed
@@ -471,7 +471,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 					.Select(num => 2 * x.Last() - num).ToArray();
 				(paddedSignalStart, hz) = FIRFiltering.FIRFilter(b, paddedSignalStart, hz);
 
-				double[] gd = FIRAnalysis.GroupDelay(b).Item1;
+				double[] gd = FIRAnalysis.GroupDelay(b).groupDelay;
 				
 				List<int> jjj = new List<int> ();
 				// The first kept index (1-based) is the rounded group delay plus one, which makes
@@ -622,7 +622,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 				paddedSignalStart[i]=2 * x[0] - x[j];
 			}
 			double[] hz;
-			(paddedSignalStart, hz)=FIRFiltering.FIRFilter(h, paddedSignalStart);
+			(paddedSignalStart, hz)=FIRFiltering.FIRFilter(h, paddedSignalStart, null);
 			(interp, hz)=FIRFiltering.FIRFilter(h,interp, hz);
 			// Outputs are shifted left by order*r to cancel the filter delay.
 			for (int i = 0, j = order * interpFactor; i < (x.Length - order) * interpFactor; i++, j++)

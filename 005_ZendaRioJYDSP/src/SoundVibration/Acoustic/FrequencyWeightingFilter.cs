@@ -220,6 +220,7 @@ namespace ZendaRio.JY.DSP.SoundVibration.Acoustic
             double[,] weightingSOS;
             double weightingGain;
             double[,] weightingSOSZi;
+            bool ziPending;
             public Processor(double[,] SOScoef, double SOSGain)
             {
                 if (SOScoef != null)
@@ -251,8 +252,10 @@ namespace ZendaRio.JY.DSP.SoundVibration.Acoustic
                 if (weightingSOS != null)
                 {
                     // Resetting sets the initial conditions to the steady state for a unit-step
-                    // input, which reduces the start-up transient.
+                    // input; the first block scales them by its first sample, which reduces the
+                    // start-up transient.
                     weightingSOSZi = IIRFiltering.SOSFilter_zi(weightingSOS);
+                    ziPending = true;
                 }
             }
             public void SetGain(double gain)
@@ -270,6 +273,13 @@ namespace ZendaRio.JY.DSP.SoundVibration.Acoustic
                             
                 if (weightingSOS != null)
                 {
+                    if (ziPending && inputSignal.Length > 0)
+                    {
+                        for (int i = 0; i < weightingSOSZi.GetLength(0); i++)
+                            for (int j = 0; j < weightingSOSZi.GetLength(1); j++)
+                                weightingSOSZi[i, j] *= inputSignal[0];
+                        ziPending = false;
+                    }
                     (outputSignal, weightingSOSZi) = IIRFiltering.SOSFilter(weightingSOS, inputSignal, weightingSOSZi);
 
                     ArrayCalculation.MultiplyScale(outputSignal, weightingGain);
