@@ -171,4 +171,35 @@ public class DspTests
         Assert.DoesNotContain(gram.Cast<double>(), double.IsNaN);
         Assert.Equal(0.064, dt, 9);
     }
+
+    [Fact]
+    public void OrderTracking_RunUp_ExtractsOrderAmplitudesAndMapsSpectrogram()
+    {
+        // Shaft runs up from 10 to 20 rev/s over 10 s: angle 10t + t²/2 revolutions, one tacho pulse per revolution.
+        double fs = 5000;
+        double[] x = Enumerable.Range(0, 50000).Select(i => i / fs).Select(t => 10 * t + t * t / 2)
+            .Select(rev => Math.Sin(2 * Math.PI * 2 * rev) + 0.5 * Math.Sin(2 * Math.PI * 5 * rev)).ToArray();
+        double[] tachoTimes = Enumerable.Range(0, 150).Select(n => Math.Sqrt(100 + 2.0 * n) - 10).ToArray();
+        var tracking = new ResampledOrderTracking(x, fs);
+        tracking.Analysis(tachoTimes, tachoTimes.Select(t => 60 * (10 + t)).ToArray(), 1, 10);
+
+        double[][] amplitudes = null, phases = null;
+        tracking.ExtractOrders(new[] { 2.0, 5.0 }, ref amplitudes, ref phases);
+        Assert.All(amplitudes[0], a => Assert.Equal(Math.Sqrt(0.5), a, 0.005));        // RMS of order 2
+        Assert.All(amplitudes[1], a => Assert.Equal(Math.Sqrt(0.5) / 2, a, 0.005));
+        // The highest order held is the last kept bin, 399 / 32; one bin more is refused, not read past the end.
+        tracking.ExtractOrders(new[] { 399 / 32.0 }, ref amplitudes, ref phases);
+        Assert.True(amplitudes[0][0] < 1e-3);
+        Assert.Throws<Exception>(() => tracking.ExtractOrders(new[] { 400 / 32.0 }, ref amplitudes, ref phases));
+        // The first frame covers revolutions 1 … 33 and is stamped at its centre, revolution 17.
+        Assert.Equal(60 * Math.Sqrt(134), tracking.orderSpectruogramRPMs[0], 0.5);
+
+        // Every row of the time and RPM maps holds a frame: order 2 (bin 64) reads its RMS level.
+        foreach (var axis in new[] { OrderSpectrogramType.Time, OrderSpectrogramType.RPM })
+        {
+            double[,] map = tracking.GetOrderSpectrogramAmplitude(axis, 20, out double y0, out double dy, out double dOrder, false);
+            Assert.Equal(1 / 32.0, dOrder);
+            Assert.All(Enumerable.Range(0, 20), row => Assert.Equal(Math.Sqrt(0.5), map[row, 64], 0.005));
+        }
+    }
 }

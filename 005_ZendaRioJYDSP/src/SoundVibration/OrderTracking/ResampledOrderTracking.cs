@@ -141,7 +141,8 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
                 }
 
                 //计算时间平均频率
-                double tmpMark = (idx + fsiz_fft / 2) / fsiz_resampled + RevRef1;
+                // idx already points at the next frame, so this frame starts ov samples earlier.
+                double tmpMark = (idx - ov + fsiz_fft / 2) / fsiz_resampled + RevRef1;
 
                 // Each frame is stamped with the time and RPM at its centre revolution, looked up
                 // from the tacho curves.
@@ -195,7 +196,7 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
             {
                 if (mappingType == OrderSpectrogramType.Time)
                 {
-                    idx = (int)Math.Round(ZendaRio.JY.Mathematics.Interpolation.Interpolate_Linear(orderSpectrogramTimes, tmpd, i * dTime));
+                    idx = (int)Math.Round(ZendaRio.JY.Mathematics.Interpolation.Interpolate_Linear(orderSpectrogramTimes, tmpd, orderSpectrogramTimes[0] + i * dTime));
                 }
                 else
                 {
