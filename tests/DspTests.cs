@@ -67,7 +67,10 @@ public class DspTests
         Assert.Equal(-40, tone.THD, 0.5);
         Assert.True(tone.SINAD > 39 && tone.SINAD < 40.5);
         Assert.Equal((tone.SINAD - 1.76) / 6.02, tone.ENOB, 6);
-        Assert.True(tone.SNR > 70);
+        // Uniform noise of width 1e-4 has variance 1e-8/12: SNR = 10·log10(0.5 / σ²), and the
+        // carrier stands 10·log10(N/2) dB higher above the noise in one spectral line.
+        Assert.Equal(87.8, tone.SNR, 0.5);
+        Assert.Equal(87.8 + 10 * Math.Log10(2400), tone.NoiseFloor, 0.5);
 
         double[] levels = new double[6];
         HarmonicAnalyzer.ToneAnalysis(x, 1 / 48000.0, out double f0, out double thd, ref levels, 5);

@@ -33,9 +33,10 @@ namespace ZendaRio.JY.DSP.SoundVibration
             // for example 40 dB gives 1e-4.
             var sinad2 = Math.Pow(10, distortionResult.SINAD / 10.0);
             result.THDplusN = 1 / sinad2;
-            // Integer division halves the length before sqrt. Example: 1001 samples give
-            // sqrt(500).
-            result.NoiseFloor = result.SNR * Math.Sqrt((double)(timewaveform.Length / 2));
+            // The noise floor per spectral line lies below the carrier by SNR plus the gain of
+            // N/2 lines, 10·log10(N/2) dB (the amplitude factor sqrt(N/2)). Integer division
+            // halves the length: 1001 samples give 500.
+            result.NoiseFloor = result.SNR + 10 * Math.Log10((double)(timewaveform.Length / 2));
             if (!resultInDB)
             {
                 result.SINAD = Math.Pow(10, result.SINAD / 20.0);
