@@ -35,6 +35,13 @@ public class DspTests
         Assert.Equal(94, result.OverallUnweightedLevel, 0.2);
         Assert.Equal(94, result.OctaveLevels[band], 0.3);
         Assert.True(result.OctaveLevels[band - 3] < 60 && result.OctaveLevels[band + 3] < 60);
+        // After 1 s of silence FAST has fallen 10·log10(e^8) = 34.7 dB, IMPULSE only 10·log10(e^(2/3)) = 2.9 dB.
+        for (int b = 0; b < 10; b++)
+            analyzer.Process(new double[n], ref result);
+        Assert.Equal(94 - 34.7 * 10 * n / 48000.0, result.OverallLevel, 0.3);
+        Assert.Equal(94 - 2.9 * 10 * n / 48000.0, result.OverallLevelImpulsive, 0.3);
+        Assert.Equal(new[] { 31.5, 63, 125, 250, 500, 1000, 2000, 4000, 8000, 16000 },
+                     new AcousticAnalyzer(1, 48000, OctaveType.Octave).GetNthOctaveNominalCenterFrequencies());
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using MathNet.Numerics.Interpolation;
+using System;
 
 namespace ZendaRio.JY.Mathematics
 {
@@ -10,8 +11,8 @@ namespace ZendaRio.JY.Mathematics
     /// </summary>
     public static class Interpolation
     {
-        static (double[] x, double[] y, IInterpolation f) _spline;
-        static (double[] x, double[] y, IInterpolation f) _linear;
+        static Tuple<double[], double[], IInterpolation> _spline = Tuple.Create<double[], double[], IInterpolation>(null, null, null);
+        static Tuple<double[], double[], IInterpolation> _linear = _spline;
 
         /// <summary>
         /// Natural cubic spline through (x, y), evaluated at xq.
@@ -19,9 +20,9 @@ namespace ZendaRio.JY.Mathematics
         public static double Interpolate_CubicSpline(double[] x, double[] y, double xq)
         {
             var c = _spline;
-            if (c.x != x || c.y != y)
-                _spline = c = (x, y, CubicSpline.InterpolateNatural(x, y));
-            return c.f.Interpolate(xq);
+            if (c.Item1 != x || c.Item2 != y)
+                _spline = c = Tuple.Create(x, y, (IInterpolation)CubicSpline.InterpolateNatural(x, y));
+            return c.Item3.Interpolate(xq);
         }
 
         /// <summary>
@@ -31,9 +32,9 @@ namespace ZendaRio.JY.Mathematics
         public static double Interpolate_Linear(double[] x, double[] y, double xq)
         {
             var c = _linear;
-            if (c.x != x || c.y != y)
-                _linear = c = (x, y, LinearSpline.Interpolate(x, y));
-            return c.f.Interpolate(xq);
+            if (c.Item1 != x || c.Item2 != y)
+                _linear = c = Tuple.Create(x, y, (IInterpolation)LinearSpline.Interpolate(x, y));
+            return c.Item3.Interpolate(xq);
         }
     }
 }
