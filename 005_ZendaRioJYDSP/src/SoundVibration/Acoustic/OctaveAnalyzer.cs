@@ -46,7 +46,7 @@ namespace ZendaRio.JY.DSP.SoundVibration.Acoustic
                 // The position in the 1/3-octave series picks the nominal label, e.g. 31.62 Hz → 31.5 Hz.
                 int k = x * 3 / b;
                 int decade = (int)Math.Floor(k / 10.0);
-                Frequencies.NominalFm[i] = NominalMantissa[k - 10 * decade] * Math.Pow(10, 3 + decade);
+                Frequencies.NominalFm[i] = Math.Round(NominalMantissa[k - 10 * decade] * Math.Pow(10, 3 + decade), 3);
                 double[] edges = { fm * Math.Pow(G, -0.5 / b), fm * Math.Pow(G, 0.5 / b) };
                 _bandSOS[i] = IIRDesign.SOSDesign(3, edges, double.NaN, double.NaN, IIRBandType.Bandpass, IIRDesignMethod.Butterworth, sampleRate);
             }
