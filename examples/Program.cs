@@ -18,6 +18,7 @@ namespace Examples
             AudioExample.Run();
             SpectrumExample.Run();
             PidExample.Run();
+            DspExample.Run();
             FilterExample.Run();
             SensorsExample.Run();
         }
