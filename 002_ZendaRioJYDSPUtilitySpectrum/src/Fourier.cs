@@ -2,6 +2,7 @@ using System;
 using System.Numerics;
 using MathNet.Numerics;
 using MathNet.Numerics.IntegralTransforms;
+using ZendaRio.JY.DSP.Utility.Spectrum;
 
 // Declared in the namespace part 006 imports (ZendaRio.JY.DSP.Utility.Filter1D.Transform);
 // part 002 reaches it through a using directive. One class serves both parts.
@@ -19,7 +20,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D.Transform
         /// <param name="n">DFT点数，NaN为输入长度</param>
         public static Complex[] Forward(double[] x, double n = double.NaN)
         {
-            return Forward(ToComplex(x), n);
+            return Forward(x.RealToComplex(), n);
         }
 
         /// <summary>
@@ -73,15 +74,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D.Transform
         /// </summary>
         public static Complex[,] Forward(double[,] x, double n, Direction direction)
         {
-            var c = new Complex[x.GetLength(0), x.GetLength(1)];
-            for (int i = 0; i < x.GetLength(0); i++)
-            {
-                for (int j = 0; j < x.GetLength(1); j++)
-                {
-                    c[i, j] = x[i, j];
-                }
-            }
-            return Transform2D(c, n, direction, false);
+            return Transform2D(x.RealToComplex(), n, direction, false);
         }
 
         /// <summary>
@@ -178,16 +171,6 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D.Transform
             var buffer = new Complex[size];
             Array.Copy(x, buffer, Math.Min(size, x.Length));
             return buffer;
-        }
-
-        private static Complex[] ToComplex(double[] x)
-        {
-            var c = new Complex[x.Length];
-            for (int i = 0; i < x.Length; i++)
-            {
-                c[i] = x[i];
-            }
-            return c;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         /// <summary>Taps of the last design.</summary>
         public double[] _coef_b;
 
-        /// <summary>Number of points of a frequency response taken of the design.</summary>
+        /// <summary>Points of a frequency response of the design; stored for the caller, the design itself does not use it.</summary>
         public int FrequencyResponseAnalysisLength { get; set; }
 
         public EasyClassicFilter()
