@@ -12,7 +12,7 @@ using Xunit;
 /// </summary>
 public class ExpressFilterDialogTests
 {
-    /// <summary>Sets the dialog's fields (name = value; "Type" and enum fields are combo boxes) once it opens, then clicks the button.</summary>
+    /// <summary>Sets the dialog's fields (name = value; "Type" and enum fields are combo boxes, "Tab" picks a tab) once it opens, then clicks the button.</summary>
     private static Func<Exception> DriveDialogWhenOpen(string button, params string[] fields)
     {
         Exception failure = null;
@@ -27,6 +27,12 @@ public class ExpressFilterDialogTests
                 foreach (string field in fields)
                 {
                     string[] pair = field.Split('=');
+                    if (pair[0] == "Tab")
+                    {
+                        var tabs = form.Controls.OfType<TabControl>().Single();
+                        tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(page => page.Text == pair[1]);
+                        continue;
+                    }
                     Control control = form.Controls.Find(pair[0], true).Single();
                     if (control is ComboBox combo) combo.SelectedItem = combo.Items.Cast<object>().Single(item => item.ToString() == pair[1]);
                     else if (control is CheckBox check) check.Checked = bool.Parse(pair[1]);
@@ -69,6 +75,18 @@ public class ExpressFilterDialogTests
         Assert.NotNull(filter.Coeff_b);
         Assert.InRange(ToneGain(filter, passFrequency), 0.9, 1.1);
         Assert.InRange(ToneGain(filter, stopFrequency), 0, 0.05);
+    }
+
+    [Fact]
+    public void ChoosingATabChoosesTheSectionThatIsDesigned()
+    {
+        var filter = new ExpressFilter(new Container());
+        var designer = new ExpressFilterDesigner();
+        designer.Initialize(filter);
+        Func<Exception> failure = DriveDialogWhenOpen("OK", "Tab=IIR", "IIR.Order=4", "IIR.LowCutoffFrequency=0.1");
+        designer.DoDefaultAction();
+        Assert.Null(failure());
+        Assert.Equal(FilterType.IIR, filter.Configuration.Type);
     }
 
     private class EditorHost : IServiceProvider, IWindowsFormsEditorService

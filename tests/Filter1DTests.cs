@@ -156,7 +156,7 @@ public class Filter1DTests
         Near(Sine(150, 0.01 * 2 / 3).Skip(10).Take(130).ToArray(), up.Skip(10).Take(130).ToArray(), 1e-3);
         // IIR decimation keeps x[3], x[7], ...; FIR decimation undoes the filter delay.
         Near(Sine(100, 0.04, 0.75).Skip(5).Take(90).ToArray(), Multirate.Decimate(x, 4).Skip(5).Take(90).ToArray(), 0.01);
-        Near(Sine(100, 0.04, 0.125).Skip(5).Take(90).ToArray(), Multirate.Decimate(x, 4, AntialiasingFilterType.FIR).Skip(5).Take(90).ToArray(), 0.01);
+        Near(Sine(100, 0.04).Skip(5).Take(90).ToArray(), Multirate.Decimate(x, 4, AntialiasingFilterType.FIR).Skip(5).Take(90).ToArray(), 0.01);
         Near(Sine(400, 0.005).Skip(20).Take(340).ToArray(), Multirate.Interpolate(Sine(100, 0.02), 4).Skip(20).Take(340).ToArray(), 1e-3);
         Assert.Equal(new[] { 0.5, 1, 0.5 }, Multirate.FIRInterpolation(2, 1));
 
@@ -276,5 +276,52 @@ public class Filter1DTests
         var (b, a) = IIRDesign.sos2tf(IIRDesign.SOSDesign(4, new[] { 0.2 }));
         Near(Butter4.b, b, 1e-12);
         Near(Butter4.a, a, 1e-12);
+    }
+
+    [Fact]
+    public void MultiBandOrderEstimatesKeepTheNarrowestTransition()
+    {
+        // Kaiser: (60 - 7.95) / 14.357 / 0.005 + 1 rounds up to 727 taps; Herrmann's formula gives 523.
+        double[] edges = { 0.1, 0.11, 0.3, 0.4, 0.6, 0.7 }, gains = { 1, 0, 1, 0 }, ripples = { 0.01, 0.001, 0.01, 0.001 };
+        Assert.Equal(726, FIRDesign.KaiseOrd(edges, gains, ripples).Item1);
+        Assert.Equal(523, FIRDesign.FIRPMOrd(edges, gains, ripples).Item1);
+    }
+
+    [Fact]
+    public void ResponsesAndDelayAtGivenPointsUseTheirOwnFrequencies()
+    {
+        // Σ b[k]·e^(-jωk) at ω = 0.13π.
+        var h = FIRAnalysis.FrequencyResponse(new[] { 1, 0.5, 0.25 }, new[] { 0.13 })[0];
+        Assert.Equal(1.630, h.Real, 3);
+        Assert.Equal(-0.381, h.Imaginary, 3);
+        // 16 points need an FFT of n·l points: a 21-tap symmetric FIR delays by 10, and the bins are the half circle's.
+        Assert.All(FIRAnalysis.GroupDelay(FIRDesign.Window(20, new[] { 0.3 }), 2.0, 16).groupDelay, d => Assert.Equal(10, d, 9));
+        var skewed = new[] { 1, 0.5, 0.25 };
+        Assert.Equal(FIRAnalysis.GroupDelay(skewed, 2.0, 4).groupDelay[2], FIRAnalysis.GroupDelay(skewed, 2.0, 2).groupDelay[1], 9);
+        // Zero-phase response of [1, 1, 1] is 1 + 2cos(2πf/fs).
+        Near(new[] { 2.618, 1, -0.902 }, IIRAnalysis.ZeroPhaseResponse(new double[] { 1, 1, 1 }, new double[] { 1 }, new double[] { 100, 250, 450 }, 1000), 1e-3);
+    }
+
+    [Fact]
+    public void PastValuesAndChannelsFilterAsOneSignal()
+    {
+        var (b, a) = IIRDesign.Cheby1(4, new[] { 0.3 }, 1);
+        var y = IIRFiltering.IIRFilter(b, a, TwoTone);
+        // The past values, newest first.
+        var z = IIRFiltering.IIRFilter_IC(b, a, y.Take(100).Reverse().Take(4).ToArray(), TwoTone.Take(100).Reverse().Take(4).ToArray());
+        Near(y.Skip(100).ToArray(), IIRFiltering.IIRFilter(b, a, TwoTone.Skip(100).ToArray(), z).Item1, 1e-9);
+        var columns = FIRFiltering.FIRFilter(new double[] { 1, 1, 1 }, new double[,] { { 1, 0 }, { 2, 0 }, { 3, 0 }, { 4, 0 } });
+        Assert.Equal(new double[] { 1, 0, 3, 0, 6, 0, 9, 0 }, columns.Cast<double>());
+    }
+
+    [Fact]
+    public void InterpolationFiltersStopAtNyquistAndFineResamplingKeepsTheInput()
+    {
+        Assert.True(Gain(Multirate.FIRInterpolation(4, 2, 0.5), 1) < 0.05);
+        Assert.True(Gain(Multirate.FIRInterpolation(2, 3, 0.5), 1) < 0.05);
+        var resampler = new ArbitraryResampler(0.4, 60);
+        var s = Sine(200, 0.05);
+        foreach (double t in new[] { 100.0, 100.5, 100.4, 100.8 })
+            Assert.InRange(resampler.InterpolateX(t, s, 0.4) - Math.Sin(2 * Math.PI * 0.05 * t), -2e-3, 2e-3);
     }
 }

@@ -98,9 +98,9 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             //进行滤波处理
             double retVal = 0;
             int halfLen = (int)Math.Floor((double)coef.Length / 2.0);
-            // The step through coef for each input sample; a larger output interval gives a wider
-            // passband-scaled kernel.
-            double deltaT = interpFactor / expectedResampleInterval;
+            // The step through coef for each input sample; an output interval over 1 sample widens
+            // the kernel to the output's bandwidth, and one under 1 keeps the input's.
+            double deltaT = interpFactor / Math.Max(expectedResampleInterval, 1);
            
             int tInt = (int)Math.Floor(t);//数组部分
             //小数部分

@@ -765,17 +765,16 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             }
             else
             {
-                // Each interior band is paired with both of its transitions. Only the last i
-                // survives the loop, because the results are assigned, not accumulated as a
-                // maximum.
+                // Each interior band is paired with both of its transitions; the largest order
+                // (and beta) over all of them is kept.
                 for (int i = 1; i < nbands - 1; i++)
                 {
                     (double tmp1, double tmp1_) = KaiserLowpassOrd(f1[i - 1], f2[i - 1], ripple[i], ripple[i - 1]);
 
                     (double tmp2, double tmp2_) = KaiserLowpassOrd(f1[i], f2[i], ripple[i], ripple[i + 1]);
 
-                    stopbandorder = Math.Max(tmp1, tmp2);
-                    beta = Math.Max(tmp1_, tmp2_);
+                    stopbandorder = Math.Max(stopbandorder, Math.Max(tmp1, tmp2));
+                    beta = Math.Max(beta, Math.Max(tmp1_, tmp2_));
                 }
             }
 
@@ -895,7 +894,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 {
                     double tmp1 = Remlpord(f1[i - 1], f2[i - 1], ripple[i], ripple[i - 1]);
                     double tmp2 = Remlpord(f1[i], f2[i], ripple[i], ripple[i + 1]);
-                    stopbandorder = Math.Max(tmp1, tmp2);
+                    stopbandorder = Math.Max(stopbandorder, Math.Max(tmp1, tmp2));
                 }
             }
 

@@ -201,8 +201,6 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
             //滤波器初始化
             nFilter = b.Length;
-            offset = 0;
-            memoryS = new double[nFilter];
             // Coefficients are stored twice, so the window coeff[q..q+nFilter-1] is contiguous for
             // any offset and the inner loop needs no modulo.
             coeff = new double[nFilter << 1];
@@ -214,6 +212,9 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             //滤波流程
             for (int i = 0; i < x.GetLength(1); i++)
             {
+                // Each channel starts from an empty delay line, as if filtered alone.
+                offset = 0;
+                memoryS = new double[nFilter];
                 for (int j = 0; j < x.GetLength(0); j++)
                 {
                     // memoryS is a ring buffer written backwards. The newest sample sits at

@@ -93,10 +93,10 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             // Converts Hz to rad/sample. At the default sampleRate of 2, f = 1 maps to π, the
             // Nyquist frequency.
             var w = f.Select(num => 2 * Math.PI * num / sampleRate).ToArray();
-            // Polynomial.Evaluate expects the lowest power first, so the arrays are reversed to
-            // make b[0] and a[0] the highest-power coefficients in z = e^{jw}.
-            var h = w.Select(num => ComplexMath.Exp(ComplexMath.ImaginaryOne * (ComplexMath)num))
-                     .Select(num => Polynomial.Evaluate(num, b.Reverse().ToArray()) / Polynomial.Evaluate(num, a.Reverse().ToArray())).ToArray();
+            // Polynomial.Evaluate expects the lowest power first, so b and a are evaluated as is at
+            // z^-1 = e^{-jw}: H = Σ b[k]·e^{-jwk} / Σ a[k]·e^{-jwk}.
+            var h = w.Select(num => ComplexMath.Exp(-ComplexMath.ImaginaryOne * (ComplexMath)num))
+                     .Select(num => Polynomial.Evaluate(num, b) / Polynomial.Evaluate(num, a)).ToArray();
             return h;
         }
 
@@ -411,15 +411,15 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             else
             {
                 // Otherwise use an FFT of n·l points, with l a multiple of k1, and take n bins
-                // from it. For example, ii = 10, n = 4, k1 = 2 gives l = 2·ceil(10/8) = 4 and n1 =
-                // 16.
+                // from it, every l/k1-th. For example, ii = 10, n = 4, k1 = 2 gives l = 2·ceil(10/8)
+                // = 4, n1 = 16 and the bins 0, 2, 4, 6.
                 var l = k1 * (int)Math.Ceiling(ii * 1.0 / (k1 * n));
                 int n1 = n * l;
                 var A = Fourier.Forward(numr, n1); // prepare arguments for zero padding
                 var B = Fourier.Forward(num, n1);
 
                 wDelay = ArrayUtility.Substract(ArrayUtility.ToReal(
-                                                  ArrayUtility.SubArray(ArrayUtility.Divide(A, B), 0, l, n1)),
+                                                  ArrayUtility.SubArray(ArrayUtility.Divide(A, B), 0, l / k1, (n - 1) * l / k1)),
                                                   Generate.Repeat(n, a.Length - 1.0));
             }
 
@@ -837,7 +837,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                     ret = DeterminFIRFilterType(N, isSym); // ret 1/2/3/4 represent four types filter respectively
                 }
 
-                var hh = FrequencyResponse(b, a, w);
+                var hh = FrequencyResponse(b, a, w, sampleRate);
                 double lambda; // lambda-adjustment vector
                 if (ret == 1 || ret == 2)
                 {
@@ -848,7 +848,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                     lambda = Math.PI / 2;
                 }
 
-                var ss = w.Select(num => lambda - num * ((N + R) / 2.0)).ToArray();
+                var ss = w.Select(num => lambda - 2 * Math.PI * num / sampleRate * ((N + R) / 2.0)).ToArray();
                 var spr = ss.Select(num => ComplexMath.Exp(-ComplexMath.ImaginaryOne * (ComplexMath)num)).ToArray(); // phase-correction vector
                 return ArrayUtility.ToReal(ArrayUtility.Multiply(hh, spr));
             }

@@ -217,12 +217,12 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         la - 1
                         );
             }
-            // The past-input part works the same way using b[1..] over xpast; the two parts are
-            // added to give the state.
+            // The past-input part works the same way using the reversed, a[0]-scaled b[1..] over
+            // xpast; the two parts are added to give the state.
             if (lb - 1 > 0)
             {
                 Array.Copy(
-                IIRFilter(b.Take(lb).Skip(1).Select(num => num / a[0] ).ToArray(),//如果a[0] ！= 1，则分子和分母系数应该要除以a[0]
+                IIRFilter(b.Take(lb).Skip(1).Select(num => num / a[0] ).Reverse().ToArray(),//如果a[0] ！= 1，则分子和分母系数应该要除以a[0]
                 new double[1] { 1 },
                 xpast.Take(lb - 1).ToArray()
                 ).Reverse().ToArray(),

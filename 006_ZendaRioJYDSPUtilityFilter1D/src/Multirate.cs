@@ -43,9 +43,9 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 			{
 				W.AddRange(new double[] { r, r });
 				FIn.AddRange(new double[] { 0, alpha / (2.0 * r) });
-				// For alpha < 1 each multiple k/r gets its own stop band of half-width alpha/(2r),
-				// and the gaps between them are left unconstrained.
-				for (int k = 1; k <= Math.Ceiling((0.5 - 1.0 / r) * r); k++)
+				// For alpha < 1 each multiple k/r up to Nyquist gets its own stop band of half-width
+				// alpha/(2r), and the gaps between them are left unconstrained.
+				for (int k = 1; k <= r / 2; k++)
 				{
 					FIn.Add(1.0 * k / r - alpha / (2.0 * r));
 					FIn.Add(1.0 * k / r + alpha / (2.0 * r));
@@ -455,7 +455,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 				}
 
 				double[] Wn = new double[] { 1.0 / deciFactor };
-				double[] b = FIRDesign.Window(order+1, Wn, WindowType.Hamming);
+				double[] b = FIRDesign.Window(order, Wn, WindowType.Hamming);
 				order++;
 				// Odd reflection about x[0] over the first `order` samples primes the filter state
 				// before x is filtered.
