@@ -123,6 +123,20 @@ public class SpectrumTests
     }
 
     [Fact]
+    public void ArrayUtility_Norm1_SumsMagnitudes()
+    {
+        // p = 1 is Σ|xi| (its doc): 3 + 4 + 1 + 2.
+        Assert.Equal(10, new double[] { 3, -4, 1, -2 }.Norm(1));
+    }
+
+    [Fact]
+    public void ArrayUtility_SearchSortedRight_InsertsAfterEqualValues()
+    {
+        // Right-side insertion point is the first index with a greater value: after the two 2s, and before 5.
+        Assert.Equal(new[] { 3, 4 }, ArrayUtility.SearchSorted(new double[] { 1, 2, 2, 3, 5 }, new double[] { 2, 4 }, SearchSide.Right));
+    }
+
+    [Fact]
     public void Fourier_MatlabScalingAndChirpZ()
     {
         var X = Fourier.Forward(new double[] { 1, 2, 3 }, 4);

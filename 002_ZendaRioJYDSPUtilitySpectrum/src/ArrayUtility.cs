@@ -3911,9 +3911,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             double result;
             if (p == 1)
             {
-                // Sums the raw values without taking absolute values, so negative elements reduce
-                // the p = 1 result.
-                result = x.Sum();
+                result = x.Absolute().Sum();
             }
             else if (p == 2)
             {
@@ -7337,9 +7335,8 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             }
             else
             {
-                // Right side: the last index whose value is >= value, which is the final index
-                // whenever any element qualifies.
-                index = Array.FindLastIndex(x, num => { return num >= value; });
+                // Right side: the first index whose value is > value, after the equal ones.
+                index = Array.FindIndex(x, num => { return num > value; });
             }
 
             // No element qualifies, so the insertion point is past the end.
