@@ -95,4 +95,20 @@ public class PidTests
         }
         Assert.All(outputs, v => Assert.Equal(50, v, 9));
     }
+
+    [Fact]
+    public void IntegratingPlantAtZeroInputHoldsInitialValue()
+    {
+        // An integrator with zero input holds its initial PV, 10, through the delay.
+        var settings = new PlantSettings { Kstatic = 0.5, InitialProcessVariable = 10, DeadZone = 0, Tdelay = 0.3, Integrate = true };
+        var plant = new ProcessPlantSimulator(settings, 0.1);
+        var outputs = new List<double>();
+        double pv = 0;
+        for (int i = 0; i < 6; i++)
+        {
+            plant.ComputePlant(0, ref pv);
+            outputs.Add(pv);
+        }
+        Assert.All(outputs, v => Assert.Equal(10, v, 9));
+    }
 }

@@ -55,8 +55,9 @@ namespace ZendaRio.JY.ControlSystems.PID
             {
                 newBufferSize = 1;
             }
-            // The delay sits before the gain, so it holds the input that keeps the initial PV.
-            _delayElement = new DelayElement(newBufferSize, Settings.Kstatic != 0 ? Settings.InitialProcessVariable / Settings.Kstatic : 0);
+            // The delay sits before the gain, so it holds the input that keeps the initial PV; when
+            // integrating that input is 0.
+            _delayElement = new DelayElement(newBufferSize, Settings.Kstatic != 0 && !Settings.Integrate ? Settings.InitialProcessVariable / Settings.Kstatic : 0);
 
             // second order oscillators
             if (Settings.SecondOrderOscillators != null && Settings.SecondOrderOscillators.Length > 0)
@@ -122,7 +123,7 @@ namespace ZendaRio.JY.ControlSystems.PID
                 _outputNoise = ((2 * PlantNoiseAmplitude) * _outputRandom.NextDouble() - PlantNoiseAmplitude);
                 output = Settings.InitialProcessVariable + _outputNoise;
                 _totalOutput = output;
-                _integralOutput = 0;
+                _integralOutput = Settings.InitialProcessVariable;
             }
             else
             {
