@@ -101,6 +101,14 @@ public class DspTests
     }
 
     [Fact]
+    public void Rainflow_FlatPeakAndValley_AreTurningPoints()
+    {
+        // ASTM E1049 on the turning points 0, 5, -5, 0: half cycles of range 5, 10 and 5.
+        var r = RainflowCounter.Analysis(new double[] { 0, 5, 5, -5, -5, 0 });
+        Assert.Equal(new[] { (0.5, 5.0), (0.5, 10.0), (0.5, 5.0) }, r.Cycles.Select(c => (c.Count, c.Range)));
+    }
+
+    [Fact]
     public void Tachometers_TenRevolutionsPerSecond_Give600Rpm()
     {
         var analog = new AnalogTachometerAnalyzer(Sine(10000, 1000, 10, 1), 1000);
@@ -209,6 +217,8 @@ public class DspTests
         {
             double[,] map = tracking.GetOrderSpectrogramAmplitude(axis, 20, out double y0, out double dy, out double dOrder, false);
             Assert.Equal(1 / 32.0, dOrder);
+            // Rows start at the first frame, revolution 17: t = √134 − 10 s, 60·√134 RPM.
+            Assert.Equal(axis == OrderSpectrogramType.Time ? Math.Sqrt(134) - 10 : 60 * Math.Sqrt(134), y0, 1e-6);
             Assert.All(Enumerable.Range(0, 20), row => Assert.Equal(Math.Sqrt(0.5), map[row, 64], 0.005));
         }
     }

@@ -106,16 +106,19 @@ namespace ZendaRio.JY.DSP.SoundVibration
             int n = sig.Length;
             outVals.Add(sig[0]);
             outIdx.Add(0);
+            double a = sig[0];
             for (int i = 1; i < n - 1; i++)
             {
-                double a = sig[i - 1], b = sig[i], c = sig[i + 1];
-                // Plateaus with equal neighbours are not taken as turning points, so a flat peak
-                // is skipped.
+                double b = sig[i], c = sig[i + 1];
+                // A run of equal samples is one turning point, at its last sample, judged against
+                // the values before and after the run (a holds the value before it).
+                if (b == c) continue;
                 if ((b > a && b > c) || (b < a && b < c))
                 {
                     outVals.Add(b);
                     outIdx.Add(i);
                 }
+                a = b;
             }
             outVals.Add(sig[n - 1]);
             outIdx.Add(n - 1);

@@ -219,7 +219,7 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
 
             if (mappingType == OrderSpectrogramType.Time)
             {
-                y0 = 0;
+                y0 = orderSpectrogramTimes[0];
                 dy = dTime;
             }
             else
