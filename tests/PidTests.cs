@@ -82,33 +82,20 @@ public class PidTests
         Assert.Equal(0.5, b.GetDifference(a), 9);
     }
 
-    [Fact]
-    public void PlantAtSteadyInputHoldsInitialValueThroughDelay()
+    [Theory]
+    [InlineData(false, 2, 50, 25)]
+    [InlineData(true, 0.5, 10, 0)]  // an integrator holds its PV at zero input
+    public void PlantAtSteadyInputHoldsInitialValueThroughDelay(bool integrate, double kstatic, double pv0, double input)
     {
-        var plant = Plant(2, 50, 0.3);
-        var outputs = new List<double>();
-        double pv = 0;
-        for (int i = 0; i < 6; i++)
-        {
-            plant.ComputePlant(25, ref pv);
-            outputs.Add(pv);
-        }
-        Assert.All(outputs, v => Assert.Equal(50, v, 9));
-    }
-
-    [Fact]
-    public void IntegratingPlantAtZeroInputHoldsInitialValue()
-    {
-        // An integrator with zero input holds its initial PV, 10, through the delay.
-        var settings = new PlantSettings { Kstatic = 0.5, InitialProcessVariable = 10, DeadZone = 0, Tdelay = 0.3, Integrate = true };
+        var settings = new PlantSettings { Kstatic = kstatic, InitialProcessVariable = pv0, DeadZone = 0, Tdelay = 0.3, Integrate = integrate };
         var plant = new ProcessPlantSimulator(settings, 0.1);
         var outputs = new List<double>();
         double pv = 0;
         for (int i = 0; i < 6; i++)
         {
-            plant.ComputePlant(0, ref pv);
+            plant.ComputePlant(input, ref pv);
             outputs.Add(pv);
         }
-        Assert.All(outputs, v => Assert.Equal(10, v, 9));
+        Assert.All(outputs, v => Assert.Equal(pv0, v, 9));
     }
 }
