@@ -300,6 +300,12 @@ public class Filter1DTests
         Assert.Equal(FIRAnalysis.GroupDelay(skewed, 2.0, 4).groupDelay[2], FIRAnalysis.GroupDelay(skewed, 2.0, 2).groupDelay[1], 9);
         // Zero-phase response of [1, 1, 1] is 1 + 2cos(2πf/fs).
         Near(new[] { 2.618, 1, -0.902 }, IIRAnalysis.ZeroPhaseResponse(new double[] { 1, 1, 1 }, new double[] { 1 }, new double[] { 100, 250, 450 }, 1000), 1e-3);
+        // An IIR filter's zero-phase response is |H| at each w, negative between the elliptic stopband zeros.
+        var (bb, ab) = IIRDesign.Butter(3, new[] { 0.3 });
+        Near(new[] { 0.99955, 0.70711, 0.050667 }, IIRAnalysis.ZeroPhaseResponse(bb, ab, new[] { 0.1, 0.3, 0.6 }), 1e-4);
+        var (be, ae) = IIRDesign.Ellip(4, new[] { 0.3 }, 0.5, 40);
+        Near(new[] { 0.98927, 0.94406, 0.047372, -0.0085395, 0.0030515, 0.0089135 }, IIRAnalysis.ZeroPhaseResponse(be, ae, new[] { 0.1, 0.3, 0.40625, 0.5, 0.75, 0.9 }), 1e-4);
+        Near(new[] { 0.0030515 }, IIRAnalysis.ZeroPhaseResponse(be, ae, new[] { 0.75 }), 1e-4);
     }
 
     [Fact]

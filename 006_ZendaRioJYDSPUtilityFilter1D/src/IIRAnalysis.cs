@@ -858,7 +858,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 var phi = PhaseResponse(b, a, sampleRate, npoints, whole).phi;
                 var (Hsign, isodd, Nj, Nt) = EstimateHsign(b, a, phi, whole, npoints);
                 var (H, wn) = FrequencyResponse(b, a, sampleRate, npoints, whole);
-                var Hphase = ArrayUtility.Multiply(Hsign, ArrayUtility.Abs(H));
+                // |H| at each w, signed by Hsign at the grid point nearest w.
+                var Hphase = ArrayUtility.Abs(FrequencyResponse(b, a, w, sampleRate)).Select((m, i) => Hsign[Math.Min((int)Math.Round(w[i] / wn[1]), npoints - 1)] * m).ToArray();
                 var blockjm = ArrayUtility.CumSum(new double[] { 0.0 }.Concat(ArrayUtility.Diff(Hsign.Select(num => (num - 1) / 2).ToArray())).Select(num => Math.Abs(num)).ToArray(), false);
                 var wdiff = phi.Zip(blockjm, (a1, b1) => a1 - b1 * Math.PI).ToArray();
                 if (!isodd)
@@ -873,7 +874,6 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                     }
                 }
 
-                Hphase = Multirate.Downsample(Hphase, interpfact);
                 wdiff = Multirate.Downsample(wdiff, interpfact);
                 wn = Multirate.Downsample(wn, interpfact);
 
