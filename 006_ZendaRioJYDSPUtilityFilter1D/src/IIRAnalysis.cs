@@ -857,7 +857,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 var (npoints, interpfact) = FilterHelper.Getinterpfrequencies(w.Length, whole);
                 var phi = PhaseResponse(b, a, sampleRate, npoints, whole).phi;
                 var (Hsign, isodd, Nj, Nt) = EstimateHsign(b, a, phi, whole, npoints);
-                var (H, wn) = FrequencyResponse(b, a, sampleRate, npoints, whole);
+                var (_, wn) = FrequencyResponse(b, a, sampleRate, npoints, whole);
                 // |H| at each w, signed by Hsign at the grid point nearest w.
                 var Hphase = ArrayUtility.Abs(FrequencyResponse(b, a, w, sampleRate)).Select((m, i) => Hsign[Math.Min((int)Math.Round(w[i] / wn[1]), npoints - 1)] * m).ToArray();
                 var blockjm = ArrayUtility.CumSum(new double[] { 0.0 }.Concat(ArrayUtility.Diff(Hsign.Select(num => (num - 1) / 2).ToArray())).Select(num => Math.Abs(num)).ToArray(), false);
