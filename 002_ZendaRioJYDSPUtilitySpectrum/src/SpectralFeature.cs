@@ -106,9 +106,9 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             }
             if (freqRange == null)      //不输入频带时，使用原始信号计算功率
             {
-                // With no band, the mean square of the samples is returned in V² whatever units
-                // and impedance are.
-                return x.Power(2.0).Average();
+                // With no band, the mean square of the samples is passed as a single unit-width
+                // line so it is converted to the requested units with the given impedance.
+                return BandPower(new double[] { x.Power(2.0).Average(), 0 }, new double[] { 0, 1 }, null, units, impedance);
             }
             else
             {
@@ -271,9 +271,8 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 {
                     throw new Exception("频带数组必须单调递增");
                 }
-                // The upper edge must lie strictly below the last line, while the lower edge may
-                // equal the first.
-                if (frequencyRange[0] < freqVector[0] || frequencyRange[1] >= freqVector.Last())
+                // Both edges must lie within the first and last lines, and may equal them.
+                if (frequencyRange[0] < freqVector[0] || frequencyRange[1] > freqVector.Last())
                 {
                     throw new Exception("频带范围超出边界");
                 }
