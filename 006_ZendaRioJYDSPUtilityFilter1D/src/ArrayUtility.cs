@@ -26,10 +26,10 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         /// <returns></returns>
         internal static double Norm(this double[] x, double p = 2)
         {
-            // For p=1 this sums the signed values without taking absolute values, and the
-            // ±Infinity cases use signed max and min. Only the 2-D overload takes absolute values
-            // first.
+            // Absolute values are taken first, as in the 2-D overload, so every p branch sees
+            // magnitudes.
             double retValue = 0;
+            x = x.Abs();
 
             // An empty array throws in Max and Min. For p=1 or p=2 it yields 0.
             if (p == 1)
@@ -1357,13 +1357,12 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
             // Floored division gives the result the divisor's sign, as in MATLAB mod. Example:
             // Mod(-1, 3) = -1 - 3*floor(-1/3) = -1 + 3 = 2.
-            int m = (int)Math.Floor(x / y);
             double retValue = x - y * Math.Floor(x / y);
 
-            // This correction adds |m| and applies only when the signs differ and the result is
-            // still negative.
-            if (Math.Sign(x) != Math.Sign(y) && retValue < 0)
-                retValue += Math.Abs(m);
+            // This correction adds y and applies only when a nonzero result still has the
+            // opposite sign to y.
+            if (retValue != 0 && Math.Sign(retValue) != Math.Sign(y))
+                retValue += y;
 
             return retValue;
         }
@@ -2306,7 +2305,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 src1 = null;
                 src2 = src;
             }
-            else if (index == rowCount || index == colCount)
+            else if ((direction == Direction.Row && index == rowCount) ||
+                     (direction == Direction.Column && index == colCount))
             {
                 src1 = src;
                 src2 = null;
@@ -3122,13 +3122,12 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
             int retValue;
 
-            // Left returns the first index whose value is at least value. Right returns the last
-            // such index, which is always Length-1 when any element qualifies. When nothing
-            // qualifies, Length is returned.
+            // Left returns the first index whose value is at least value. Right returns the first
+            // index whose value is greater than value. When nothing qualifies, Length is returned.
             if (searchSide == SearchSide.Left)
                 retValue = Array.FindIndex(x, num => num >= value);
             else
-                retValue = Array.FindLastIndex(x, num => num >= value);
+                retValue = Array.FindIndex(x, num => num > value);
 
             if (retValue == -1)
                 retValue = x.Length;
@@ -3363,8 +3362,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             {
                 // This halving must come before the copy on the next line, so that both positions
                 // hold half of the original value.
-                freqMat[n1] /= 2;                          // 原数组的中间值，频谱除以2
-                freqMat[n1 + length - sigLength] = freqMat[n1]; // 将原数组中间值的频谱分布在内插后的数组中间点
+                freqMat[n1 - 1] /= 2;                          // 原数组的中间值，频谱除以2
+                freqMat[n1 - 1 + length - sigLength] = freqMat[n1 - 1]; // 将原数组中间值的频谱分布在内插后的数组中间点
             }
 
             var ifft = Fourier.Inverse(freqMat);
