@@ -40,7 +40,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             }
             // Largest gap between b and its reverse; within tol means b[k] equals b[n-1-k] for
             // every k.
-            var mmin = b.Zip(b.Reverse(), (a1, b1) => a1 - b1).Select(num => Math.Abs(num)).Max();
+            var mmin = b.Zip(b.Reverse(), (a1, b1) => a1 - b1).Select(num => Math.Abs(num)).DefaultIfEmpty(0).Max();
             if (mmin <= tol)
             {
                 return "symmetric";
