@@ -226,10 +226,10 @@ namespace ZendaRio.JY.Sensors.Strain
 
                                 e1 = Math.Max(a_, b_);
                                 e2 = Math.Min(a_, b_);
-                                phi_0 = 0;
+                                phi_0 = b_ > a_ ? 90 : 0;
                                 MaxShStr = Math.Abs(a_ - b_);
-                                // With no shear term the angle is fixed: 0 for principal strain,
-                                // 45 for maximum shear.
+                                // With no shear term the principal strain angle follows the larger
+                                // gauge (0 or 90); the maximum shear angle is fixed at 45.
                                 PhiAlpha = 45.0;
 
                                 var phi_re_ = _gageOrientationAngle * Math.PI / 180.0;
