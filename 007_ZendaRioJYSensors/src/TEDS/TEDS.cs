@@ -224,14 +224,27 @@ namespace ZendaRio.JY.Sensors.TEDS
         TEDSPropertyImport[] GetAllProperties(int templateTEDSIndex)
         {
             int numberOfProperties;
-            // Neither this result nor the GetAllProperties result below is checked, so a failure
-            // yields whatever the buffer holds.
+            // Both this result and the GetAllProperties result below are checked before the
+            // buffer is read.
             _result = TEDSImport.TEDS_GetNumberOfPropeties(_handle, templateTEDSIndex, out numberOfProperties);
+            if (_result != JYError.Success)
+            {
+                TEDSImport.TEDS_GetErrorMessage(_handle, _errorMessageChar, _errorMessageChar.Length);
+                string tmp = Encoding.ASCII.GetString(_errorMessageChar);
+                throw new Exception(JYError.GetErrorCodeMessage(_result, tmp, MethodBase.GetCurrentMethod()));
+            }
 
             var properties = new TEDSPropertyImport[numberOfProperties];
 
             var intPtr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(TEDSPropertyImport)) * numberOfProperties);
             _result = TEDSImport.TEDS_GetAllProperties(_handle, templateTEDSIndex, intPtr, numberOfProperties);
+            if (_result != JYError.Success)
+            {
+                Marshal.FreeHGlobal(intPtr);
+                TEDSImport.TEDS_GetErrorMessage(_handle, _errorMessageChar, _errorMessageChar.Length);
+                string tmp = Encoding.ASCII.GetString(_errorMessageChar);
+                throw new Exception(JYError.GetErrorCodeMessage(_result, tmp, MethodBase.GetCurrentMethod()));
+            }
 
 
             for (int i = 0; i < numberOfProperties; i++)
