@@ -127,7 +127,7 @@ namespace ZendaRio.JY.Sensors.TEDS
         /// </summary>
         static TEDSCoreLoader()
         {
-            AddLoadLibPath("JYTEDS" + "\\" + "lib_win");
+            AddLoadLibPath(Path.Combine("JYTEDS", "lib_win"));
         }
 
         /// <summary>
