@@ -3060,10 +3060,10 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             // quotient holds the remainder and remainder holds the quotient.
             var (quotient, remainder) = QuotientRemainder(x, y);
 
-            //不同符号的数计算时满足mod = r + abs(quotient)
-            if (Math.Sign(x) != Math.Sign(y) && quotient < 0)
+            // A nonzero result that still has the opposite sign to y is moved by y.
+            if (quotient != 0 && Math.Sign(quotient) != Math.Sign(y))
             {
-                quotient += Math.Abs(remainder);
+                quotient += y;
             }
             return quotient;
 
@@ -3082,10 +3082,10 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             // tuple: quotient holds the remainder.
             var (quotient, remainder) = QuotientRemainder(x, y);
 
-            //不同符号的数计算时满足mod = r + abs(quotient)
-            if (Math.Sign(x) != Math.Sign(y) && quotient < 0)
+            // A nonzero result that still has the opposite sign to y is moved by y.
+            if (quotient != 0 && Math.Sign(quotient) != Math.Sign(y))
             {
-                quotient += Math.Abs(remainder);
+                quotient += y;
             }
 
             return quotient;
@@ -3928,9 +3928,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             }
             else
             {
-                // Raises the signed values to p, so odd p or fractional p on negative values can
-                // give negative sums or NaN.
-                result = Math.Pow(x.Power(p).Sum(), 1 / p);
+                result = Math.Pow(x.Absolute().Power(p).Sum(), 1 / p);
             }
 
             return result;
@@ -6494,7 +6492,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 left = new T[0, 0];
                 right = src;
             }
-            else if (index == rows || index == cols)
+            else if (direction == Direction.Row && index == rows || direction == Direction.Column && index == cols)
             {
                 left = src;
                 right = new T[0, 0];
