@@ -61,6 +61,8 @@ public class SensorsTests
         Assert.Equal(new[] { 110, 10, 18.435, 100, 20, 60, 100 }, r.Take(7).Select(v => Math.Round(v, 3)));
         r = Rosette(RosetteType.Tee, 300, -100);
         Assert.Equal(new double[] { 300, -100, 0, 300, -100, 0, 400, 45 }, r);
+        // The larger strain on the 90 degree gauge puts the first principal axis there.
+        Assert.Equal(90, Rosette(RosetteType.Tee, -100, 300)[2]);
         Assert.Throws<Exception>(() => Rosette(RosetteType.Tee, 1, 2, 3));
     }
 

@@ -97,9 +97,12 @@ public class SpectrumTests
         var tone = Sine(0);
         Assert.Equal(0.5, SpectralFeature.BandPower(tone, Fs, new double[] { 40, 60 }), 4);
         Assert.Equal(10, SpectralFeature.BandPower(tone, Fs, new double[] { 40, 60 }, PowerUnits.dbm), 3);
+        // With no band the mean square is still given in the units asked for.
+        Assert.Equal(Math.Sqrt(0.5), SpectralFeature.BandPower(tone, Fs, null, PowerUnits.V), 4);
         var (psd, f) = Psd(tone);
         Assert.Equal(0.5, SpectralFeature.BandPower(psd, f, new double[] { 40, 60 }), 4);
         Assert.Equal(50, SpectralFeature.MeanFreq(tone, Fs).meanFreq, 1);
+        Assert.Equal(50, SpectralFeature.MeanFreq(tone, Fs, new double[] { 0, Fs / 2 }).meanFreq, 1);
         Assert.Equal(50, SpectralFeature.MedianFreq(tone, Fs), 1);
         var obw = SpectralFeature.OccupiedBandwidth(tone, Fs);
         Assert.True(obw.fBW < 2 && obw.leftBW < 50 && obw.rightBW > 50);
@@ -127,6 +130,8 @@ public class SpectrumTests
     {
         // p = 1 is Σ|xi| (its doc): 3 + 4 + 1 + 2.
         Assert.Equal(10, new double[] { 3, -4, 1, -2 }.Norm(1));
+        // Any other p also takes magnitudes: (3³ + 4³)^(1/3).
+        Assert.Equal(Math.Pow(91, 1.0 / 3), new double[] { 3, -4 }.Norm(3), 12);
     }
 
     [Fact]
