@@ -385,8 +385,8 @@ namespace ZendaRio.JY.ControlSystems.PID
             // ζ ≈ 1.609/3.53 ≈ 0.456.
             if (yPeak > 1.02)
             {
-                double lnK = Math.Log(yPeak - 1.0);
-                zetaInit = -lnK / Math.Sqrt(Math.PI * Math.PI + lnK * lnK);
+                double lnMp = Math.Log(yPeak - 1.0);
+                zetaInit = -lnMp / Math.Sqrt(Math.PI * Math.PI + lnMp * lnMp);
                 // Out-of-range estimates are replaced by fixed starting values, not clamped to the
                 // bounds: below 0.05 becomes 0.2, above 0.95 becomes 0.7.
                 if (zetaInit < 0.05)
@@ -403,9 +403,7 @@ namespace ZendaRio.JY.ControlSystems.PID
                 zetaInit = 1.0;
             }
 
-            // Despite its name, this variable holds τn = 1/ωn, a time, which is what the cost
-            // function and v0 expect.
-            double omegaN;
+            double tauNInit;
             if (zetaInit < 1.0)
             {
                 double tPeak = iPeak * dt;
@@ -414,19 +412,19 @@ namespace ZendaRio.JY.ControlSystems.PID
                 double omegaD = Math.PI / tAxis;
                 // With ωd = π/(tPeak − L0), √(1−ζ²)/ωd equals 1/ωn. tAxis is at least dt, which
                 // avoids dividing by zero when the peak falls at or before the dead-time estimate.
-                omegaN = Math.Sqrt(1.0 - zetaInit * zetaInit) / omegaD;
+                tauNInit = Math.Sqrt(1.0 - zetaInit * zetaInit) / omegaD;
             }
             else
             {
                 // For a critically damped model, the area above the curve is I0 = L + 2τn, so τn ≈
                 // (I0 − L0)/2, floored at one sample interval.
-                omegaN = Math.Max(dt, 0.5 * (i0 - L0));
+                tauNInit = Math.Max(dt, 0.5 * (i0 - L0));
             }
 
             // A guard that keeps the starting τn positive before it seeds the simplex.
-            if (omegaN <= 0.0)
+            if (tauNInit <= 0.0)
             {
-                omegaN = Math.Max(dt, i0 / 3.0);
+                tauNInit = Math.Max(dt, i0 / 3.0);
             }
 
             // ---------- 目标函数 ----------
@@ -453,10 +451,10 @@ namespace ZendaRio.JY.ControlSystems.PID
             };
 
             // Nelder-Mead 细化
-            double[] v0 = new double[] { L0, omegaN, zetaInit };
+            double[] v0 = new double[] { L0, tauNInit, zetaInit };
             // Starting simplex offsets are θ: at least half a sample, τn: 40% plus one sample, ζ:
             // 0.2. The added dt terms keep the offsets nonzero when L0 or the τn estimate is 0.
-            double[] st0 = new double[] { Math.Max(0.5 * dt, 0.3 * L0 + dt), 0.4 * omegaN + dt, 0.2 };
+            double[] st0 = new double[] { Math.Max(0.5 * dt, 0.3 * L0 + dt), 0.4 * tauNInit + dt, 0.2 };
             // The search is capped at 400 iterations. It may stop earlier when the simplex values
             // converge.
             double[] best = NelderMead(cost, v0, st0, 400);
@@ -1121,14 +1119,13 @@ namespace ZendaRio.JY.ControlSystems.PID
                 Model.TimeConstant2 <= 0.0)
             {
                 double zeta = Model.DampingRatio;
-                // Holds τn from TimeConstant1, not a frequency, so 2ζτn is the underdamped Ti and
-                // τn/(2ζ) is Td.
-                double wn = Model.TimeConstant1;
-                double beta = 2.0 * zeta * wn;
+                // 2ζτn is the underdamped Ti and τn/(2ζ) is Td.
+                double tauN = Model.TimeConstant1;
+                double beta = 2.0 * zeta * tauN;
 
                 Result.Kc = beta / denomKc;
                 Result.Ti = beta;
-                Result.Td = baseMode == PIDControlMode.PID ? wn / (2.0 * zeta) : 0.0;
+                Result.Td = baseMode == PIDControlMode.PID ? tauN / (2.0 * zeta) : 0.0;
 
                 if (baseMode == PIDControlMode.PI)
                 {
