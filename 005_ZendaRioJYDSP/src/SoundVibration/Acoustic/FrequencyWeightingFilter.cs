@@ -44,99 +44,92 @@ namespace ZendaRio.JY.DSP.SoundVibration.Acoustic
             };
 
             // Evaluation point is s = j·2π·1000, so each gain w0 is the analog response magnitude
-            // at 1 kHz. The loop names are swapped: `den` multiplies the zeros and `num` the
-            // poles, so num/den is the reciprocal that normalises the gain.
+            // at 1 kHz. den/num is the reciprocal that normalises the gain.
             Complex j_w = new Complex( 0, 2 * Math.PI) * 1000;
-            Complex den = 1;
+            Complex num = 1;
             foreach (var z in az1)
             {
-                den = den * (j_w - z);
+                num = num * (j_w - z);
             }
-            Complex num = 1;
+            Complex den = 1;
             foreach (var p in ap1)
             {
 
-                num = num * (j_w - p);
+                den = den * (j_w - p);
             }
 
-            Complex tf = num / den;
+            Complex tf = den / num;
             double w0 = tf.Magnitude;
 
             //C计权
-            Complex[] az_a = new Complex[]
+            Complex[] az_c = new Complex[]
             {
                 0, 0
             };
 
-            Complex[] ap_a = new Complex[]
+            Complex[] ap_c = new Complex[]
             {
                 -f1_w, -f1_w, -f4_w, -f4_w
             };
 
-            den = 1;
-            foreach (var z in az_a)
-            {
-                den = den * (j_w - z);
-            }
             num = 1;
-            foreach (var p in ap_a)
+            foreach (var z in az_c)
             {
-                num = num * (j_w - p);
+                num = num * (j_w - z);
+            }
+            den = 1;
+            foreach (var p in ap_c)
+            {
+                den = den * (j_w - p);
             }
 
-            tf = num / den;
-            double w0_a = tf.Magnitude;
+            tf = den / num;
+            double w0_c = tf.Magnitude;
             //B计权
-            Complex[] az_c = new Complex[]
+            Complex[] az_b = new Complex[]
             {
                 0, 0, 0
             };
 
-            Complex[] ap_c = new Complex[]
+            Complex[] ap_b = new Complex[]
             {
                 -f1_w, -f1_w, -f5_w, -f4_w, -f4_w
             };
 
-            den = 1;
-            foreach (var z in az_c)
-            {
-                den = den * (j_w - z);
-            }
             num = 1;
-            foreach (var p in ap_c)
+            foreach (var z in az_b)
             {
-                num = num * (j_w - p);
+                num = num * (j_w - z);
+            }
+            den = 1;
+            foreach (var p in ap_b)
+            {
+                den = den * (j_w - p);
             }
 
-            tf = num / den;
-            double w0_c = tf.Magnitude;
+            tf = den / num;
+            double w0_b = tf.Magnitude;
 
             (Complex[] az, Complex[] ap, double zpkGain) =
                 IIRDesign.Bilinear(az1, ap1, w0, sampleRate);
 
-            (Complex[] az_xx, Complex[] ap_xx, double zpkGain_xx) =
-                IIRDesign.Bilinear(az_a, ap_a, w0_a, sampleRate);
-
-            (Complex[] az_c_xx, Complex[] ap_c_xx, double zpkGain_c_xx) =
+            (Complex[] az_c_d, Complex[] ap_c_d, double zpkGain_c_d) =
                 IIRDesign.Bilinear(az_c, ap_c, w0_c, sampleRate);
 
+            (Complex[] az_b_d, Complex[] ap_b_d, double zpkGain_b_d) =
+                IIRDesign.Bilinear(az_b, ap_b, w0_b, sampleRate);
+
             (double[] b1, double[] a1) = IIRDesign.zpk2tf(az, ap, zpkGain);
-            (double[] b_xx, double[] a_xx) = IIRDesign.zpk2tf(az_xx, ap_xx, zpkGain_xx);
-            (double[] b_xx_c, double[] a_xx_c) = IIRDesign.zpk2tf(az_c_xx, ap_c_xx, zpkGain_c_xx);
+            (double[] b_c, double[] a_c) = IIRDesign.zpk2tf(az_c_d, ap_c_d, zpkGain_c_d);
+            (double[] b_b, double[] a_b) = IIRDesign.zpk2tf(az_b_d, ap_b_d, zpkGain_b_d);
 
             (AWeightingBodeMag, AWeightingBodePhase, AWeightingBodeFreq) = IIRAnalysis.Bode(b1, a1, sampleRate, 4096);
-            (CWeightingBodeMag, CWeightingBodePhase, CWeightingBodeFreq) = IIRAnalysis.Bode(b_xx, a_xx, sampleRate, 4096);
-            (BWeightingBodeMag, BWeightingBodePhase, BWeightingBodeFreq) = IIRAnalysis.Bode(b_xx_c, a_xx_c, sampleRate, 4096);
+            (CWeightingBodeMag, CWeightingBodePhase, CWeightingBodeFreq) = IIRAnalysis.Bode(b_c, a_c, sampleRate, 4096);
+            (BWeightingBodeMag, BWeightingBodePhase, BWeightingBodeFreq) = IIRAnalysis.Bode(b_b, a_b, sampleRate, 4096);
 
-            (double[,] sosa, double gaina) = IIRDesign.zpk2sos(az, ap, zpkGain, false);
-            aWeightingSOS = sosa;
-            aWeightingGain = gaina;
-            (double[,] sosc, double gainc) = IIRDesign.zpk2sos(az_xx, ap_xx, zpkGain_xx, false);
-            cWeightingSOS = sosc;
-            cWeightingGain = gainc;
-            (double[,] sosb, double gainb) = IIRDesign.zpk2sos(az_c_xx, ap_c_xx, zpkGain_c_xx, false);
-            bWeightingSOS = sosb;
-            bWeightingGain = gainb;
+            (aWeightingSOS, aWeightingGain) = IIRDesign.zpk2sos(az, ap, zpkGain, false);
+            (cWeightingSOS, cWeightingGain) = IIRDesign.zpk2sos(az_c_d, ap_c_d, zpkGain_c_d, false);
+            (bWeightingSOS, bWeightingGain) = IIRDesign.zpk2sos(az_b_d, ap_b_d, zpkGain_b_d, false);
         }
 
         /// <summary>
