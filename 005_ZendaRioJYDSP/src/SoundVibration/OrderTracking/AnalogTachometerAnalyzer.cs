@@ -74,13 +74,12 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
                 minValue[i] = data.Min();
             }
             //最大最小值的中值
-            var aminValueSecs = minValue.Max();
+            var maxOfMins = minValue.Max();
             // The smallest max and the largest min give a threshold band that every section
             // crosses, and the midpoint tolerates amplitude drift.
-            var axmaxValueSecs = maxValue.Min();
-            var rev_thr = (aminValueSecs + axmaxValueSecs) / 2;//确定转折点的阈值
+            var minOfMaxes = maxValue.Min();
+            var rev_thr = (maxOfMins + minOfMaxes) / 2;//确定转折点的阈值
             tachoTime = new List<double>();
-            double tempCepsTime = 0;
 
             //检测转折点，用插值方法计算时间（查找信号从低于阈值变为高于阈值的稳定上升点）
             for (int i = 0; i < TachoWaveform.Length - 1; i++)
@@ -89,8 +88,7 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
                 {
                     // Linear interpolation between samples i and i+1 gives a sub-sample crossing
                     // time. Example: values 0 and 2 around a threshold of 0.5 give i + 0.25.
-                    tempCepsTime = ((rev_thr - TachoWaveform[i]) / (TachoWaveform[i + 1] - TachoWaveform[i]) + i) / TachoSampleRate;
-                    tachoTime.Add(tempCepsTime);
+                    tachoTime.Add(((rev_thr - TachoWaveform[i]) / (TachoWaveform[i + 1] - TachoWaveform[i]) + i) / TachoSampleRate);
                 }
             }
 

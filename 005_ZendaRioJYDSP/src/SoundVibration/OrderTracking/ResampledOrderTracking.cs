@@ -109,7 +109,7 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
             int ov = System.Math.Max(1, fsiz_fft / 16 / fsiz_resampled) * fsiz_resampled;
             // If the resampled signal is shorter than one FFT frame, this count becomes zero or
             // negative and no valid spectrogram can be built.
-            int nTotalFrames = (int)((nResampledSamples - fsiz_fft) / ov) + 1;
+            int nTotalFrames = (nResampledSamples - fsiz_fft) / ov + 1;
 
             // Only the lower 78.125 % of the positive-frequency bins are kept, e.g. 0.78125 × 1024
             // = 800 bins for a 2048-point FFT.
@@ -189,7 +189,7 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
 
             // √2 turns a peak magnitude into an RMS value. The +3 dB in the dB branch is the same
             // factor applied on the log scale.
-            double dtDFT = Math.Sqrt(2);
+            double peakToRms = Math.Sqrt(2);
 
             int idx = 0;
             for (int i = 0; i < timeSize; i++)
@@ -212,7 +212,7 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
                         if (dBOn)
                             outArr[timeSize - 1 - i, j] = 3d + 20 * Math.Log10(orderSpectrogramComplex[idx, j].Magnitude);
                         else
-                            outArr[timeSize - 1 - i, j] = dtDFT * orderSpectrogramComplex[idx, j].Magnitude;
+                            outArr[timeSize - 1 - i, j] = peakToRms * orderSpectrogramComplex[idx, j].Magnitude;
                     }
                 }
             }
