@@ -173,15 +173,15 @@ namespace ZendaRio.JY.Sensors.Strain
                             break;
                         case RosetteType.Delta:
 
-                            double eAngle60 = strainValues[i_i, 3 * i_r] * scale;
-                            double eAngle120 = strainValues[i_i, 3 * i_r + 1] * scale;
-                            double eAngle150 = strainValues[i_i, 3 * i_r + 2] * scale;
+                            double delta0 = strainValues[i_i, 3 * i_r] * scale;
+                            double delta60 = strainValues[i_i, 3 * i_r + 1] * scale;
+                            double delta120 = strainValues[i_i, 3 * i_r + 2] * scale;
 
-                            var a0 = eAngle60;
+                            var a0 = delta0;
                             // Converts the three delta gauges into the same a, b, c form as the
                             // rectangular case, so the formulas that follow match.
-                            var b0 = (2 * (eAngle120 + eAngle150) - eAngle60) / 3;
-                            var c0 = 2 * (eAngle120 - eAngle150) / Math.Sqrt(3);
+                            var b0 = (2 * (delta60 + delta120) - delta0) / 3;
+                            var c0 = 2 * (delta60 - delta120) / Math.Sqrt(3);
 
                             var mean0 = (a0 + b0) / 2;
                             var tmp0 = Math.Sqrt(Math.Pow(a0 - b0, 2) + Math.Pow(c0, 2)) / 2;

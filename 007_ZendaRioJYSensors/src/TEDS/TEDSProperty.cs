@@ -122,15 +122,14 @@ namespace ZendaRio.JY.Sensors.TEDS
             }
             else if (this.DataType == TEDSPropertyDataType.String16)
             {
-                // Holds a char count in BitCount bits, followed by 16 bits per char. byteOffset
-                // counts bits, because PickBits advances it by bitCount. For example, BitCount 8
-                // with count 3 takes the chars from bits 8 to 55.
-                int byteOffset = 0;
-                uint byteCount = unchecked((uint)TEDSUtilities.PickBits(this.RawData, ref byteOffset, tedsPropertyImport.BitCount));
-                char[] charValues = new char[byteCount];
-                for (int i = 0; i < byteCount; i++)
+                // Holds a char count in BitCount bits, followed by 16 bits per char. For example,
+                // BitCount 8 with count 3 takes the chars from bits 8 to 55.
+                int bitOffset = 0;
+                uint charCount = unchecked((uint)TEDSUtilities.PickBits(this.RawData, ref bitOffset, tedsPropertyImport.BitCount));
+                char[] charValues = new char[charCount];
+                for (int i = 0; i < charCount; i++)
                 {
-                    charValues[i] = unchecked((char)TEDSUtilities.PickBits(this.RawData, ref byteOffset, 16));
+                    charValues[i] = unchecked((char)TEDSUtilities.PickBits(this.RawData, ref bitOffset, 16));
                 }
                 stringValue = new string(charValues);
             }

@@ -15,7 +15,7 @@ namespace ZendaRio.JY.Sensors.TEDS
             int bitInByteStart = bitOffset % 8;
             ulong pickedBins = (unchecked((ulong)data[byteIndex]) >> bitInByteStart);
             // Masks only when every bit lies in the first byte. Otherwise the bits above come from
-            // later bytes, and the last byte is masked at 565.
+            // later bytes, and the last byte is masked in the loop below.
             if (bitInByteStart + bitCount - 1 <= 7)
             {
                 pickedBins = unchecked(pickedBins & ((((ulong)1) << bitCount) - 1));

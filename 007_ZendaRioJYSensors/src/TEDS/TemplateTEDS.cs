@@ -28,8 +28,7 @@ namespace ZendaRio.JY.Sensors.TEDS
             TEDSProperty[] tedsProperties = new TEDSProperty[propertiesImport.Length];
             for (int i = 0; i < propertiesImport.Length; i++)
             {
-                TEDSProperty tedsProperty = new TEDSProperty(propertiesImport[i]);
-                tedsProperties[i] = tedsProperty;
+                tedsProperties[i] = new TEDSProperty(propertiesImport[i]);
             }
             this.Properties = new TEDSPropertyColltection(tedsProperties);
         }

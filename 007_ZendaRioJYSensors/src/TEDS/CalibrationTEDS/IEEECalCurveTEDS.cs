@@ -19,7 +19,7 @@ namespace ZendaRio.JY.Sensors.TEDS.CalibrationTEDS
         /// </summary>
         IEEECalCurveTEDS(TemplateTEDSInfoImport templateTEDSInfoImport, TEDSPropertyImport[] propertiesImport)
         {
-            if (templateTEDSInfoImport.manufactureID != 0 || templateTEDSInfoImport.templateID != 41)
+            if (templateTEDSInfoImport.manufactureID != 0 || templateTEDSInfoImport.templateID != (int)IEEETemplate.CalibrationCurve)
             {
                 throw new ArgumentException("The original Template TEDS used to create the CalCurve TEDS must have an Manufacture ID of 0 and a Template ID of 41.");
             }
@@ -186,7 +186,7 @@ namespace ZendaRio.JY.Sensors.TEDS.CalibrationTEDS
         {
             // Checks the IDs only, the same rule the constructor enforces, so true means
             // construction will pass the ID check.
-            return templateTEDS.ManufactureID == 0 && templateTEDS.TemplateID == 41;
+            return templateTEDS.ManufactureID == 0 && templateTEDS.TemplateID == (int)IEEETemplate.CalibrationCurve;
         }
 
         #endregion

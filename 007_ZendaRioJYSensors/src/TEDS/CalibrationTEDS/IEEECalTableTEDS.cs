@@ -15,7 +15,7 @@ namespace ZendaRio.JY.Sensors.TEDS.CalibrationTEDS
         IEEECalTableTEDS(TemplateTEDSInfoImport templateTEDSInfoImport, TEDSPropertyImport[] propertiesImport)
         {
             // Only manufacturer 0, template 40 passes; the check runs before any property is read.
-            if (templateTEDSInfoImport.manufactureID != 0 || templateTEDSInfoImport.templateID != 40)
+            if (templateTEDSInfoImport.manufactureID != 0 || templateTEDSInfoImport.templateID != (int)IEEETemplate.CalibrationTable)
             {
                 throw new ArgumentException("The original Template TEDS used to create the CalTable TEDS must have an Manufacture ID of 0 and a Template ID of 40.");
             }
@@ -149,7 +149,7 @@ namespace ZendaRio.JY.Sensors.TEDS.CalibrationTEDS
         public static bool Matches(TemplateTEDS templateTEDS)
         {
             // The same ID rule as the constructor, with no look at the properties.
-            return templateTEDS.ManufactureID == 0 && templateTEDS.TemplateID == 40;
+            return templateTEDS.ManufactureID == 0 && templateTEDS.TemplateID == (int)IEEETemplate.CalibrationTable;
         }
 
         #endregion

@@ -15,7 +15,7 @@ namespace ZendaRio.JY.Sensors.TEDS.CalibrationTEDS
 
         IEEEFreqRespTableTEDS(TemplateTEDSInfoImport templateTEDSInfoImport, TEDSPropertyImport[] propertiesImport)
         {
-            if (templateTEDSInfoImport.manufactureID != 0 || templateTEDSInfoImport.templateID != 42)
+            if (templateTEDSInfoImport.manufactureID != 0 || templateTEDSInfoImport.templateID != (int)IEEETemplate.FrequencyResponseTable)
             {
                 throw new ArgumentException("The original Template TEDS used to create the FreqRespTable TEDS must have an Manufacture ID of 0 and a Template ID of 42.");
             }
@@ -133,7 +133,7 @@ namespace ZendaRio.JY.Sensors.TEDS.CalibrationTEDS
         public static bool Matches(TemplateTEDS templateTEDS)
         {
             // The IDs are checked the same way as in the constructor.
-            return templateTEDS.ManufactureID == 0 && templateTEDS.TemplateID == 42;
+            return templateTEDS.ManufactureID == 0 && templateTEDS.TemplateID == (int)IEEETemplate.FrequencyResponseTable;
         }
 
         #endregion
