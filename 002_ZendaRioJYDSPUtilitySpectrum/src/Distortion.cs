@@ -21,18 +21,15 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             // 对x做han窗的fft加窗校正，并查找峰值
             var xSpectrum = SingleTone.FFTWithHanning(x, true, true);
             var N = x.Length;
-            var ret1 = SingleTone.ExtractSingleToneFromHanSpectrum(xSpectrum, sampleRate, N, approxFreq, freqWidth);
-            var fund = ret1.Frequency;
-            var fundAmplitude = ret1.Amplitude;
-            var fundPhase = ret1.Phase;
+            var (fund, fundAmplitude, fundPhase) = SingleTone.ExtractSingleToneFromHanSpectrum(xSpectrum, sampleRate, N, approxFreq, freqWidth);
             // a is the number of fundamental cycles in the record. Example: N = 1000, fund = 50 Hz
             // and sampleRate = 1000 give 50 cycles.
             var a = x.Length * fund / sampleRate;
             // 做出基波信号，进行fft
-            var yy = SinePattern(x.Length, fundAmplitude, fundPhase, a);
-            var hanSpectrum2 = SingleTone.FFTWithHanning(yy, true, true);
+            var fundamentalWave = SinePattern(x.Length, fundAmplitude, fundPhase, a);
+            var fundamentalSpectrum = SingleTone.FFTWithHanning(fundamentalWave, true, true);
             // 从xSpectrum中减去基波分量
-            var hanSpectrum = ArrayUtility.Substract(xSpectrum, hanSpectrum2);
+            var residualSpectrum = ArrayUtility.Substract(xSpectrum, fundamentalSpectrum);
             if (stopSearchAtNyquist)
             {
                 // With the Nyquist stop, the count is trimmed so harmonics 2…n stay below
@@ -58,15 +55,15 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             var harm = new double[highestHarmonic];
             for (var i = 0; i < highestHarmonic; i++)
             {
-                var frreq = AliasingTracker(sampleRate, (i + 2) * fund);
-                harm[i] = SingleTone.ExtractSingleToneFromHanSpectrum(hanSpectrum, sampleRate, N, frreq, 0).Amplitude;
+                var harmonicFreq = AliasingTracker(sampleRate, (i + 2) * fund);
+                harm[i] = SingleTone.ExtractSingleToneFromHanSpectrum(residualSpectrum, sampleRate, N, harmonicFreq, 0).Amplitude;
             }
 
             var sum = ArrayUtility.Power(harm, 2).Sum();
             var nonharmonicRatio = Math.Sqrt(sum) / fundAmplitude; //用谐波幅值表示非谐波幅值比例
             // The returned array is the magnitude of bin 0 of the residual, then the fundamental
             // amplitude, then harmonics 2 through highestHarmonic.
-            harm = ArrayUtility.BuildArray(ArrayUtility.BuildArray(new[] { hanSpectrum[0].Magnitude }, new[] { fundAmplitude }), harm);
+            harm = ArrayUtility.BuildArray(ArrayUtility.BuildArray(new[] { residualSpectrum[0].Magnitude }, new[] { fundAmplitude }), harm);
             return (fund, nonharmonicRatio, harm);
         }
 
@@ -110,30 +107,27 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         {
             var w = Windows.Kaiser(x.Length, 38, false);
             var enbw = Windows.ENBW(w, sampleRate);
-            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
-            var freqVector = fff;
+            var (pxx, freqVector) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
             // Doubling bin 0 keeps the DC lobe the largest near 0 Hz, so the first search masks it
             // before the fundamental is sought.
             pxx[0] = 2 * pxx[0];
 
-            var (_, _, _, fundStartIdx, fundStopIdx) = GetToneFromPSD(pxx, freqVector, enbw, 0);
-            var fundStartIndex = fundStartIdx;
-            var fundStopIndex = fundStopIdx;
+            var (_, _, _, dcStartIdx, dcStopIdx) = GetToneFromPSD(pxx, freqVector, enbw, 0);
 
             //Zero-out the DC component from the PSD
-            if (fundStartIndex != -1 && fundStopIndex != -1)
+            if (dcStartIdx != -1 && dcStopIdx != -1)
             {
-                for (var i = fundStartIndex; i <= fundStopIndex; i++)
+                for (var i = dcStartIdx; i <= dcStopIdx; i++)
                     pxx[i] = 0;
             }
 
             //GetTone from PSD /without/ DC
-            var (fundPower, fundFreq, _, spurStartIdx, spurStopIdx) = GetToneFromPSD(pxx, freqVector, enbw, double.NaN);
+            var (fundPower, fundFreq, _, fundStartIdx, fundStopIdx) = GetToneFromPSD(pxx, freqVector, enbw, double.NaN);
 
             //Zero-out the fundamental from the PSD
-            if (spurStartIdx != -1 && spurStopIdx != -1)
+            if (fundStartIdx != -1 && fundStopIdx != -1)
             {
-                for (var i = spurStartIdx; i <= spurStopIdx; i++)
+                for (var i = fundStartIdx; i <= fundStopIdx; i++)
                     pxx[i] = 0;
             }
 
@@ -147,17 +141,17 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             }
 
             //Calculate the SFDR and it's associate frequency values
-            var (_, spurMax) = pxx.Max();
-            var spurmaskPsd = GetToneFromPSD(pxx, freqVector, enbw, freqVector[spurMax]);
-            var spurmaxAmplitude = spurmaskPsd.ampl;
+            var (_, spurIdx) = pxx.Max();
+            var spurTone = GetToneFromPSD(pxx, freqVector, enbw, freqVector[spurIdx]);
+            var spurPower = spurTone.ampl;
 
             // Both terms are powers, so 10·log10 gives the ratio in dB.
-            var sfdr = 10 * Math.Log10(fundPower / spurmaxAmplitude);
-            var au = 10 * Math.Log10(spurmaxAmplitude);
-            var fr = spurmaskPsd.tone;
+            var sfdr = 10 * Math.Log10(fundPower / spurPower);
+            var spurPowerDb = 10 * Math.Log10(spurPower);
+            var spurFreq = spurTone.tone;
 
 
-            return (sfdr, au, fr);
+            return (sfdr, spurPowerDb, spurFreq);
         }
 
         /// <summary>if the spectrum is calculated by YOUR FFT, use this method </summary>
@@ -174,10 +168,10 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             spectrum[0] *= 2;
             // The start of DC is the first rising step of the spectrum. Every bin up to that point
             // is treated as DC skirt and zeroed.
-            var fundStartIdx = Array.FindIndex(spectrum.Diff(), num => num > 0);
-            if (fundStartIdx != -1)//some dc value found,zero-out the DC
+            var dcStopIdx = Array.FindIndex(spectrum.Diff(), num => num > 0);
+            if (dcStopIdx != -1)//some dc value found,zero-out the DC
             {
-                for (var i = 0; i <= fundStartIdx; i++)
+                for (var i = 0; i <= dcStopIdx; i++)
                     spectrum[i] = 0;
             }
 
@@ -187,11 +181,11 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             // The fundamental's lobe extends left to the last falling step before the peak and
             // right to just before the first rise after it. If no such step exists, the lobe runs
             // to the edge.
-            int fundStartIdx2 = Array.FindLastIndex(spectrum.SubArray(0, fundIdx).ToArray().Diff(), i => i < 0);   // fund-based search
+            int fundStartIdx = Array.FindLastIndex(spectrum.SubArray(0, fundIdx).ToArray().Diff(), i => i < 0);   // fund-based search
             var fundStopIdx = fundIdx +
                 Array.FindIndex(spectrum.SubArray(fundIdx, spectrum.Length - fundIdx).Diff(), i => i > 0) - 1;
-            if (fundStartIdx2 == -1)
-                fundStartIdx2 = 0;
+            if (fundStartIdx == -1)
+                fundStartIdx = 0;
             if (fundStopIdx == -1)
                 fundStopIdx = spectrum.Length - 1;
 
@@ -199,12 +193,12 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             // shrinks below the lobe itself.
             var spurStartIdx = Array.FindLastIndex(f, num => num <= (fundFreq - minSpurDistance));
             var spurStopIdx = Array.FindIndex(f, num => (fundFreq + minSpurDistance) < num);
-            if ((spurStartIdx != -1) && (spurStartIdx < fundStartIdx2))
-                fundStartIdx2 = spurStartIdx;
+            if ((spurStartIdx != -1) && (spurStartIdx < fundStartIdx))
+                fundStartIdx = spurStartIdx;
             if ((spurStopIdx != -1) && (spurStopIdx > fundStopIdx))
                 fundStopIdx = spurStopIdx;
 
-            for (var i = fundStartIdx2; i <= fundStopIdx; i++)
+            for (var i = fundStartIdx; i <= fundStopIdx; i++)
                 spectrum[i] = 0;//Remove the fundamental from search range
 
             var (spurSpecAmplitude, spurIdx) = spectrum.Max();
@@ -232,8 +226,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             var w = Windows.Kaiser(x.Length, 38, false);//The computations are based on the kaiser window
             var enbw = Windows.ENBW(w, sampleRate);
 
-            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
-            var freqVector = fff;
+            var (pxx, freqVector) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
             return ComputeSINAD(pxx, freqVector, enbw);
         }
 
@@ -256,20 +249,20 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             //First, find DC (if it exists), compute the fundamental, and mask
             //out both of them. Compute the estimated noise density from the
             //remainder of the spectrum.
-            var (_, _, _, fundStartIdx, fundStopIdx) = GetToneFromPSD(psd, w, rbw, 0);
+            var (_, _, _, dcStartIdx, dcStopIdx) = GetToneFromPSD(psd, w, rbw, 0);
 
-            if (fundStartIdx != -1 && fundStopIdx != -1)
+            if (dcStartIdx != -1 && dcStopIdx != -1)
             {
-                for (var i = fundStartIdx; i <= fundStopIdx; i++)
+                for (var i = dcStartIdx; i <= dcStopIdx; i++)
                     psd[i] = 0;
             }
 
             //Compute the noise estimate. Use the median of the PSD to ignore outliers.
-            var (spurFundamental, _, _, fundStartIdx2, fundStopIdx3) = GetToneFromPSD(psd, w, rbw, double.NaN); //Power of the fundamental
+            var (fundPower, _, _, fundStartIdx, fundStopIdx) = GetToneFromPSD(psd, w, rbw, double.NaN); //Power of the fundamental
 
-            if (fundStartIdx2 != -1 && fundStopIdx3 != -1)
+            if (fundStartIdx != -1 && fundStopIdx != -1)
             {
-                for (var i = fundStartIdx2; i <= fundStopIdx3; i++)
+                for (var i = fundStartIdx; i <= fundStopIdx; i++)
                     psd[i] = 0;
             }
 
@@ -286,7 +279,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
 
             var noise = SpectralFeature.BandPower(psd, w, null, PowerUnits.V2, 50);
 
-            var sinad = 10 * Math.Log10(spurFundamental / noise);
+            var sinad = 10 * Math.Log10(fundPower / noise);
             noise = 10 * Math.Log10(noise);
 
             return (sinad, noise);
@@ -307,8 +300,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             var w = Windows.Kaiser(x.Length, 38, false);//The computations are based on the kaiser window
             var enbw = Windows.ENBW(w, sampleRate);
 
-            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
-            var freqVector = fff;
+            var (pxx, freqVector) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
 
             var aliasFs = omitAliases ? sampleRate : double.NaN;
             return ComputeSNR(pxx, freqVector, enbw, nHarm, aliasFs);
@@ -339,22 +331,16 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             var hmask = new double[nHarm, 2];
             pxx[0] = 2 * pxx[0];
             
-            var (_, _, _, fundStartIdx, fundStopIdx) = GetToneFromPSD(pxx, w, rbw, 0);
+            var (_, _, _, dcStartIdx, dcStopIdx) = GetToneFromPSD(pxx, w, rbw, 0);
 
-            var fundStartIndex = fundStartIdx;
-            var fundStopIndex = fundStopIdx;
             //Remove the DC component, if found, and compute the fundamental for the mask
-            if (fundStartIndex != -1 && fundStopIndex != -1)
+            if (dcStartIdx != -1 && dcStopIdx != -1)
             {
-                for (var i = fundStartIndex; i <= fundStopIndex; i++)
+                for (var i = dcStartIdx; i <= dcStopIdx; i++)
                     pxx[i] = 0;
             }
-            var (toneAmplitude, tone, fundIndex1, fundStartIdx1, fundStopIdx2) = GetToneFromPSD(pxx, w, rbw, double.NaN);
-            var fundPower = toneAmplitude; //Amplitude of the fundamental
-            var fundFreq = tone; //Frequency of the fundamental
-            var fundamental = fundIndex1;
-            fundStartIndex = fundStartIdx1;
-            fundStopIndex = fundStopIdx2;
+            //Amplitude and frequency of the fundamental
+            var (fundPower, fundFreq, fundamental, fundStartIndex, fundStopIndex) = GetToneFromPSD(pxx, w, rbw, double.NaN);
 
             if (fundamental != -1)
             {
@@ -385,23 +371,23 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                         krfreq = (aliasFs - krfreq);
                 }
 
-                var (toneAmplitude2, tone2, harmonicFundamental, fundStartIdx2, fundStopIdx3) = GetToneFromPSD(pxx, w, rbw, krfreq);
+                var (toneAmplitude2, tone2, harmIdx, harmStartIdx, harmStopIdx) = GetToneFromPSD(pxx, w, rbw, krfreq);
 
-                if (harmonicFundamental != -1)
+                if (harmIdx != -1)
                 {
-                    hpower[k - 1] = 10 * Math.Log10(pxx[harmonicFundamental]);
-                    hfreq[k - 1] = w[harmonicFundamental];
+                    hpower[k - 1] = 10 * Math.Log10(pxx[harmIdx]);
+                    hfreq[k - 1] = w[harmIdx];
                 }
 
                 if (!double.IsNaN(toneAmplitude2))
                 {
-                    if (fundStartIdx2 != -1 && fundStopIdx3 != -1)
+                    if (harmStartIdx != -1 && harmStopIdx != -1)
                     {
-                        for (var i = fundStartIdx2; i <= fundStopIdx3; i++)
+                        for (var i = harmStartIdx; i <= harmStopIdx; i++)
                             pxx[i] = 0;
                     }
-                    hmask[k - 1, 0] = fundStartIdx2;
-                    hmask[k - 1, 1] = fundStopIdx3;
+                    hmask[k - 1, 0] = harmStartIdx;
+                    hmask[k - 1, 1] = harmStopIdx;
                 }
             }
 
@@ -421,8 +407,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             pxx = pxx.Zip(originPSD, (a, b) => Math.Min(a, b)).ToArray(); 
 
             var noise = SpectralFeature.BandPower(pxx, w, null, PowerUnits.V2, 50);
-            (double SNR, double Amplitude) snr = ( 10 * Math.Log10(fundPower / noise), 10 * Math.Log10(noise));
-            return snr;
+            return ( 10 * Math.Log10(fundPower / noise), 10 * Math.Log10(noise));
         }
 
         /// <summary>
@@ -441,8 +426,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             var w = Windows.Kaiser(x.Length, 38, false);//The computations are based on the kaiser window
             var enbw = Windows.ENBW(w, sampleRate);
 
-            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
-            var freqVector = fff;
+            var (pxx, freqVector) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
             var aliasFs = omitAliases ? sampleRate : double.NaN;
             return ComputeTHD(pxx, freqVector, enbw, nHarm, aliasFs);
 
@@ -473,23 +457,16 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             //Remove the DC component, if found, and compute the fundamental for the mask. 
             //The noise floor is ignored for this calculation.
             pxx[0] = 2 * pxx[0];
-            var (_, _, _, fundStartIdx, fundStopIdx) = GetToneFromPSD(pxx, w, rbw, 0);
+            var (_, _, _, dcStartIdx, dcStopIdx) = GetToneFromPSD(pxx, w, rbw, 0);
 
-            var fundStartIdx1 = fundStartIdx;
-            var fundStopIdx1 = fundStopIdx;
-            if (fundStartIdx1 != -1 && fundStopIdx1 != -1)
+            if (dcStartIdx != -1 && dcStopIdx != -1)
             {
-                for (var i = fundStartIdx1; i <= fundStopIdx1; i++)
+                for (var i = dcStartIdx; i <= dcStopIdx; i++)
                     pxx[i] = 0;
             }
 
-            //Get the fundamental (it's needed for the THD denominator).
-            var (toneAmplitude, tone, fundIndex11, fundStartIdx12, fundStopIdx23) = GetToneFromPSD(pxx, w, rbw);
-            var fundPower = toneAmplitude; //Amplitude of the fundamental
-            var fundFreq = tone; //Frequency of the fundamental
-            var fundamental = fundIndex11;
-            fundStartIdx1 = fundStartIdx12;
-            fundStopIdx1 = fundStopIdx23;
+            //Get the fundamental (it's needed for the THD denominator): its amplitude and frequency.
+            var (fundPower, fundFreq, fundamental, fundStartIdx, fundStopIdx) = GetToneFromPSD(pxx, w, rbw);
 
             if (fundamental != -1)
             {
@@ -498,8 +475,8 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             }
             hpower[0] = fundPower;
             htone[0] = fundFreq;
-            hmask[0, 0] = fundStartIdx1;
-            hmask[0, 1] = fundStopIdx1;
+            hmask[0, 0] = fundStartIdx;
+            hmask[0, 1] = fundStopIdx;
 
             var totalHarmonicPower = 0.0;
 
@@ -514,20 +491,20 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     if (krfreq > aliasFs / 2)
                         krfreq = (aliasFs - krfreq);
                 }
-                var (ampl, tone2, harmonicFundamental, fundStartIdx2, fundStopIdx3) = GetToneFromPSD(pxx, w, rbw, krfreq);
+                var (ampl, tone2, harmIdx, harmStartIdx, harmStopIdx) = GetToneFromPSD(pxx, w, rbw, krfreq);
                 hpower[k - 1] = ampl;
                 htone[k - 1] = tone2;
-                if (harmonicFundamental != -1)
+                if (harmIdx != -1)
                 {
-                    hamps[k - 1] = 10 * Math.Log10(pxx[harmonicFundamental]);
-                    hfreq[k - 1] = w[harmonicFundamental];
+                    hamps[k - 1] = 10 * Math.Log10(pxx[harmIdx]);
+                    hfreq[k - 1] = w[harmIdx];
                 }
 
                 if (!double.IsNaN(hpower[k - 1]))
                 {
                     totalHarmonicPower += hpower[k - 1];
-                    hmask[k - 1, 0] = fundStartIdx2;
-                    hmask[k - 1, 1] = fundStopIdx3;
+                    hmask[k - 1, 0] = harmStartIdx;
+                    hmask[k - 1, 1] = harmStopIdx;
                 }
             }
             //Compute the THD
@@ -552,8 +529,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
 
             var w = Windows.Kaiser(x.Length, 38, false);//The computations are based on the kaiser window
             var enbw = Windows.ENBW(w, sampleRate);
-            var (pxx, fff) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
-            var freqVector = fff;
+            var (pxx, freqVector) = SpectralEstimation.Periodogram(x, sampleRate, w, x.Length, FrequencyRange.OneSided, ExportMode.PowerSpectrumDensity, false);
             return ComputeTOI(pxx, freqVector, enbw);
         }
 
