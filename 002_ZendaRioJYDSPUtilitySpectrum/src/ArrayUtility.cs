@@ -3056,16 +3056,14 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         /// <returns></returns>
         static public double Mod(double x, double y)
         {
-            // The tuple is deconstructed in (remainder, quotient) order, so the local named
-            // quotient holds the remainder and remainder holds the quotient.
-            var (quotient, remainder) = QuotientRemainder(x, y);
+            var (remainder, _) = QuotientRemainder(x, y);
 
             // A nonzero result that still has the opposite sign to y is moved by y.
-            if (quotient != 0 && Math.Sign(quotient) != Math.Sign(y))
+            if (remainder != 0 && Math.Sign(remainder) != Math.Sign(y))
             {
-                quotient += y;
+                remainder += y;
             }
-            return quotient;
+            return remainder;
 
         }
 
@@ -3078,17 +3076,15 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         static public int Mod(int x, int y)
         {
 
-            // As in the double overload, the local names are swapped relative to the returned
-            // tuple: quotient holds the remainder.
-            var (quotient, remainder) = QuotientRemainder(x, y);
+            var (remainder, _) = QuotientRemainder(x, y);
 
             // A nonzero result that still has the opposite sign to y is moved by y.
-            if (quotient != 0 && Math.Sign(quotient) != Math.Sign(y))
+            if (remainder != 0 && Math.Sign(remainder) != Math.Sign(y))
             {
-                quotient += y;
+                remainder += y;
             }
 
-            return quotient;
+            return remainder;
         }
 
         /// <summary>
@@ -6075,7 +6071,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
 
             // Column-major by default: src[i + j*rows]. For example, [1,2,3,4] with 2 rows gives
             // the rows 1 3 and 2 4.
-            int cols = (int)(src.Length / rows);
+            int cols = src.Length / rows;
             var tempArray = new T[rows, cols];
 
             if (direction == Direction.Row)
@@ -6413,20 +6409,20 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         {
             var n = x.GetLength(1);
             var newMatrix = CreateMatrix.DenseOfArray(x);
-            var cols = newMatrix.EnumerateRows();
+            var rows = newMatrix.EnumerateRows();
 
             //先对最后一列排序,然后将排序后的矩阵行作为新的矩阵,再以这个矩阵倒数第二列排序,依次向前
             for (int i = n - 1; i >= 0; i--)
             {
                 if (sortDirection == SortDirection.Ascend)
                 {
-                    newMatrix = Matrix<double>.Build.DenseOfRows(cols.OrderBy(col => col[i]));
+                    newMatrix = Matrix<double>.Build.DenseOfRows(rows.OrderBy(row => row[i]));
                 }
                 else
                 {
-                    newMatrix = Matrix<double>.Build.DenseOfRows(cols.OrderByDescending(col => col[i]));
+                    newMatrix = Matrix<double>.Build.DenseOfRows(rows.OrderByDescending(row => row[i]));
                 }
-                cols = newMatrix.EnumerateRows();
+                rows = newMatrix.EnumerateRows();
             }
 
             return newMatrix.ToArray();
@@ -6664,10 +6660,10 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             // The returned flag is true when x lay inside the bounds under the inclusion flags,
             // not when the value was changed. For example, x = 5 in [0, 10) gives true with result
             // 5.
-            bool valueChanged = includeLowerLimit ? x >= lowerLimit : x > lowerLimit;
-            valueChanged &= inculdeUpperLimit ? x <= upperLimit : x < upperLimit;
+            bool withinLimits = includeLowerLimit ? x >= lowerLimit : x > lowerLimit;
+            withinLimits &= inculdeUpperLimit ? x <= upperLimit : x < upperLimit;
 
-            return (result, valueChanged);
+            return (result, withinLimits);
 
         }
 
@@ -6682,10 +6678,10 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         {
             var result = Math.Max(lowerLimit, Math.Min(x, upperLimit));
 
-            bool valueChanged = includeLowerLimit ? x >= lowerLimit : x > lowerLimit;
-            valueChanged &= inculdeUpperLimit ? x <= upperLimit : x < upperLimit;
+            bool withinLimits = includeLowerLimit ? x >= lowerLimit : x > lowerLimit;
+            withinLimits &= inculdeUpperLimit ? x <= upperLimit : x < upperLimit;
 
-            return (result, valueChanged);
+            return (result, withinLimits);
 
         }
 
@@ -7821,9 +7817,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         {
             // MathNet includes stop in the range, so the stop index is kept.
             int[] indices = MathNet.Numerics.Generate.LinearRangeInt32(start, step, stop);
-            var subArray = x.SubArray(indices);
-
-            return subArray;
+            return x.SubArray(indices);
         }
 
         /// <summary>
@@ -7933,9 +7927,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         {
             // The stop index is kept here too.
             int[] indices = MathNet.Numerics.Generate.LinearRangeInt32(start, step, stop);
-            var subArray = x.SubArray(indices, direction);
-
-            return subArray;
+            return x.SubArray(indices, direction);
         }
 
         static public T[,] SubArray<T>(this T[,] x, int index, int count, Direction direction = Direction.Column)

@@ -315,7 +315,6 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 throw new Exception("采样率必须大于0");
             }
             double[] window = Windows.Kaiser(x.Length);//生成凯撒窗
-            var enbw = Windows.ENBW(window, sampleRate);
             var spectrum = SpectralEstimation.Periodogram(x, sampleRate, window, x.Length);
             double[] psd = spectrum.psd;
             double[] freqVector = spectrum.freqVector;
@@ -357,7 +356,6 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 throw new Exception("采样率必须大于0");
             }
             double[] window = Windows.Kaiser(x.Length);//生成凯撒窗
-            var enbw = Windows.ENBW(window, sampleRate);
             var spectrum = SpectralEstimation.Periodogram(x, sampleRate, window, x.Length);
             double[] psd = spectrum.psd;
             double[] freqVector = spectrum.freqVector;
@@ -403,7 +401,6 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 throw new Exception("采样率必须大于0");
             }
             double[] window = Windows.Kaiser(x.Length);
-            var enbw = Windows.ENBW(window, sampleRate);
             var spectrum = SpectralEstimation.Periodogram(x, sampleRate, window, x.Length);
             double[] psd = spectrum.psd;
             double[] freqVector = spectrum.freqVector;

@@ -656,10 +656,10 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
 
             double fp = sampleRate / 2.0;
             double df = freq_res / 2.0;
-            bool hasFN = points % 2 != 0;
+            bool pointsIsOdd = points % 2 != 0;
 
             int last;
-            if (hasFN)
+            if (pointsIsOdd)
             {// nfft is odd
                 // last is the count of one-sided bins: (points+1)/2 when odd (9 gives 5),
                 // points/2+1 when even (8 gives 5).
@@ -671,8 +671,8 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             }
 
             int middle;
-            bool lastIsMultipleOf4 = last % 2 != 0;
-            if (lastIsMultipleOf4)
+            bool lastIsOdd = last % 2 != 0;
+            if (lastIsOdd)
             {
                 middle = (last + 1) / 2;
             }
@@ -680,7 +680,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             {
                 middle = last / 2 + 1;
             }
-            if (hasFN)
+            if (pointsIsOdd)
             {
                 // For odd points the two bins straddling fs/2 are set exactly half a bin either
                 // side of Nyquist. With fs = 900 and points = 9 this gives 400 and 500.
@@ -707,7 +707,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                         // f is replaced by a zero array before slicing, so the centred result is
                         // built from zeros.
                         f = new double[points];
-                        groupSize = hasFN ? last : last - 1;
+                        groupSize = pointsIsOdd ? last : last - 1;
                         f = ArrayUtility.BuildArray(
                             ArrayUtility.Negate(ArrayUtility.SubArray(f, 1, (groupSize - 1))), ArrayUtility.SubArray(f, 0, last));
                     }
@@ -717,7 +717,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     f = ArrayUtility.SubArray(f, 0, last);
                     if (centerDC)
                     {
-                        if (lastIsMultipleOf4)
+                        if (lastIsOdd)
                         {
                             groupSize = middle;
                         }
@@ -727,7 +727,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                             groupSize = middle;
                         }
                         f = ArrayUtility.BuildArray(
-                            ArrayUtility.Negate(ArrayUtility.SubArray(f, 1, (int)(groupSize - 1))), ArrayUtility.SubArray(f, 0, middle));
+                            ArrayUtility.Negate(ArrayUtility.SubArray(f, 1, groupSize - 1)), ArrayUtility.SubArray(f, 0, middle));
                         // When points is not a multiple of 4, the last centred value is forced to
                         // fs/4.
                         if ((points % 4) != 0)

@@ -157,9 +157,7 @@ namespace ZendaRio.JY.DSP.Utility
             // The constant term is the sample value at the left knot, so each piece is evaluated
             // at the offset from its left break.
             coefs.SetColumn(3, y.SubArray(0, n - 1));
-            var polynomials = mkpp(x, coefs);
-
-            return polynomials;
+            return mkpp(x, coefs);
         }
         /// <summary>
         /// 创建多项式的系数
