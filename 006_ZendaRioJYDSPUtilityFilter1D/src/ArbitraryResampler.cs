@@ -68,9 +68,9 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             }
 
             // use a lowpass linear phase design
-            var fdatal = new EasyClassicFilter();
-            fdatal.FrequencyResponseAnalysisLength = 4096;
-            fdatal.DesignFIRFilter(
+            var designer = new EasyClassicFilter();
+            designer.FrequencyResponseAnalysisLength = 4096;
+            designer.DesignFIRFilter(
                 EasyClassicFilter.FIRDesignMethod.KaiserWindow,
                 FIRBandType.Lowpass,
                 2 * 0.005 ,
@@ -83,7 +83,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             // coef is the prototype lowpass sampled interpFactor times more densely than the
             // input; InterpolateX steps through it at fractional positions.
             interpFactor = interpfactor;
-            coef = fdatal._coef_b;
+            coef = designer._coef_b;
         }
         
         

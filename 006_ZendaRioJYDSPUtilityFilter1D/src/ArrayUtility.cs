@@ -2470,23 +2470,23 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         internal static T[,] Reshape<T>(T[] src, int rows, Direction direction = Direction.Column) where T : struct, IEquatable<T>, IFormattable
         {
             // A column-ordered reshape fills down columns: src[i + j*rows]. A row-ordered reshape
-            // fills across rows: src[i*temp + j].
+            // fills across rows: src[i*cols + j].
             if (src.Length % rows != 0)
                 throw new Exception("行数不能被元素总数整除!");
 
-            int temp = src.Length / rows;
+            int cols = src.Length / rows;
 
-            T[,] retValue = new T[rows, temp];
+            T[,] retValue = new T[rows, cols];
 
             if (direction == Direction.Row)
                 for (int i = 0; i < rows; i++)
-                    for (int j = 0; j < temp; j++)
+                    for (int j = 0; j < cols; j++)
                     {
-                        retValue[i, j] = src[i * temp + j];
+                        retValue[i, j] = src[i * cols + j];
                     }
             else
                 for (int i = 0; i < rows; i++)
-                    for (int j = 0; j < temp; j++)
+                    for (int j = 0; j < cols; j++)
                     {
                         retValue[i, j] = src[i + j * rows];
                     }
@@ -2677,9 +2677,9 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 var temp = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.DenseOfArray(x).EnumerateRows().Distinct();
 
                 if (setOrder == SetOrder.Stable)
-                    return Matrix<double>.Build.DenseOfRows(temp.OrderBy(col => col[sortIndex])).ToArray();
+                    return Matrix<double>.Build.DenseOfRows(temp.OrderBy(row => row[sortIndex])).ToArray();
                 else if (setOrder == SetOrder.Descend)
-                    return Matrix<double>.Build.DenseOfRows(temp.OrderByDescending(col => col[sortIndex])).ToArray();
+                    return Matrix<double>.Build.DenseOfRows(temp.OrderByDescending(row => row[sortIndex])).ToArray();
                 else
                     return Matrix<double>.Build.DenseOfRows(temp).ToArray();
             }
@@ -2691,9 +2691,9 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 var temp = MathNet.Numerics.LinearAlgebra.Matrix<double>.Build.DenseOfArray(x).EnumerateColumns().Distinct();
 
                 if (setOrder == SetOrder.Stable)
-                    return Matrix<double>.Build.DenseOfColumns(temp.OrderBy(row => row[sortIndex])).ToArray();
+                    return Matrix<double>.Build.DenseOfColumns(temp.OrderBy(col => col[sortIndex])).ToArray();
                 else if (setOrder == SetOrder.Descend)
-                    return Matrix<double>.Build.DenseOfColumns(temp.OrderByDescending(row => row[sortIndex])).ToArray();
+                    return Matrix<double>.Build.DenseOfColumns(temp.OrderByDescending(col => col[sortIndex])).ToArray();
                 else
                     return Matrix<double>.Build.DenseOfColumns(temp).ToArray();
             }

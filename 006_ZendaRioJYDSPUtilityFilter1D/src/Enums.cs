@@ -30,7 +30,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
     internal enum RotateDirection { Clockwise, Counterclockwise }
 
-    internal enum DialogalType { Primary, Secondary }
+    internal enum DiagonalType { Primary, Secondary }
 
     public enum SmoothingType { MovingAverage, Exponential }
 

@@ -49,9 +49,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 // so the circular product has no wrap-around. Example: nb=3, nfft=8 gives 6
                 // samples per group.
                 int[] ngrpCanditates = nfftCanditates.Select(num => num - nb + 1).ToArray();
-                int indexMin;
-                (double, int) minTuple = ArrayUtility.Min(Enumerable.Zip(ngrpCanditates, crossCanditates, (a1, b1) => Math.Ceiling(nx / (double)a1) * b1).ToArray());
-                indexMin = minTuple.Item2;
+                int indexMin = ArrayUtility.Min(Enumerable.Zip(ngrpCanditates, crossCanditates, (a1, b1) => Math.Ceiling(nx / (double)a1) * b1).ToArray()).Item2;
                 nfft = nfftCanditates[indexMin];
                 ngrp = ngrpCanditates[indexMin];
             }
@@ -126,9 +124,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 nfftCanditates = nfftCanditates.Where(num => num > nb - 1).ToArray();
                 double[] crossCanditates = crossVector.Skip(crossVector.Length - nfftCanditates.Length).ToArray();
                 int[] ngrpCanditates = nfftCanditates.Select(num => num - nb + 1).ToArray();
-                int indexMin;
-                (double, int) minTuple = ArrayUtility.Min(Enumerable.Zip(ngrpCanditates, crossCanditates, (a1, b1) => Math.Ceiling(nx / (double)a1) * b1).ToArray());
-                indexMin = minTuple.Item2;
+                int indexMin = ArrayUtility.Min(Enumerable.Zip(ngrpCanditates, crossCanditates, (a1, b1) => Math.Ceiling(nx / (double)a1) * b1).ToArray()).Item2;
                 nfft = nfftCanditates[indexMin];
                 ngrp = ngrpCanditates[indexMin];
             }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using MathNet.Numerics;
 using ZendaRio.JY.DSP.Utility.Filter1D.Transform;
 
-using ComplexMath = System.Numerics.Complex;
+using Complex = System.Numerics.Complex;
 using Trig = MathNet.Numerics.Trig;
 
 namespace ZendaRio.JY.DSP.Utility.Filter1D
@@ -28,7 +28,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                                                                     double sampleRate = 2.0, int n = 512)
         {
             var (h, f) = FrequencyResponse(b, a, sampleRate, n, false);
-            var mag = h.Select(num => 20 * Math.Log10(ComplexMath.Abs(num))).ToArray(); // Magnitude with decibel unit
+            var mag = h.Select(num => 20 * Math.Log10(Complex.Abs(num))).ToArray(); // Magnitude with decibel unit
             var phi = h.Select(num => Math.Atan2(num.Imaginary ,num.Real)).ToArray(); // Angel of complex vector
             phi = Unwrap(phi);
             phi = phi.Select(num => Trig.RadianToDegree(num)).ToArray();
@@ -95,7 +95,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             var w = f.Select(num => 2 * Math.PI * num / sampleRate).ToArray();
             // Polynomial.Evaluate expects the lowest power first, so b and a are evaluated as is at
             // z^-1 = e^{-jw}: H = Σ b[k]·e^{-jwk} / Σ a[k]·e^{-jwk}.
-            var h = w.Select(num => ComplexMath.Exp(-ComplexMath.ImaginaryOne * (ComplexMath)num))
+            var h = w.Select(num => Complex.Exp(-Complex.ImaginaryOne * (Complex)num))
                      .Select(num => Polynomial.Evaluate(num, b) / Polynomial.Evaluate(num, a)).ToArray();
             return h;
         }
@@ -181,9 +181,9 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             return (h, f);
         }
 
-        internal static ComplexMath[] Freqz(double[] b, double[] a, int npoints)
+        internal static Complex[] Freqz(double[] b, double[] a, int npoints)
         {
-            ComplexMath[] num, den;
+            Complex[] num, den;
             var maxLength = Math.Max(b.Length, a.Length);
             // Zero-pad the shorter polynomial so num and den are evaluated on the same FFT length.
             a = a.Concat(new double[Math.Max(0, b.Length - a.Length)]).ToArray();
@@ -497,18 +497,18 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 // FIND MAX POLE
                 var p = MathNet.Numerics.FindRoots.Polynomial(a.Reverse().ToArray());
                 // If unstable, impulse response is infinite.Calculate an upper bound on length here.
-                var unstable = p.Select(num => ComplexMath.Abs(num)).Any(num => num > 1.0001);
+                var unstable = p.Select(num => Complex.Abs(num)).Any(num => num > 1.0001);
                 if (unstable)
                 {
                     var sel = new List<int>();
                     for (int nn = 0; nn < p.Length; nn++)
                     {
-                        if (ComplexMath.Abs(p[nn]) > 1) { sel.Add(nn); }
+                        if (Complex.Abs(p[nn]) > 1) { sel.Add(nn); }
                     }
                     // For an unstable filter, the length is bounded by where the largest pole
                     // grows by 10^6. This is N = 6 / log10(|p|); for example, |p| = 10 gives 6.
                     N = (int)(6 / Math.Log10(ArrayUtility.SubArray(p, sel.ToArray()).Select(
-                             num => ComplexMath.Abs(num)).Max()));
+                             num => Complex.Abs(num)).Max()));
                 }
                 else
                 {
@@ -530,8 +530,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             int[] nind = new int[n];
             for (var ii = 0; ii < n; ii++)
             {
-                if (ComplexMath.Abs(p[ii] - 1) < 1e-5) { p[ii] = -p[ii]; }
-                if (Math.Abs(ComplexMath.Abs(p[ii] - 1)) < 1e-5)
+                if (Complex.Abs(p[ii] - 1) < 1e-5) { p[ii] = -p[ii]; }
+                if (Math.Abs(Complex.Abs(p[ii] - 1)) < 1e-5)
                 {
                     uind[ucnt] = ii;
                     ucnt++;
@@ -553,7 +553,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             }
             else if (ucnt == 0)
             {
-                var (maxPole, polej) = ArrayUtility.Max(p.Select(num => ComplexMath.Abs(num)).ToArray());
+                var (maxPole, polej) = ArrayUtility.Max(p.Select(num => Complex.Abs(num)).ToArray());
                 // Decay length is log(tol)/log(maxPole), scaled by the pole's multiplicity, plus
                 // the delay. For example, maxPole = 0.5 gives -4.30 / -0.301 ≈ 14.3, which
                 // truncates to 14.
@@ -565,7 +565,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 var sNm = 5 * (int)upoles.Select(num => (2 * Math.PI) / Math.Abs(Math.Atan2(num.Imaginary, num.Real))).Max();
 
                 var npoles = ArrayUtility.SubArray(p, nind.Take(ncnt).ToArray());
-                var (maxPole, polej) = ArrayUtility.Max(npoles.Select(num => ComplexMath.Abs(num)).ToArray());
+                var (maxPole, polej) = ArrayUtility.Max(npoles.Select(num => Complex.Abs(num)).ToArray());
                 // With both kinds of pole present, take the longer of the oscillation length and
                 // the decay length.
                 N = Math.Max(sNm, Mltplcty(p, polej) * (int)(Math.Log10(tol) / Math.Log10(maxPole)) + delay);
@@ -585,13 +585,13 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             }
             else
             {
-                testtol = tol * ComplexMath.Abs(p[ind]);
+                testtol = tol * Complex.Abs(p[ind]);
             }
             int im = 0;
             for (int nn = 0; nn < p.Length; nn++)
             {
                 // The pole at ind counts itself, so the multiplicity is always at least 1.
-                if (ComplexMath.Abs(p[nn] - p[ind]) < testtol)
+                if (Complex.Abs(p[nn] - p[ind]) < testtol)
                 {
                     im++;
                 }
@@ -760,7 +760,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 // types, so the product is real. For example, b = [0, 1, 2, 1] gives N = 3 and R =
                 // 1, a 2-sample shift centred on the middle tap 2.
                 double[] ss = wf2.Select(num => lambda - num * ((N + R) / 2.0)).ToArray();
-                var spr = ss.Select(num => ComplexMath.Exp(-ComplexMath.ImaginaryOne * (ComplexMath)num)).ToArray(); // phase-correction vector
+                var spr = ss.Select(num => Complex.Exp(-Complex.ImaginaryOne * (Complex)num)).ToArray(); // phase-correction vector
                 return (ArrayUtility.ToReal(ArrayUtility.Multiply(hh, spr)), wf, ss);
             }
 
@@ -770,7 +770,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             var (H, wn) = FrequencyResponse(b, a, sampleRate, npoints, whole);
             // The amplitude is signed: the magnitude is multiplied by the ±1 sign of each block
             // between phase jumps.
-            var Hphase = Hsign.Zip(H, (a1, b1) => a1 * ComplexMath.Abs(b1)).ToArray();
+            var Hphase = Hsign.Zip(H, (a1, b1) => a1 * Complex.Abs(b1)).ToArray();
             // The term (Hsign - 1)/2 is 0 for +1 and -1 for -1, so its absolute differences mark
             // sign flips. Their running count tells how many multiples of π to subtract from the
             // phase.
@@ -849,7 +849,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 }
 
                 var ss = w.Select(num => lambda - 2 * Math.PI * num / sampleRate * ((N + R) / 2.0)).ToArray();
-                var spr = ss.Select(num => ComplexMath.Exp(-ComplexMath.ImaginaryOne * (ComplexMath)num)).ToArray(); // phase-correction vector
+                var spr = ss.Select(num => Complex.Exp(-Complex.ImaginaryOne * (Complex)num)).ToArray(); // phase-correction vector
                 return ArrayUtility.ToReal(ArrayUtility.Multiply(hh, spr));
             }
             else

@@ -306,7 +306,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 			// The gain is corrected by ∏(fs2−z)/∏(fs2−p), so the magnitude matches at matching
 			// frequencies. The imaginary part is dropped because conjugate pairs make it zero up
 			// to rounding.
-			double kRet = (k * ((Complex[])z.Select(num => (Complex)fs2 - num).ToArray()).Product() / ((Complex[])p.Select(num => (Complex)fs2 - num).ToArray()).Product()).Real;
+			double kRet = (k * z.Select(num => (Complex)fs2 - num).ToArray().Product() / p.Select(num => (Complex)fs2 - num).ToArray().Product()).Real;
 
 			return (zRet, pRet, kRet);
 		}
@@ -387,8 +387,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
 			for (int i = first_dim1; i <= first_dim2; i += 2)
 			{
-				var (zz1, pp2) = zpk2tf(zz.Take(i + 1).Skip(i - 1).ToArray(), pp1.Take(i + 1).Skip(i - 1).ToArray(), 1);
-				ArrayUtility.ReplaceSubArray(zz1.Concat(pp2).ToArray(), ref ret, ret.GetLength(0) - (int)(Math.Ceiling(i / 2.0)), Direction.Row);
+				var (b, a) = zpk2tf(zz.Take(i + 1).Skip(i - 1).ToArray(), pp1.Take(i + 1).Skip(i - 1).ToArray(), 1);
+				ArrayUtility.ReplaceSubArray(b.Concat(a).ToArray(), ref ret, ret.GetLength(0) - (int)(Math.Ceiling(i / 2.0)), Direction.Row);
 			}
 
 			return ret;
@@ -836,7 +836,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 			// Zeros at infinity become zeros at the origin under s → wo/s.
 			var zRetConcat = zRet.Concat(zd).ToArray();
 			// k·∏(−z)/∏(−p) keeps the gain at infinity equal to the prototype's DC gain.
-			double kRet = (k * ((Complex[])z.Select(num => -num).ToArray()).Product() / ((Complex[])p.Select(num => -num).ToArray()).Product()).Real;
+			double kRet = (k * z.Select(num => -num).ToArray().Product() / p.Select(num => -num).ToArray().Product()).Real;
 
 			return (zRetConcat, pRet, kRet);
 		}
@@ -1027,7 +1027,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 			// rejected.
 			Complex[] zRet = zBS.Concat(Enumerable.Repeat(new Complex(0, wo), degree)).Concat(Enumerable.Repeat(new Complex(0, -wo), degree)).ToArray();
 
-			double kRet = (k * ((Complex[])z.Select(num => -num).ToArray()).Product() / ((Complex[])p.Select(num => -num).ToArray()).Product()).Real;
+			double kRet = (k * z.Select(num => -num).ToArray().Product() / p.Select(num => -num).ToArray().Product()).Real;
 			return (zRet, pBS, kRet);
 		}
 
@@ -1087,9 +1087,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 				}
 			}
 
-			(var zRaw, var pRaw, var kRaw) = Bilinear(z, p, k, sampleRate);
-
-			return (zRaw, pRaw, kRaw);
+			return Bilinear(z, p, k, sampleRate);
 		}
 
 		/// <summary>
@@ -1231,15 +1229,15 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 			z = z_first.Concat(z_second).ToArray();
 
 			var w0 = MathUtlity.InverseEllipticJacobian(Complex.ImaginaryOne / val, amin);
-			var (g0, gg0, c_unused) = MathUtlity.EllipticJacobian((ellipticK * w0) / (n * k1k2[0]), 1.0 - m);
+			var (sn0, cn0, dn0) = MathUtlity.EllipticJacobian((ellipticK * w0) / (n * k1k2[0]), 1.0 - m);
 
 			p = new Complex[j.Length];
 			for (int i = 0; i < p.Length; i++)
 			{
-				p[i] = new Complex(cn[i] * dn[i] * g0 * gg0, sn[i] * c_unused);
+				p[i] = new Complex(cn[i] * dn[i] * sn0 * cn0, sn[i] * dn0);
 				// A real pole has imaginary part near zero and is not added again as its
 				// conjugate.
-				p[i] = Complex.Divide(-p[i], 1.0 - Math.Pow(dn[i] * g0, 2));
+				p[i] = Complex.Divide(-p[i], 1.0 - Math.Pow(dn[i] * sn0, 2));
 			}
 
 			if (n % 2 != 0)
@@ -1654,8 +1652,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 				filterType += 1;
 			}
 			IIRBandType bandType = (IIRBandType)filterType;
-			(var z, var p, var k) = ZeroPoleGain(order, wn, rp, rs, bandType, designMethod, sampleRate);
-			return (z, p, k);
+			return ZeroPoleGain(order, wn, rp, rs, bandType, designMethod, sampleRate);
 		}
 
 		/// <summary>

@@ -293,20 +293,20 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         /// <returns>z</returns>
         internal static Complex[] BesselKZeros(int n)
         {
-            Complex aib(Complex a)
+            Complex f(Complex a)
             {
                 return SpecialFunctions.BesselKScaled(n + 0.5, 1 / a);
             }
-            Complex aic(Complex a)
+            Complex fp(Complex a)
             {
                 return (SpecialFunctions.BesselKScaled(n - 0.5, 1 / a) / (2 * a * a)) - (SpecialFunctions.BesselKScaled(n + 0.5, 1 / a) / (a * a)) + SpecialFunctions.BesselKScaled(n + 1.5, 1 / a) / (2 * a * a);
             }
             var z0 = CamposZeros(n);
-            var z = Aberth(aib, aic, z0, 1e-15, 50);
+            var z = Aberth(f, fp, z0, 1e-15, 50);
             for (int i = 0; i < z.Length; i++)
             {
                 // Newton refines each Aberth result separately with a looser tolerance.
-                z[i] = NewtonFindRoot(aib, aic, z[i], 1e-8, 100);
+                z[i] = NewtonFindRoot(f, fp, z[i], 1e-8, 100);
             }
             // Averaging each zero with the conjugate of its mirror in reversed order forces exact
             // conjugate symmetry; this relies on the order Aberth returns.

@@ -674,7 +674,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         }
 
 
-        internal static Matrix<T> FoldByDiagonal<T>(Matrix<T> x,DialogalType type=DialogalType.Primary) where T : struct, IEquatable<T>, IFormattable
+        internal static Matrix<T> FoldByDiagonal<T>(Matrix<T> x,DiagonalType type=DiagonalType.Primary) where T : struct, IEquatable<T>, IFormattable
         {
             if(x.RowCount!=x.ColumnCount)
             {
@@ -682,7 +682,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             }
             var res = CreateMatrix.DenseOfMatrix(x);
             T temp;
-            if(type==DialogalType.Primary)
+            if(type==DiagonalType.Primary)
             {
                 // Only the lower triangle is walked so each pair is swapped once; a second swap
                 // would undo it.
@@ -1063,11 +1063,11 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 return C;
             }
             //单偶数阶魔方阵
-            int doubleOrder=n/2;
-            Matrix<double> M=OddOrderMagicSquare(doubleOrder);
+            int halfOrder=n/2;
+            Matrix<double> M=OddOrderMagicSquare(halfOrder);
             // Single-even order: four copies of an odd magic square of order n/2 offset by 0, 2, 3
             // and 1 times (n/2)^2 in quadrant order.
-            M=M.Append(M+2*doubleOrder*doubleOrder).Stack((M + 3 * doubleOrder * doubleOrder).Append(M+1*doubleOrder*doubleOrder));
+            M=M.Append(M+2*halfOrder*halfOrder).Stack((M + 3 * halfOrder * halfOrder).Append(M+1*halfOrder*halfOrder));
 
             // For n of 2 the quadrant block is returned unswapped, since no magic square of order
             // 2 exists.
@@ -1076,12 +1076,12 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 return M;
             }
 
-            int[] rowIndices = Generate.LinearRangeInt32(1,doubleOrder);
+            int[] rowIndices = Generate.LinearRangeInt32(1,halfOrder);
             // k = (n-2)/4 columns from the left and k-1 from the right are swapped between upper
             // and lower halves; for n of 6, k is 1 and only column 1 swaps.
             int k = (n - 2) / 4;
             int[] colIndices = Generate.LinearRangeInt32(1, k).Concat(Generate.LinearRangeInt32(n-k+2,1,n)).ToArray();
-            int[] i11 = Generate.LinearRangeInt32(1+doubleOrder,doubleOrder+doubleOrder);
+            int[] i11 = Generate.LinearRangeInt32(1+halfOrder,halfOrder+halfOrder);
             int[] i1n = rowIndices.Concat(i11).ToArray();
             int[] ind_1 = i11.Concat(rowIndices).ToArray();
             Matrix<double> O = CreateMatrix.DenseOfMatrix(M);
@@ -1094,8 +1094,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             }
             // The middle-row swap: columns 1 and k+1 are exchanged between rows k+1 and k+1+n/2,
             // undoing and redoing the left-column swap in that row.
-            int[] ilj = new int[] {k+1,k+1+doubleOrder};
-            int[] ind_2 = new int[] { k + 1 + doubleOrder, k + 1 };
+            int[] ilj = new int[] {k+1,k+1+halfOrder};
+            int[] ind_2 = new int[] { k + 1 + halfOrder, k + 1 };
             int[] jlj = new int[] { 1, k + 1 };
             O = CreateMatrix.DenseOfMatrix(M);
             for (int index_I = 0; index_I < ilj.Length; index_I++)

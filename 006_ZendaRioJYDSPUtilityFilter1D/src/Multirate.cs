@@ -353,8 +353,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 			int N = L - 1;
 			double[] fIn = new double[] { 0, 2 * fc, 2 * fc, 1 };
 			double[] aIn = new double[] { 1, 1, 0, 0 };
-			double[] winConfig = Windows.GetWindow(WindowType.Kaiser, L, beta, true);
-			double[] Lowpass = ArrayUtility.Multiply(FIRDesign.LeastSquare(N, fIn, aIn), winConfig);
+			double[] window = Windows.GetWindow(WindowType.Kaiser, L, beta, true);
+			double[] Lowpass = ArrayUtility.Multiply(FIRDesign.LeastSquare(N, fIn, aIn), window);
 			double temSum=Lowpass.Sum();
 			// The filter is scaled so its DC gain equals p, which makes up for the p-1 zeros
 			// inserted per sample.
@@ -473,24 +473,24 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
 				double[] gd = FIRAnalysis.GroupDelay(b).groupDelay;
 				
-				List<int> jjj = new List<int> ();
+				List<int> keepIndices = new List<int> ();
 				// The first kept index (1-based) is the rounded group delay plus one, which makes
 				// up for the FIR delay.
 				for (int i = (int)Math.Round(gd[0] + 1.25); i <= x.Length; i += deciFactor)
 				{
-					jjj.Add(i);
+					keepIndices.Add(i);
 				}
 
-				double[] yy = new double[jjj.Count];
+				double[] yy = new double[keepIndices.Count];
 				for (int i = 0; i < yy.Length; i++)
 				{
-					yy[i] = temp[jjj[i] - 1];
+					yy[i] = temp[keepIndices[i] - 1];
 				}
 
 				// Outputs still missing after the delayed reads are taken from the filtered tail
 				// extension.
 				int nz = ny - yy.Length;
-				int start = deciFactor - (x.Length-jjj.Last());
+				int start = deciFactor - (x.Length-keepIndices.Last());
 				Array.Copy(yy, y, yy.Length);
 				int index = start;
 				for (int i = yy.Length; i < y.Length; i++)
@@ -528,7 +528,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 			Matrix<double> P = MatrixUtility.Toeplitz(MathNet.Numerics.Generate.LinearRange(0, order - 1),null) + delta;
 			Matrix<double> Q = MatrixUtility.Hankle(MathNet.Numerics.Generate.LinearRange(2 * order - 1, -1, order), null);
 			Matrix<double> U = MatrixUtility.Hankle(MathNet.Numerics.Generate.LinearRange(1, order - 1).Concat(new double[] { 0 }).ToArray(), null);
-			Q = Q + delta + MatrixUtility.FoldByDiagonal(U,DialogalType.Secondary);
+			Q = Q + delta + MatrixUtility.FoldByDiagonal(U,DiagonalType.Secondary);
 			for (int i = 0; i < P.RowCount; i++)
 			{
 				for (int j = 0; j < P.ColumnCount; j++)
