@@ -1201,14 +1201,14 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 neg = 1;
             }
 
-            double[] edge = ZendaRio.JY.DSP.Utility.Filter1D.FIRDesign.firpmgrid(numtaps, griddensity, bands, neg, nodd);
+            double[] grid = ZendaRio.JY.DSP.Utility.Filter1D.FIRDesign.firpmgrid(numtaps, griddensity, bands, neg, nodd);
 
             // If the grid has no more points than taps, the exchange has too few candidates, so
             // the grid is rebuilt four times denser.
-            if (edge.Length <= numtaps)
+            if (grid.Length <= numtaps)
             {
                 griddensity = griddensity * 4;
-                edge = ZendaRio.JY.DSP.Utility.Filter1D.FIRDesign.firpmgrid(numtaps, griddensity, bands, neg, nodd);
+                grid = ZendaRio.JY.DSP.Utility.Filter1D.FIRDesign.firpmgrid(numtaps, griddensity, bands, neg, nodd);
             }
 
             // Call firpmfrf to calculate the ideal response and weights
@@ -1219,9 +1219,9 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 differentiator = true;
             }
 
-            (double[] des, double[] wt) = firpmfrf(bands, edge, amplitudes, weight, differentiator);
+            (double[] des, double[] wt) = firpmfrf(bands, grid, amplitudes, weight, differentiator);
 
-            return (numtaps, des, wt, edge, ftype, c, neg);
+            return (numtaps, des, wt, grid, ftype, c, neg);
         }
 
         internal static double[] firpmgrid(int numtaps, int griddensity, double[] bands, int neg, int nodd)

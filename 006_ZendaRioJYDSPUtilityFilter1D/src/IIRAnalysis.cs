@@ -701,7 +701,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         public static (double[] hr, double[] ww, double[] phai_u) ZeroPhaseResponse(double[] b, double[] a, double sampleRate = 2.0,
                                                                                     int n = 512, bool whole = false)
         {
-            double[] ww;
+            double[] phaseAngle;
             if (FilterExploration.IsFIR(a) && FilterExploration.IsLinearPhase(b, a, double.NaN))
             {
                 // determine the portion of b before the end of the last nonzero element
@@ -775,25 +775,25 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             // sign flips. Their running count tells how many multiples of π to subtract from the
             // phase.
             var blockjm = ArrayUtility.CumSum(new double[] { 0.0 }.Concat(ArrayUtility.Diff(Hsign.Select(num => (num - 1) / 2).ToArray())).Select(num => Math.Abs(num)).ToArray(), false);
-            ww = phi.Zip(blockjm, (a1, b1) => a1 - b1 * Math.PI).ToArray();
+            phaseAngle = phi.Zip(blockjm, (a1, b1) => a1 - b1 * Math.PI).ToArray();
             // When the initial sign is negative (e = 0), the phase is shifted by π toward zero to
             // absorb that sign.
             if (!isodd)
             {
-                if (ww[0] >= 0)
+                if (phaseAngle[0] >= 0)
                 {
-                    ww = ArrayUtility.Substract(ww, Math.PI);
+                    phaseAngle = ArrayUtility.Substract(phaseAngle, Math.PI);
                 }
                 else
                 {
-                    ww = ArrayUtility.Add(ww, Math.PI);   
+                    phaseAngle = ArrayUtility.Add(phaseAngle, Math.PI);   
                 }
             }
             // Decimation returns Hphase, the phase and the frequencies to the caller's n points.
             Hphase = Multirate.Downsample(Hphase, interpfact);
-            ww = Multirate.Downsample(ww, interpfact);
+            phaseAngle = Multirate.Downsample(phaseAngle, interpfact);
             wn = Multirate.Downsample(wn, interpfact);
-            return (Hphase, wn, ww);
+            return (Hphase, wn, phaseAngle);
         }
 
         /// <summary>

@@ -267,7 +267,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             // The start vector comes from a real array; its length must equal n or A * x throws.
             Vector<System.Numerics.Complex> x = CreateVector.DenseOfArray(ArrayUtility.ToComplex(x0));
 
-            int eflag = 0;
+            int iter = 0;
             int flag = 1;
             var xmin = x;
             int imin = 0;
@@ -285,7 +285,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 flag = 0;
                 relres = normr / n2b;
                 // Already converged at x0: zero iterations and a one-element residual history.
-                return (x, flag, relres, eflag, new double[1]);
+                return (x, flag, relres, iter, new double[1]);
             }
 
             double[] _resvec = new double[maxit + 1];
@@ -394,7 +394,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                     if (normract <= tolb)
                     {
                         flag = 0;
-                        eflag = i;
+                        iter = i;
                         break;
                     }
 
@@ -408,7 +408,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                     if (stag >= Nreset + 1)
                     {
                         flag = 3;
-                        eflag = i;
+                        iter = i;
                         break;
                     }
                 }
@@ -431,7 +431,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             }
 
             // On failure the best iterate seen is returned when its true residual is no larger
-            // than the last one, with eflag set to its iteration.
+            // than the last one, with iter set to its iteration.
             if (flag == 0)
             {
                 relres = normract / n2b;
@@ -442,12 +442,12 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 if (r_comp.Norm(2) <= normract)
                 {
                     xmin.CopyTo(x);
-                    eflag = imin;
+                    iter = imin;
                     relres = r_comp.Norm(2) / n2b;
                 }
                 else
                 {
-                    eflag = i;
+                    iter = i;
                     relres = normract / n2b;
                 }
             }
@@ -464,7 +464,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 _resvec = _resvec.Take(i).ToArray();
             }
 
-            return (x, flag, relres, eflag, _resvec);
+            return (x, flag, relres, iter, _resvec);
         }
 
         internal static Matrix<T> Center<T>(Matrix<T> x,int rows,int cols) where T : struct, IEquatable<T>, IFormattable
