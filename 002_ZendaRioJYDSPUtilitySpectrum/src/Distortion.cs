@@ -166,7 +166,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             // The caller's spectrum is modified in place, both by the DC doubling and by all the
             // zeroing below.
             spectrum[0] *= 2;
-            // The start of DC is the first rising step of the spectrum. Every bin up to that point
+            // The end of DC is the first rising step of the spectrum. Every bin up to that point
             // is treated as DC skirt and zeroed.
             var dcStopIdx = Array.FindIndex(spectrum.Diff(), num => num > 0);
             if (dcStopIdx != -1)//some dc value found,zero-out the DC
@@ -181,7 +181,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             // The fundamental's lobe extends left to the last falling step before the peak and
             // right to just before the first rise after it. If no such step exists, the lobe runs
             // to the edge.
-            int fundStartIdx = Array.FindLastIndex(spectrum.SubArray(0, fundIdx).ToArray().Diff(), i => i < 0);   // fund-based search
+            int fundStartIdx = Array.FindLastIndex(spectrum.SubArray(0, fundIdx).Diff(), i => i < 0);   // fund-based search
             var fundStopIdx = fundIdx +
                 Array.FindIndex(spectrum.SubArray(fundIdx, spectrum.Length - fundIdx).Diff(), i => i > 0) - 1;
             if (fundStartIdx == -1)
@@ -273,7 +273,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             psd = psd.Select(num =>
             {
                 if (num == 0)
-                    return num = estimatedNoiseDensity;
+                    return estimatedNoiseDensity;
                 return num;
             }).ToArray();
 
@@ -399,7 +399,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             pxx = pxx.Select(num =>
             {
                 if (num == 0)
-                    return num = estimatedNoiseDensity;
+                    return estimatedNoiseDensity;
                 return num;
             }).ToArray();
             // Each bin is capped at its original value, so filling zeroed masks with the median

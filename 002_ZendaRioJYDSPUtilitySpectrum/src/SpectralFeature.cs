@@ -375,14 +375,14 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             }
             //频谱全功率计算
             double lowerPoint = SpectrumHelper.InterpPower(powerCum, f, freqVector[0]);
-            double upperPoint = SpectrumHelper.InterpPower(powerCum, f, freqVector.Last()) - lowerPoint;
+            double totalPower = SpectrumHelper.InterpPower(powerCum, f, freqVector.Last()) - lowerPoint;
             // For 99%, 0.5% of the total power is cut from each side: (100-99)/200=0.005 and
             // (100+99)/200=0.995.
-            double leftBW = SpectrumHelper.InterpFreq(powerCum, f, lowerPoint + (100 - occRatio) / 200 * upperPoint);
-            double rightBW = SpectrumHelper.InterpFreq(powerCum, f, lowerPoint + (100 + occRatio) / 200 * upperPoint);
+            double leftBW = SpectrumHelper.InterpFreq(powerCum, f, lowerPoint + (100 - occRatio) / 200 * totalPower);
+            double rightBW = SpectrumHelper.InterpFreq(powerCum, f, lowerPoint + (100 + occRatio) / 200 * totalPower);
             double fBW = rightBW - leftBW;
             // This is reported as 99% of the total, not measured between leftBW and rightBW.
-            double power = occRatio / 100 * upperPoint;
+            double power = occRatio / 100 * totalPower;
             return (fBW, leftBW, rightBW, power);
         }
         /// <summary>
@@ -474,8 +474,8 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                 rightBW = freqVector[idx2] + (freqVector[idx2 - 1] - freqVector[idx2]) * (Log10(refPSD) - Log10(psd[idx2])) / (Log10(psd[idx2 - 1]) - Log10(psd[idx2]));
             }
             double lowerPoint = SpectrumHelper.InterpPower(powerCum, f, leftBW);
-            double upperPoint = SpectrumHelper.InterpPower(powerCum, f, rightBW) - lowerPoint;
-            return (rightBW - leftBW, leftBW, rightBW, upperPoint);
+            double bandPower = SpectrumHelper.InterpPower(powerCum, f, rightBW) - lowerPoint;
+            return (rightBW - leftBW, leftBW, rightBW, bandPower);
         }
     }
 }

@@ -654,8 +654,8 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             // 125, ..., 875.
             double[] f = MathNet.Numerics.Generate.LinearRange(0, points - 1).Select(num => num * freq_res).ToArray();
 
-            double fp = sampleRate / 2.0;
-            double df = freq_res / 2.0;
+            double nyquist = sampleRate / 2.0;
+            double halfRes = freq_res / 2.0;
             bool pointsIsOdd = points % 2 != 0;
 
             int last;
@@ -684,14 +684,14 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             {
                 // For odd points the two bins straddling fs/2 are set exactly half a bin either
                 // side of Nyquist. With fs = 900 and points = 9 this gives 400 and 500.
-                f[last - 1] = fp - df;
-                f[last] = fp + df;
+                f[last - 1] = nyquist - halfRes;
+                f[last] = nyquist + halfRes;
             }
             else
             {
                 // For even points the last one-sided bin is set to exactly fs/2, so no rounding
                 // drift is left at Nyquist.
-                f[last - 1] = fp;
+                f[last - 1] = nyquist;
             }
 
             // The final bin is pinned to fs - fs/points so that accumulated multiplication error
@@ -732,7 +732,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                         // fs/4.
                         if ((points % 4) != 0)
                         {
-                            f[f.Length - 1] = fp / 2.0;
+                            f[f.Length - 1] = nyquist / 2.0;
                         }
                     }
                     break;
@@ -750,7 +750,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             // N is the length of the supplied spectrum, which is already one- or two-sided. nfft
             // decides only the parity handling.
             int N = pxx.Length;
-            bool nIsEven = nfft % 2 == 0;
+            bool nfftIsEven = nfft % 2 == 0;
             int[] index;
             Complex[] pxxCentered;
             double[] fCentered;
@@ -758,7 +758,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             switch (freqRange)
             {
                 case FrequencyRange.OneSided:
-                    if (nIsEven)
+                    if (nfftIsEven)
                     {
                         // A one-sided input is un-doubled before mirroring. DC, and Nyquist for
                         // even nfft, were never doubled, so they are skipped. The loop divides pxx
@@ -782,7 +782,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     break;
 
                 default:
-                    if (nIsEven)
+                    if (nfftIsEven)
                     {
                         // For even N, the upper half N/2+1..N-1 is moved in front of 0..N/2,
                         // putting Nyquist at the end. N = 8 gives order 5, 6, 7, 0, 1, 2, 3, 4.
@@ -812,7 +812,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     }
                     break;
                 default:
-                    if (nIsEven)
+                    if (nfftIsEven)
                     {
                         for (int i = 0; i < N / 2 - 1; i++)
                         {
@@ -838,14 +838,14 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         internal static (Complex[,] Pxx, double[] F) CenterPSD(Complex[,] pxx, double[] f, int nfft, double sampleRate, FrequencyRange freqRange)
         {
             int N = f.Length;
-            bool nIsEven = nfft % 2 == 0;
+            bool nfftIsEven = nfft % 2 == 0;
             int[] index;
             Complex[,] pxxCentered;
 
             switch (freqRange)
             {
                 case FrequencyRange.OneSided:
-                    if (nIsEven)
+                    if (nfftIsEven)
                     {
                         for (int i = 1; i < N - 1; i++)
                         {
@@ -870,7 +870,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     }
                     break;
                 default:
-                    if (nIsEven)
+                    if (nfftIsEven)
                     {
                         index = ArrayUtility.BuildArray(MathNet.Numerics.Generate.LinearRangeInt32(N / 2 + 2, N), MathNet.Numerics.Generate.LinearRangeInt32(1, N / 2 + 1));
                     }
@@ -908,7 +908,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     }
                     break;
                 default:
-                    if (nIsEven)
+                    if (nfftIsEven)
                     {
                         for (int i = 0; i < N / 2 - 1; i++)
                         {
@@ -931,14 +931,14 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         internal static double[] CenterFrequency(double[] f, int nfft, FrequencyRange freqRange)
         {
             int N = f.Length;
-            bool nIsEven = nfft % 2 == 0;
+            bool nfftIsEven = nfft % 2 == 0;
 
             double[] fCentered;
 
             switch (freqRange)
             {
                 case FrequencyRange.OneSided:
-                    if (nIsEven)
+                    if (nfftIsEven)
                     {
                         // The mirror excludes DC and, for even nfft, Nyquist, so neither appears
                         // twice.
@@ -954,7 +954,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     }
                     break;
                 default:
-                    if (nIsEven)
+                    if (nfftIsEven)
                     {
                         // For even N the order is bins N/2+1..N-1 followed by 0..N/2. The values
                         // are only reordered, not shifted by fs.
@@ -1377,8 +1377,8 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         {
 
             int N = f.Length;
-            double fs = f[0];
-            double fe = f.Last();
+            double fStart = f[0];
+            double fEnd = f.Last();
             int[] floc = new int[fcorr.Length];
             switch (freqRange)
             {
@@ -1388,7 +1388,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                         // The corrected frequency is mapped to the nearest bin on F's grid.
                         // Two-sided spectra wrap modulo N, so frequencies past the end fold back
                         // to the start.
-                        floc[i] = (int)ArrayUtility.Mod(Math.Round((fcorr[i] - fs) * (N - 1) / (fe - fs)), N);
+                        floc[i] = (int)ArrayUtility.Mod(Math.Round((fcorr[i] - fStart) * (N - 1) / (fEnd - fStart)), N);
                     }
                     break;
                 default:
@@ -1396,7 +1396,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     {
                         // One-sided bins do not wrap. Corrected frequencies outside F give
                         // out-of-range indices, which are dropped below.
-                        floc[i] = (int)Math.Round((fcorr[i] - fs) * (N - 1) / (fe - fs));
+                        floc[i] = (int)Math.Round((fcorr[i] - fStart) * (N - 1) / (fEnd - fStart));
                     }
                     break;
             }
@@ -1425,8 +1425,8 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
         {
             int M = pxx.GetLength(1);
             int N = f.Length;
-            double fs = f[0];
-            double fe = f.Last();
+            double fStart = f[0];
+            double fEnd = f.Last();
             // fcorr is flattened column by column so it lines up with the column-flattened pxx
             // further down.
             double[] corr = ArrayUtility.Reshape(fcorr, Direction.Column);
@@ -1438,13 +1438,13 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
 
                     for (int i = 0; i < floc.Length; i++)
                     {
-                        floc[i] = (int)ArrayUtility.Mod(Math.Round((corr[i] - fs) * (N - 1) / (fe - fs)), N);
+                        floc[i] = (int)ArrayUtility.Mod(Math.Round((corr[i] - fStart) * (N - 1) / (fEnd - fStart)), N);
                     }
                     break;
                 default:
                     for (int i = 0; i < floc.Length; i++)
                     {
-                        floc[i] = (int)Math.Round((corr[i] - fs) * (N - 1) / (fe - fs));
+                        floc[i] = (int)Math.Round((corr[i] - fStart) * (N - 1) / (fEnd - fStart));
                     }
                     break;
             }

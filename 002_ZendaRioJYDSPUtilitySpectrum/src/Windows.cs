@@ -222,24 +222,24 @@ namespace ZendaRio.JY.DSP.Utility
         {
             // cols is the number of diagonals requested.
             int cols = diagNumber.Length;
-            double[] diagType;
+            double[] diagRows;
             int[,] A = new int[m, n];
             Matrix<double> B;
-            diagType = new double[cols];
+            diagRows = new double[cols];
             for (int k = 0; k < cols; k++)
             {
-                // diagType is the number of source rows that each diagonal needs. It is set to 0
+                // diagRows is the number of source rows that each diagonal needs. It is set to 0
                 // when the diagonal lies wholly outside the m×n matrix.
-                diagType[k] = Math.Max(Math.Max(1, 1 - diagNumber[k]), Math.Min(m, n - diagNumber[k]))
+                diagRows[k] = Math.Max(Math.Max(1, 1 - diagNumber[k]), Math.Min(m, n - diagNumber[k]))
                                 + Convert.ToDouble(m >= n) * diagNumber[k];
                 if (Math.Max(1, 1 - diagNumber[k]) > Math.Min(m, n - diagNumber[k]))
                 {
-                    diagType[k] = 0;
+                    diagRows[k] = 0;
                 }
             }
             // Throws when the source array is too short for any diagonal, or has fewer columns
             // than there are offsets.
-            if (diagType.Any(num => num > x.GetLength(0)) || cols > x.GetLength(1))
+            if (diagRows.Any(num => num > x.GetLength(0)) || cols > x.GetLength(1))
             {
                 throw new Exception("bin的维度不符合要求，至少必须是" + Math.Min(m, n) + "×" + cols);
             }
@@ -329,13 +329,13 @@ namespace ZendaRio.JY.DSP.Utility
             // i1[j] is the 1-based index of the first diagonal, in descending order, that reaches
             // column j. The value is NaN when no diagonal reaches it.
             double[] i1 = Generate.Repeat(n, double.NaN);
-            int rowIdx = n;
+            int col = n;
             for (int k = 1; k <= d.Length; k++)
             {
-                while (rowIdx >= 1 && rowIdx > d[k - 1])
+                while (col >= 1 && col > d[k - 1])
                 {
-                    i1[rowIdx - 1] = k;
-                    rowIdx--;
+                    i1[col - 1] = k;
+                    col--;
                 }
             }
             // i2[j] is the last diagonal reaching column j. Together with i1 it gives the
@@ -353,10 +353,10 @@ namespace ZendaRio.JY.DSP.Utility
             int[] yLength = new int[n];
             for (int i = 0; i < n; i++)
             {
-                double num2 = i2[i] - i1[i] + 1;
+                double diagCount = i2[i] - i1[i] + 1;
                 // A NaN count marks a column that no diagonal touches, and it contributes no
                 // entries.
-                yLength[i] = double.IsNaN(num2) ? 0 : (int)num2;
+                yLength[i] = double.IsNaN(diagCount) ? 0 : (int)diagCount;
             }
             int[] J = ArrayUtility.RepeatElement(Generate.LinearRangeInt32(0, n - 1), yLength);
             int[] I = new int[J.Length];
@@ -1125,35 +1125,35 @@ namespace ZendaRio.JY.DSP.Utility
             {
                 width++;
             }
-            var x0 = Generate.Repeat(width, 1.0);
+            var window = Generate.Repeat(width, 1.0);
             // A = acosh(10^(SLL/20))/π. For 30 dB the argument is about 31.6.
             var A = MathNet.Numerics.Trig.Acosh(Math.Pow(10, sidelobe / 20)) / Math.PI;
             // sp2 is the squared stretch factor that aligns the first nbar-1 zeros with the
             // Chebyshev-like ones.
             var sp2 = nbar * nbar / (A * A + Math.Pow(nbar - 0.5, 2));
             var FM = new double[nbar - 1];
-            var w = new double[width];
+            var cosineSum = new double[width];
             // xl holds the sample positions centred on 0 in units of the window length. For width
             // 4 they are -0.375, -0.125, 0.125 and 0.375.
             var xl = Generate.LinearRange(0, width - 1).Select(num => (num - 0.5 * width + 0.5) / width).ToArray();
             for (int m = 1; m <= nbar - 1; m++)
             {
                 FM[m - 1] = CalculateFM(m, sp2, A, nbar);
-                for (int i = 0; i < w.Length; i++)
+                for (int i = 0; i < cosineSum.Length; i++)
                 {
-                    w[i] += FM[m - 1] * Math.Cos(2 * Math.PI * m * xl[i]);
+                    cosineSum[i] += FM[m - 1] * Math.Cos(2 * Math.PI * m * xl[i]);
                 }
             }
-            for (int i = 0; i < x0.Length; i++)
+            for (int i = 0; i < window.Length; i++)
             {
                 // The window is 1 + 2·Σ F_m·cos(2π·m·x).
-                x0[i] += 2 * w[i];
+                window[i] += 2 * cosineSum[i];
             }
             if (!symmetric)
             {
-                return x0.SubArray(0, x0.Length - 1).ToArray();
+                return window.SubArray(0, window.Length - 1);
             }
-            return x0;
+            return window;
         }
         /// <summary>
         /// Computes the Taylor coefficient F_m for 1 ≤ m ≤ nbar-1.
@@ -1617,35 +1617,35 @@ namespace ZendaRio.JY.DSP.Utility
         }
         internal static int GetKaiserWindowLength(int dataLen)
         {
-            double numberWindowInWindow;
+            double windowLength;
 
             if (dataLen > 16383)
             {
                 // Larger inputs use a larger divisor. For example, 10000 samples falls in the 8191
                 // band and gives ceil(10000/64) = 157.
-                numberWindowInWindow = Math.Ceiling(dataLen / 128.0);
+                windowLength = Math.Ceiling(dataLen / 128.0);
             }
             else if (dataLen > 8191)
             {
-                numberWindowInWindow = Math.Ceiling(dataLen / 64.0);
+                windowLength = Math.Ceiling(dataLen / 64.0);
             }
             else if (dataLen > 4095)
             {
-                numberWindowInWindow = Math.Ceiling(dataLen / 32.0);
+                windowLength = Math.Ceiling(dataLen / 32.0);
             }
             else if (dataLen > 2047)
             {
-                numberWindowInWindow = Math.Ceiling(dataLen / 16.0);
+                windowLength = Math.Ceiling(dataLen / 16.0);
             }
             else if (dataLen > 63)
             {
-                numberWindowInWindow = Math.Ceiling(dataLen / 8.0);
+                windowLength = Math.Ceiling(dataLen / 8.0);
             }
             else
             {
-                numberWindowInWindow = Math.Ceiling(dataLen / 2.0);
+                windowLength = Math.Ceiling(dataLen / 2.0);
             }
-            return (int)numberWindowInWindow;
+            return (int)windowLength;
         }
         internal static double[] Hanning(int width, bool sym = true)
         {
