@@ -876,22 +876,22 @@ namespace ZendaRio.JY.ControlSystems.PID
             double L = EffectiveDeadTime(T, Model.DeadTime);
             // K·L/T is the normalised dead-time gain product. For example, K = 2, L = 5, T = 50
             // gives 0.2, so PID Kc = 1.2/0.2 = 6, which the Normal scale 0.44 reduces to 2.64.
-            double Kp = K * L / T;
+            double a = K * L / T;
 
             switch (baseMode)
             {
                 case PIDControlMode.P:
-                    Result.Kc = 1.0 / Kp;
+                    Result.Kc = 1.0 / a;
                     Result.Ti = double.MaxValue;
                     Result.Td = 0.0;
                     break;
                 case PIDControlMode.PI:
-                    Result.Kc = 0.9 / Kp;
+                    Result.Kc = 0.9 / a;
                     Result.Ti = 3.33 * L;
                     Result.Td = 0.0;
                     break;
                 case PIDControlMode.PID:
-                    Result.Kc = 1.2 / Kp;
+                    Result.Kc = 1.2 / a;
                     Result.Ti = 2.0 * L;
                     Result.Td = 0.5 * L;
                     break;

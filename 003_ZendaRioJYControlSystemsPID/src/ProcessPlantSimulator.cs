@@ -49,7 +49,7 @@ namespace ZendaRio.JY.ControlSystems.PID
             SamplingTimeInterval = samplingInterval;
             _deadZone = new DeadZone(Settings.DeadZone);
             // The delay is rounded to whole samples, with at least one: Tdelay 0.25 at 0.1 s gives
-            // 3 samples, and Tdelay 0 still adds one sample of delay.
+            // 2 samples, and Tdelay 0 still adds one sample of delay.
             int newBufferSize = (int)Math.Round(Settings.Tdelay / SamplingTimeInterval);
             if (newBufferSize < 1)
             {
