@@ -194,14 +194,14 @@ namespace ZendaRio.JY.DSP.TimeSeriesAnalysis
             double[] phase = new double[spectrumLength];
             // The slope is rebuilt over N/2 bins, which for odd N equals the forward's N/2 + 0.5
             // because N/2.0 keeps the half.
-            double distance = (nyquist - dc) / (dataLength / 2.0);
+            double delta = (nyquist - dc) / (dataLength / 2.0);
             double temp = 0.0;
             double m = 0.0;
             for (int i = 0; i < spectrumLength; i++)
             {
                 // The imaginary part carries the nonlinear phase, and adding the stored linear
                 // trend and DC phase restores the full phase.
-                temp = spectrum[i].Imaginary + dc + distance * i;
+                temp = spectrum[i].Imaginary + dc + delta * i;
                 magn[i] = spectrum[i].Real;
                 phase[i] = temp;
                 // Exponentiating the log magnitude gives back the original spectral magnitude.

@@ -43,8 +43,8 @@ namespace ZendaRio.JY.DSP.SoundVibration.Acoustic
                 -f1_w, -f1_w, -f2_w, -f3_w, -f4_w, -f4_w
             };
 
-            // Evaluation point is s = j·2π·1000, so each gain w0 is the analog response magnitude
-            // at 1 kHz. den/num is the reciprocal that normalises the gain.
+            // Evaluation point is s = j·2π·1000, so each gain w0 is the reciprocal of the analog
+            // response magnitude at 1 kHz (den/num), which normalises the weighting to 0 dB there.
             Complex j_w = new Complex( 0, 2 * Math.PI) * 1000;
             Complex num = 1;
             foreach (var z in az1)

@@ -36,10 +36,10 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
             ResamplesPerRevolution = fsiz_resampled;
 
             //确定FFT长度
-            double FreqSpan = (double)fsiz_resampled / OrderResolution;
+            double minFftLength = (double)fsiz_resampled / OrderResolution;
             // The FFT length is the next power of two covering ResamplesPerRevolution /
             // OrderResolution, e.g. 64 / 0.05 = 1280 → 2048 points.
-            int fsiz_fft = (int)Math.Pow(2d, Math.Ceiling(Math.Log(FreqSpan, 2)));
+            int fsiz_fft = (int)Math.Pow(2d, Math.Ceiling(Math.Log(minFftLength, 2)));
             // Three tacho pulses are held back from the end so the spline lookup near the last
             // revolution stays inside the tacho data; the division truncates to whole revolutions.
             int nResampledSamples = fsiz_resampled * (int)((tachoTimes.Length - 3) / tachoPulsePerRevolution);
@@ -106,10 +106,10 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
             #region //重采样信号分帧FFT并存储
             // Frames advance by a whole number of revolutions, about 1/16 of the FFT length and at
             // least one revolution, e.g. 2048/16/64 = 2 → 128 samples.
-            int ov = System.Math.Max(1, fsiz_fft / 16 / fsiz_resampled) * fsiz_resampled;
+            int hop = System.Math.Max(1, fsiz_fft / 16 / fsiz_resampled) * fsiz_resampled;
             // If the resampled signal is shorter than one FFT frame, this count becomes zero or
             // negative and no valid spectrogram can be built.
-            int nTotalFrames = (nResampledSamples - fsiz_fft) / ov + 1;
+            int nTotalFrames = (nResampledSamples - fsiz_fft) / hop + 1;
 
             // Only the lower 78.125 % of the positive-frequency bins are kept, e.g. 0.78125 × 1024
             // = 800 bins for a 2048-point FFT.
@@ -132,7 +132,7 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
                 Array.Copy(resampledSignal, idx, frameCopy, 0, fsiz_fft);
 
                 Spectrum.AdvanceComplexFFT(frameCopy, WindowType.Hamming, ref frameCpl);
-                idx = idx + ov;
+                idx = idx + hop;
 
                 for (int j = 0; j < nhfsiz; j++)
                 {
@@ -141,8 +141,8 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
                 }
 
                 //计算时间平均频率
-                // idx already points at the next frame, so this frame starts ov samples earlier.
-                double tmpMark = (idx - ov + fsiz_fft / 2) / fsiz_resampled + RevRef1;
+                // idx already points at the next frame, so this frame starts hop samples earlier.
+                double tmpMark = (idx - hop + fsiz_fft / 2) / fsiz_resampled + RevRef1;
 
                 // Each frame is stamped with the time and RPM at its centre revolution, looked up
                 // from the tacho curves.
@@ -253,7 +253,7 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
             ordersAmplitudes = new double[orders.Length][];
             ordersPhases = new double[orders.Length][];
 
-            double SqrtFactor = Math.Sqrt(2);
+            double peakToRms = Math.Sqrt(2);
             for (int i = 0; i < orders.Length; i++)
             {
                 ordersAmplitudes[i] = new double[orderSpectrogramComplex.GetLength(0)];
@@ -265,7 +265,7 @@ namespace ZendaRio.JY.DSP.SoundVibration.OrderTracking
                 for (int _j = 0; _j < orderSpectrogramComplex.GetLength(0); _j++)
                 {
                     // √2 gives RMS amplitude, and phase comes from the same bin.
-                    ordersAmplitudes[i][_j] = SqrtFactor * orderSpectrogramComplex[_j, idx].Magnitude;
+                    ordersAmplitudes[i][_j] = peakToRms * orderSpectrogramComplex[_j, idx].Magnitude;
                     ordersPhases[i][_j] = orderSpectrogramComplex[_j, idx].Phase;
                 }
             }
