@@ -174,9 +174,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             // Mirror the half solution into a symmetric odd-length filter: RESULT[1..M] reversed,
             // then 2*RESULT[0] as the centre tap, then RESULT[1..M]. With M = 2 and RESULT = {r0,
             // r1, r2} this gives {r2, r1, 2*r0, r1, r2}, five taps.
-            double[] results = RESULT.Skip(1).Reverse().ToArray().Concat(new double[] { 2 * RESULT[0] }).Concat(RESULT.Skip(1)).ToArray();
-
-            return results;
+            return RESULT.Skip(1).Reverse().ToArray().Concat(new double[] { 2 * RESULT[0] }).Concat(RESULT.Skip(1)).ToArray();
         }
 
         /// <summary>
@@ -971,9 +969,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
             double delw = Math.Abs(ws - wp);
 
-            double result = (A / delw) - (betainv * delw) + 1;
-
-            return result;
+            return (A / delw) - (betainv * delw) + 1;
         }
 
         internal static (double[], double[], double[]) ValidateInputs(double[] frequency, double[] amplitude, double[] ripple, double sampleRate, RippleScale scale)
@@ -1400,14 +1396,14 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             int depth = nbands * 2;
 
             // mod(nfilt, 2)
-            int neven = nfilt % 2;
+            int nodd = nfilt % 2;
 
             //  = floor(nfilt/2)
             int r = (int)Math.Floor((double)(nfilt) / 2);
 
 
             // r is the number of basis functions, following the same rule as firpmgrid.
-            if (neven == 1 && neg == 0)
+            if (nodd == 1 && neg == 0)
             {
                 r = r + 1;
             }
@@ -1416,7 +1412,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
             if (neg <= 0)
             {
-                if (neven != 1)
+                if (nodd != 1)
                 {
                     // Types 2, 3 and 4 factor out cos or sin of the frequency, so des is divided
                     // and wt multiplied by that factor. This turns the problem into a plain cosine
@@ -1428,7 +1424,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             }
             else
             {
-                if (neven != 1)
+                if (nodd != 1)
                 {
                     des = des.Zip(grid, (a, b) => a / System.Math.Sin(System.Math.PI * b)).ToArray();
 
@@ -2142,7 +2138,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             {
                 c = new double[nm1 + 1];
 
-                if (neven != 0)
+                if (nodd != 0)
                 {
                     for (int j = 0; j < nm1; j++)
                     {
@@ -2165,7 +2161,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             }
             else
             {
-                if (neven != 0)
+                if (nodd != 0)
                 {
                     // Type III filter
                     c = new double[nm1 + 2];
@@ -2260,7 +2256,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         {
             double small_value = 2.2204e-16;
 
-            // mod(nfilt,2)
+            // floor(nfilt/2)
             int detail_dense = (int)Math.Floor((double)nfilt / 2);
             if (ftype == 1)
             {
@@ -2853,8 +2849,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
             var bwidths = ArrayUtility.Diff(bands);
 
-            int _nyq = nyq;
-            nyq = _nyq + 1;
+            nyq = nyq + 1;
             double[] detail_h = new double[nyq];
 
             int i0 = 1;
@@ -2915,9 +2910,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
             var window = Windows.GetWindow(windowType, numtaps, windowParam, true);
 
-            var result = ArrayUtility.Multiply(h, window);
-
-            return result;
+            return ArrayUtility.Multiply(h, window);
         }
 
         /// <summary>

@@ -297,22 +297,22 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             // the step gives (0.5 - 0.2*0.5)/(1 - 0.04) ≈ 0.4167, so rc[0] ≈ 0.4167, and both
             // magnitudes below 1 mean stable.
             int nCoeff = temp.Length - 1;
-            double[] refCoeff = new double[nCoeff];
+            double[] predictionError = new double[nCoeff];
             double[] rc = new double[nCoeff];
-            refCoeff[nCoeff - 1] = constnum;
+            predictionError[nCoeff - 1] = constnum;
             rc[nCoeff - 1] = temp.Last();
 
             bool[] isOut1 = new bool[nCoeff];
             int lentemp = temp.Length;
             for (int i = nCoeff - 2; i >= 0; i--)
             {
-                (double[] tempnew, double tempnewvalue, double _, bool stop) = LevDown(temp.Take(lentemp).ToArray(), refCoeff[i + 1]);
+                (double[] tempnew, double tempnewvalue, double _, bool stop) = LevDown(temp.Take(lentemp).ToArray(), predictionError[i + 1]);
 
                 // The reduced polynomial overwrites the front of temp; later entries are stale and
                 // excluded by Take(lentemp) on the next pass.
                 Array.Copy(tempnew, temp, lentemp - 1);
 
-                refCoeff[i] = tempnewvalue;
+                predictionError[i] = tempnewvalue;
                 isOut1[i] = stop;
                 lentemp -= 1;
                 // After lentemp shrinks, this is the last coefficient of the reduced monic
@@ -324,7 +324,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 return (new double[0], constnum, true);
             }
 
-            double gain = refCoeff[0] / Math.Pow(1 - Math.Abs(rc[0]), 2);
+            double gain = predictionError[0] / Math.Pow(1 - Math.Abs(rc[0]), 2);
 
             return (rc, gain, false);
         }

@@ -861,20 +861,20 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 // |H| at each w, signed by Hsign at the grid point nearest w.
                 var Hphase = ArrayUtility.Abs(FrequencyResponse(b, a, w, sampleRate)).Select((m, i) => Hsign[Math.Min((int)Math.Round(w[i] / wn[1]), npoints - 1)] * m).ToArray();
                 var blockjm = ArrayUtility.CumSum(new double[] { 0.0 }.Concat(ArrayUtility.Diff(Hsign.Select(num => (num - 1) / 2).ToArray())).Select(num => Math.Abs(num)).ToArray(), false);
-                var wdiff = phi.Zip(blockjm, (a1, b1) => a1 - b1 * Math.PI).ToArray();
+                var phaseAngle = phi.Zip(blockjm, (a1, b1) => a1 - b1 * Math.PI).ToArray();
                 if (!isodd)
                 {
-                    if (wdiff[0] >= 0)
+                    if (phaseAngle[0] >= 0)
                     {
-                        wdiff = ArrayUtility.Substract(wdiff, Math.PI);
+                        phaseAngle = ArrayUtility.Substract(phaseAngle, Math.PI);
                     }
                     else
                     {
-                        wdiff = ArrayUtility.Add(wdiff, Math.PI);
+                        phaseAngle = ArrayUtility.Add(phaseAngle, Math.PI);
                     }
                 }
 
-                wdiff = Multirate.Downsample(wdiff, interpfact);
+                phaseAngle = Multirate.Downsample(phaseAngle, interpfact);
                 wn = Multirate.Downsample(wn, interpfact);
 
                 return Hphase;
@@ -997,11 +997,11 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 ind2.RemoveAt(0);
                 // Keeps only NaN indices that directly follow a non-NaN sample, so each NaN run
                 // adds one boundary.
-                var nonNaN = ind2.Select(num => num - 1).ToArray().Select(num => double.IsNaN(phi[num])).ToArray();
+                var prevIsNaN = ind2.Select(num => num - 1).ToArray().Select(num => double.IsNaN(phi[num])).ToArray();
                 var inan_nonnan = new List<int>();
-                for (int i = 0; i < nonNaN.Length; i++)
+                for (int i = 0; i < prevIsNaN.Length; i++)
                 {
-                    if (!nonNaN[i])
+                    if (!prevIsNaN[i])
                     {
                         inan_nonnan.Add(i);
                     }

@@ -1196,11 +1196,11 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 				return (z, p, k);
 			}
 
-			double eps = Math.Exp(Math.Log(10) * 0.1 * rp) - 1;
-			double val = Math.Sqrt(eps);
+			double epsSquared = Math.Exp(Math.Log(10) * 0.1 * rp) - 1;
+			double epsilon = Math.Sqrt(epsSquared);
 			// amin is the discrimination factor (10^(rp/10)−1)/(10^(rs/10)−1). It is 0 only when
 			// rs is infinite.
-			double amin = eps / (Math.Exp(Math.Log(10) * 0.1 * rs) - 1);
+			double amin = epsSquared / (Math.Exp(Math.Log(10) * 0.1 * rs) - 1);
 			if (amin == 0)
 			{
 				throw new Exception("无法实现指定纹波的椭圆滤波器");
@@ -1228,7 +1228,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 			var z_second = z_first.Select(num => Complex.Conjugate(num));
 			z = z_first.Concat(z_second).ToArray();
 
-			var w0 = MathUtlity.InverseEllipticJacobian(Complex.ImaginaryOne / val, amin);
+			var w0 = MathUtlity.InverseEllipticJacobian(Complex.ImaginaryOne / epsilon, amin);
 			var (sn0, cn0, dn0) = MathUtlity.EllipticJacobian((ellipticK * w0) / (n * k1k2[0]), 1.0 - m);
 
 			p = new Complex[j.Length];
@@ -1263,8 +1263,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
 			if (n % 2 == 0)
 			{
-				// Even orders start at the ripple minimum, so the DC gain is scaled by 1/√(1+eps).
-				k /= Math.Sqrt(1 + eps);
+				// Even orders start at the ripple minimum, so the DC gain is scaled by 1/√(1+ε²).
+				k /= Math.Sqrt(1 + epsSquared);
 			}
 
 			return (z, p, k);

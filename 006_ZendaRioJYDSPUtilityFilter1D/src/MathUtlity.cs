@@ -214,7 +214,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             else
             {
                 List<double> ks = new List<double>() { k };
-                double error = 0;
+                double landenSteps = 0;
                 double k1;
                 while (ks.Last() != 0)
                 {
@@ -224,9 +224,9 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                     // zero throws.
                     double k2 = Math.Pow((1 - k1) * (1 + k1), 0.5);
                     ks.Add((1 - k2) / (1 + k2));
-                    error++;
-                    int maxError = 10;
-                    if (error > maxError)
+                    landenSteps++;
+                    int maxLandenSteps = 10;
+                    if (landenSteps > maxLandenSteps)
                     {
                         throw new Exception("Landen transformation not converging");
                     }
@@ -534,10 +534,10 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             double[] b = y.Skip(1).ToArray();
             //a is the left array with the last element removed.
             //b is the right array with the first element removed.
-            bool[] EQ = a.Zip(b, (num1, num2) => num1 <= num2).ToArray();
-            bool[] NE = a.Zip(b, (num1, num2) => num1 > num2).ToArray();
+            bool[] rising = a.Zip(b, (num1, num2) => num1 <= num2).ToArray();
+            bool[] falling = a.Zip(b, (num1, num2) => num1 > num2).ToArray();
             //Find the left edges of potential peaks, return the left edges index.
-            var leftEdge = ArrayUtility.FindAllIndex(EQ.Take(numberOfElements - 2).Zip(NE.Skip(1), (num1, num2) => num1 & num2).ToArray().Select(num => Convert.ToDouble(num)).ToArray(), num => !(num == 0)).Select(num => num + 1).ToArray();
+            var leftEdge = ArrayUtility.FindAllIndex(rising.Take(numberOfElements - 2).Zip(falling.Skip(1), (num1, num2) => num1 & num2).ToArray().Select(num => Convert.ToDouble(num)).ToArray(), num => !(num == 0)).Select(num => num + 1).ToArray();
             //Include first and last points under the same conditions.
             List<int> maximums = leftEdge.ToList();
             // The ends are added whenever they exceed their one neighbour, so they are included

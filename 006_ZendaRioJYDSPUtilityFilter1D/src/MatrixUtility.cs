@@ -98,14 +98,14 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
         /// <returns></returns>
         internal static Vector<double> TridiSolve(double[] a, double[] b, double[] c, Vector<double> d)
         {
-            double n;
+            double mu;
             var res = CreateVector.DenseOfVector(d);
             //前向消去
             for (int i = 0;i< d.Count-1;i++)
             {
-                n = a[i] / b[i];
-                b[i+1] = b[i+1] - n* c[i];
-                res[i+1] = res[i+1] - n * res[i];
+                mu = a[i] / b[i];
+                b[i+1] = b[i+1] - mu* c[i];
+                res[i+1] = res[i+1] - mu * res[i];
             }
             //回代
             res[d.Count - 1] = res[d.Count - 1] / b[d.Count - 1];
@@ -293,8 +293,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             double normrmin = normr;
 
             System.Numerics.Complex rho1 = 1;
-            int ii = 0;
             int stag = 0;
+            int moreSteps = 0;
             // Nreset caps how many true-residual recomputations are allowed before stagnation is
             // declared (flag 3); it is at most 5 and n/50, so for n below 50 it is 0 and the first
             // recomputation that misses tolb ends the loop.
@@ -370,11 +370,11 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 // stagTol such steps in a row mean x no longer moves.
                 if (y.Norm(2) * alpha.Magnitude < 2.2204e-16 * x.Norm(2))
                 {
-                    ii++;
+                    stag++;
                 }
                 else
                 {
-                    ii = 0;
+                    stag = 0;
                 }
 
                 x += alpha * y;
@@ -385,7 +385,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
                 // The recursively updated residual drifts from b - A*x, so convergence or
                 // stagnation is confirmed against the true residual before returning.
-                if (normr <= tolb || ii >= stagTol || stag != 0)
+                if (normr <= tolb || stag >= stagTol || moreSteps != 0)
                 {
                     r = b - A * x;
                     normract = r.Norm(2);
@@ -398,14 +398,14 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                         break;
                     }
 
-                    if (ii >= stagTol && stag == 0)
+                    if (stag >= stagTol && moreSteps == 0)
                     {
-                        ii = 0;
+                        stag = 0;
                     }
 
-                    stag += 1;
+                    moreSteps += 1;
 
-                    if (stag >= Nreset + 1)
+                    if (moreSteps >= Nreset + 1)
                     {
                         flag = 3;
                         iter = i;
@@ -423,7 +423,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                     imin = i;
                 }
 
-                if (ii >= stagTol)
+                if (stag >= stagTol)
                 {
                     flag = 3;
                     break;
@@ -1012,7 +1012,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
             // Companion matrix: the first row holds -a[k]/a[0], the sub-diagonal ones, so its
             // eigenvalues are the polynomial's roots.
-            double[] ca=a.Skip(1).Select(num=>(-num)/(1.0*a[0])).ToArray();
+            double[] ca=a.Skip(1).Select(num=>(-num)/a[0]).ToArray();
             int m = a.Length;
             var res = CreateMatrix.Dense<double>(m-1, m-1);
             for(int i=0;i<m-1;i++)
@@ -1118,8 +1118,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             // Diagonal d spans rows max(1,1-d)..min(m,n-d) in 1-based terms; an out-of-range
             // diagonal contributes zero entries.
             int max_size = d.Select(num => Math.Max(0, Math.Min(m, n - num) - Math.Max(1, 1 - num) + 1)).Sum();
-            int[] A_ = new int[max_size];
-            int[] I_ = new int[max_size];
+            int[] rowIndices = new int[max_size];
+            int[] colIndices = new int[max_size];
             T[] SIJ = new T[max_size];
 
             int index = 0;
@@ -1127,8 +1127,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             {
                 for(int j= Math.Max(1, 1 - d[i])-1; j <Math.Min(m,n-d[i]);j++)
                 {
-                    A_[index] = j;
-                    I_[index] = j + d[i];
+                    rowIndices[index] = j;
+                    colIndices[index] = j + d[i];
                     if(m>=n)
                     {
                         // For tall or square matrices the value is taken from x at the column
@@ -1142,7 +1142,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                     index++;
                 }
             }
-            return Sparse(A_, I_, SIJ,m,n);
+            return Sparse(rowIndices, colIndices, SIJ,m,n);
         }
         internal static Matrix<T> MakeSparseGeneral<T>(T[] B, int d, int[,] A) where T : struct, IEquatable<T>, IFormattable
         {
@@ -1150,14 +1150,14 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             int n = A.GetLength(1);
             int max_size = Math.Max(0, Math.Min(m, n - d) - Math.Max(1, 1 - d) + 1);
 
-            int[] A_ = new int[max_size];
-            int[] I_ = new int[max_size];
+            int[] rowIndices = new int[max_size];
+            int[] colIndices = new int[max_size];
             T[] SIJ = new T[max_size];
             int index = 0;
             for (int j = Math.Max(1, 1 - d) - 1; j < Math.Min(m, n - d); j++)
             {
-                A_[index] = j;
-                I_[index] = j + d;
+                rowIndices[index] = j;
+                colIndices[index] = j + d;
                 if(m>=n)
                 {
                     SIJ[index] = B[j + d];
@@ -1168,7 +1168,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 }
                 index++;
             }
-            return Sparse(A_, I_, SIJ, m, n);
+            return Sparse(rowIndices, colIndices, SIJ, m, n);
         }
 
         internal static Matrix<T> MakeSparsePresorted<T>(T[,] B,int[] d,int m,int n) where T : struct, IEquatable<T>, IFormattable

@@ -380,8 +380,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 			int ny =(int)Math.Ceiling((double)(nx * p) / q);
 			// Dropping the first temStart rows removes the filter delay, so the output is aligned
 			// with the input.
-			double[,] yy2 = ArrayUtility.SubArray(y, temStart, ny, Direction.Row);
-			return yy2;
+			return ArrayUtility.SubArray(y, temStart, ny, Direction.Row);
 		}
 
 		/// <summary>
@@ -467,9 +466,9 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 				(temp, hz) = FIRFiltering.FIRFilter(b, x,hz);
 				// Odd reflection about the last sample extends the signal so that outputs delayed
 				// past the end can still be read.
-				paddedSignalStart = x.Take(x.Length - 1).Skip(x.Length - 2 * order-1).Reverse()
+				double[] paddedSignalEnd = x.Take(x.Length - 1).Skip(x.Length - 2 * order-1).Reverse()
 					.Select(num => 2 * x.Last() - num).ToArray();
-				(paddedSignalStart, hz) = FIRFiltering.FIRFilter(b, paddedSignalStart, hz);
+				(paddedSignalEnd, hz) = FIRFiltering.FIRFilter(b, paddedSignalEnd, hz);
 
 				double[] gd = FIRAnalysis.GroupDelay(b).groupDelay;
 				
@@ -498,7 +497,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 					
 					if (index <= start + nz * deciFactor - 1)
 					{
-						y[i] = paddedSignalStart[index - 1];
+						y[i] = paddedSignalEnd[index - 1];
 					}
 
 					index += deciFactor;
@@ -630,15 +629,15 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 				interp[i] = interp[j];
 			}
 
-			paddedSignalStart = new double[2 * order * interpFactor];
-			for (int i = 0, j = x.Length - 2; i < paddedSignalStart.Length; i += interpFactor, j--)
+			double[] paddedSignalEnd = new double[2 * order * interpFactor];
+			for (int i = 0, j = x.Length - 2; i < paddedSignalEnd.Length; i += interpFactor, j--)
 			{
-				paddedSignalStart[i]=2 * x.Last() - x[j];
+				paddedSignalEnd[i]=2 * x.Last() - x[j];
 			}
-			(paddedSignalStart, _)=FIRFiltering.FIRFilter(h,paddedSignalStart, hz);
+			(paddedSignalEnd, _)=FIRFiltering.FIRFilter(h,paddedSignalEnd, hz);
 			// The last order*r outputs come from filtering the odd reflection about the last
 			// sample.
-			Array.Copy(paddedSignalStart, 0, interp, x.Length * interpFactor- order * interpFactor, order * interpFactor);
+			Array.Copy(paddedSignalEnd, 0, interp, x.Length * interpFactor- order * interpFactor, order * interpFactor);
 			return interp;
 		}
 
