@@ -138,9 +138,9 @@ namespace ZendaRio.JY.Sensors.Strain
                             var c = 2 * eAngle45 - eAngle0 - eAngle90;
 
                             var mean = (a + b) / 2;
-                            var tmp = Math.Sqrt(Math.Pow(a - b, 2) + Math.Pow(c, 2)) / 2;
-                            e1 = mean + tmp;
-                            e2 = mean - tmp;
+                            var radius = Math.Sqrt(Math.Pow(a - b, 2) + Math.Pow(c, 2)) / 2;
+                            e1 = mean + radius;
+                            e2 = mean - radius;
 
                             // When a and b are about equal, the angle is fixed at 45 degrees, or
                             // -45 for a negative shear term, instead of coming from Atan2 with a
@@ -157,8 +157,8 @@ namespace ZendaRio.JY.Sensors.Strain
                             }
                             
                             // The maximum shear strain is the difference e1 - e2, which is 2 *
-                            // tmp.
-                            MaxShStr = 2 * tmp;
+                            // radius.
+                            MaxShStr = 2 * radius;
                             PhiAlpha = phi_0 + 45.0;
                             // Rotates the strain state by the gauge orientation angle, given in
                             // degrees.
@@ -184,9 +184,9 @@ namespace ZendaRio.JY.Sensors.Strain
                             var c0 = 2 * (delta60 - delta120) / Math.Sqrt(3);
 
                             var mean0 = (a0 + b0) / 2;
-                            var tmp0 = Math.Sqrt(Math.Pow(a0 - b0, 2) + Math.Pow(c0, 2)) / 2;
-                            e1 = mean0 + tmp0;
-                            e2 = mean0 - tmp0;
+                            var radius0 = Math.Sqrt(Math.Pow(a0 - b0, 2) + Math.Pow(c0, 2)) / 2;
+                            e1 = mean0 + radius0;
+                            e2 = mean0 - radius0;
 
                             if (Math.Abs(a0 - b0) < 1e-10)
                             {
@@ -199,7 +199,7 @@ namespace ZendaRio.JY.Sensors.Strain
                                 phi_0 = 0.5 * Math.Atan2(c0, (a0 - b0)) * 180 / Math.PI;
                             }
 
-                            MaxShStr = 2 * tmp0;
+                            MaxShStr = 2 * radius0;
                             PhiAlpha = phi_0 + 45.0;
                             var phi_re0 = _gageOrientationAngle * Math.PI / 180.0;
                             var cos0 = Math.Cos(phi_re0);
