@@ -207,8 +207,6 @@ public class Filter1DTests
         Assert.Equal(WindowType.Hann, loaded.FIRWindow.WindowType);
     }
 
-    // Mended slips: each of these failed before its fix.
-
     [Fact]
     public void FirAnalysisReturnsTupleElementsUnderTheirNames()
     {
