@@ -90,6 +90,8 @@ public class SpectrumTests
     {
         var x = Sine(0, 50.3);
         Assert.Equal(50.3, SpectralFeature.BunemanFrequency(x, Fs), 2);
+        // A DC offset larger than the tone is not taken for the tone.
+        Assert.Equal(50.3, SpectralFeature.BunemanFrequency(x.Select(v => v + 100).ToArray(), Fs), 2);
         var window = Windows.Kaiser(1000, 38);
         var ps = SpectralEstimation.Periodogram(Sine(0), Fs, window, 1000, FrequencyRange.OneSided, ExportMode.PowerSpectrum).psd;
         var (power, freq) = SpectralFeature.PeakPowerFrequency(ps, 1, -1, 41, Windows.ENBW(window));
@@ -108,6 +110,27 @@ public class SpectrumTests
         Assert.True(obw.fBW < 2 && obw.leftBW < 50 && obw.rightBW > 50);
         var pbw = SpectralFeature.PowerBandwidth(tone, Fs);
         Assert.True(pbw.fBW < 1 && pbw.leftBW < 50 && pbw.rightBW > 50);
+    }
+
+    [Fact]
+    public void ReassignedPeriodogram_ThreePointWindowAndChannels()
+    {
+        // A three-point window is one spline piece; reassignment moves power but keeps its total,
+        // and the caller's window.
+        double[] window = { 0.5, 1, 0.5 }, x = { 1, 2, 3 };
+        var plain = SpectralEstimation.Periodogram(x, Fs, window, 3, FrequencyRange.TwoSided).psd;
+        var moved = SpectralEstimation.Periodogram(x, Fs, window, 3, FrequencyRange.TwoSided, ExportMode.PowerSpectrumDensity, true).psd;
+        Assert.Equal(plain.Sum(), moved.Sum(), 12);
+        Assert.Equal(new[] { 0.5, 1, 0.5 }, window);
+
+        // Each channel of a signal matrix is reassigned as if alone, nfft above its length.
+        double[] a = Sine(0, 110, 64), b = Sine(0, 230, 64), hann = Windows.Hann(64);
+        var m = new double[64, 2];
+        for (int i = 0; i < 64; i++) { m[i, 0] = a[i]; m[i, 1] = b[i]; }
+        var both = SpectrumHelper.ComputePeriodogram(m, null, hann, 128, Fs, FrequencyRange.TwoSided, ExportMode.PowerSpectrumDensity, true).reassignedPxx;
+        var ra = SpectrumHelper.ComputePeriodogram(a, null, hann, 128, Fs, FrequencyRange.TwoSided, ExportMode.PowerSpectrumDensity, true).reassignedPxx;
+        var rb = SpectrumHelper.ComputePeriodogram(b, null, hann, 128, Fs, FrequencyRange.TwoSided, ExportMode.PowerSpectrumDensity, true).reassignedPxx;
+        Assert.All(Enumerable.Range(0, 128), i => Assert.True((both[i, 0] - ra[i]).Magnitude < 1e-12 && (both[i, 1] - rb[i]).Magnitude < 1e-12));
     }
 
     [Fact]

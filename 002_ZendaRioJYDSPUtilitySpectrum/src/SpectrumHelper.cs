@@ -193,13 +193,13 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             (Complex[,] Yx, double[] F) YxF = ComputeDFT(xw, nfft, sampleRate);
             Complex[,] Yx = YxF.Yx;
             double[] F = YxF.F;
-            int M = xw.GetLength(0), N = xw.GetLength(1);
+            int M = Yx.GetLength(0), N = xw.GetLength(1);
             // Fcorr is always allocated. When reassigned is false it is returned as all zeros with
-            // the input's shape.
+            // the spectrum's shape, nfft rows by channels.
             double[,] Fcorr = new double[M, N];
             if (reassigned)
             {
-                Complex[,] Y = ComputeDFT(ArrayUtility.Multiply(ArrayUtility.Replicate(xw, 1, 1), Windows.DTWindow(window, sampleRate), Direction.Column), nfft, sampleRate).Yx;
+                Complex[,] Y = ComputeDFT(ArrayUtility.Multiply(x, Windows.DTWindow(window, sampleRate), Direction.Column), nfft, sampleRate).Yx;
                 for (int i = 0; i < M; i++)
                 {
                     for (int j = 0; j < N; j++)
@@ -278,7 +278,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             (Complex[,] Yx, double[] F) YxF = ComputeDFT(xw, nfft, sampleRate);
             Complex[,] Yx = YxF.Yx;
             double[] F = YxF.F;
-            int M = xw.GetLength(0), N = xw.GetLength(1);
+            int M = Yx.GetLength(0), N = xw.GetLength(1);
             double[,] Fcorr = new double[M, N];
             if (reassigned)
             {
@@ -1448,9 +1448,9 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
                     }
                     break;
             }
-            // Each element is given its channel number (1..M) as the column index, so every
-            // channel's power accumulates into its own column.
-            int[,] index1 = MathNet.Numerics.Generate.LinearRangeInt32(1, M).Replicate(N, Direction.Column);
+            // Each element is given its channel's column index (0..M-1), so every channel's power
+            // accumulates into its own column.
+            int[,] index1 = MathNet.Numerics.Generate.LinearRangeInt32(0, M - 1).Replicate(N, Direction.Row);
             Complex[] pxx1 = ArrayUtility.Reshape(pxx, Direction.Column);
             List<int> tempList = new List<int>();
             for (int i = 0; i < floc.Length; i++)

@@ -74,8 +74,9 @@ namespace ZendaRio.JY.DSP.Utility
             }
             else if (n == 3)
             {
-                // With three points a single parabola is fitted through all of them. Note that y
-                // is overwritten in place here.
+                // With three points a single parabola is fitted through all of them, in a copy of
+                // y so the caller's array is kept.
+                y = (double[])y.Clone();
                 y[1] = divDiff[0];
                 y[2] = divDiff[1];
                 y[2] = (divDiff[1] - divDiff[0]) / (x[2] - x[0]);
@@ -185,22 +186,22 @@ namespace ZendaRio.JY.DSP.Utility
         /// <returns>多项式求解结果</returns>
         internal static double[] ppaval(double[,] coeffs, int n, int order)
         {
-            // adds acts as the local offset in Horner's scheme. It is 0 at every knot except the
-            // last, so each knot returns the constant term of its own piece.
+            // adds acts as the local offset in Horner's scheme. It is 0 at every knot that starts a
+            // piece, so each such knot returns the constant term of its own piece.
             var adds = new int[n];
-            adds[n - 1] = 1;
 
             var lookUp = Generate.LinearRangeInt32(0, n - 1);
-            // The last point has no piece of its own. It reuses the final piece at offset 1, which
-            // is its right end.
-            lookUp[n - 1] = lookUp[n - 2];
+            // The points past the last piece's start reuse that piece at their offset from it: the
+            // last point at offset 1, its right end, or 1 and 2 for a three-point spline's one piece.
+            int pieces = coeffs.GetLength(0);
+            for (int i = pieces; i < n; i++) { lookUp[i] = pieces - 1; adds[i] = i - pieces + 1; }
 
             double[] values = new double[n];
             for (int i = 0; i < n; i++)
             {
                 values[i] = coeffs[lookUp[i], 0];
             }
-            // Horner's rule: value = value·t + next coefficient, with t being 0 or 1 here.
+            // Horner's rule: value = value·t + next coefficient, with t the offset in adds.
             for (int i = 1; i < order; i++)
             {
                 for (int k = 0; k < n; k++)
