@@ -34,6 +34,10 @@ public class Filter1DTests
         var fs = FIRDesign.FrequencySampling(30, new[] { 0, 0.3, 0.4, 1.0 }, new double[] { 1, 1, 0, 0 });
         Assert.InRange(Gain(fs, 0), 0.99, 1.01);
         Assert.True(Gain(fs, 0.7) < 0.01);
+        // A highpass sampled at 1 kHz: order 31 becomes 32, an odd length that passes Nyquist.
+        var fsHigh = FIRDesign.FrequencySampling(31, new[] { 0, 300, 400, 500.0 }, new double[] { 0, 0, 1, 1 }, WindowType.Hamming, double.NaN, 1000);
+        Assert.Equal(33, fsHigh.Length);
+        Assert.InRange(Gain(fsHigh, 1), 0.99, 1.01);
 
         var (n, wn, beta, type) = FIRDesign.KaiseOrd(new[] { 0.2, 0.3 }, new double[] { 1, 0 }, new[] { 0.01, 0.001 });
         var kaiser = FIRDesign.Window(n, wn, WindowType.Kaiser, beta, type);
@@ -44,6 +48,13 @@ public class Filter1DTests
         var pm = FIRDesign.ParksMcClellan(order, fo, ao, w);
         Assert.InRange(Gain(pm, 0.1), 0.985, 1.015);
         Assert.True(Gain(pm, 0.35) < 0.0015);
+        // A highpass needs an even order (odd length) for its gain at Nyquist.
+        Assert.Equal(52, FIRDesign.FIRPMOrd(new[] { 0.2, 0.3 }, new double[] { 0, 1 }, new[] { 0.001, 0.01 }).Item1);
+        // Ripples in dB are converted without touching the caller's array, so a second call agrees.
+        double[] ripplesDb = { 40, 1 };
+        int first = FIRDesign.KaiseOrd(new[] { 0.2, 0.3 }, new double[] { 0, 1 }, ripplesDb, 2, RippleScale.dB).Item1;
+        Assert.Equal(first, FIRDesign.KaiseOrd(new[] { 0.2, 0.3 }, new double[] { 0, 1 }, ripplesDb, 2, RippleScale.dB).Item1);
+        Assert.Equal(new double[] { 40, 1 }, ripplesDb);
 
         var gauss = FIRDesign.GaussDesign(0.3, 3, 4);
         Assert.Equal(1, gauss.Sum(), 9);
@@ -111,6 +122,11 @@ public class Filter1DTests
         Assert.Equal(-2 * Math.PI * w[3], phase[3], 9);
         var (hr, ww, _) = IIRAnalysis.ZeroPhaseResponse(b, a, 2.0, 8);
         Assert.Equal(h[3].Magnitude, hr[3], 6);
+
+        // Poles on the unit circle ring on: five periods of the slowest, and a double pole at 0.9
+        // beside them decays over twice 93 samples.
+        Assert.Equal(20, IIRAnalysis.ImpulseResponseLength(new double[] { 1 }, new double[] { 1, 0, 1 }));
+        Assert.Equal(186, IIRAnalysis.ImpulseResponseLength(new double[] { 1 }, new double[] { 1, -1.8, 1.81, -1.8, 0.81 }));
 
         var (imp, t) = IIRAnalysis.ImpulseResponse(b, a);
         Assert.Equal(b[0], imp[0], 12);
@@ -253,6 +269,18 @@ public class Filter1DTests
     }
 
     [Fact]
+    public void ConstrainedLeastSquareEndsWithNoActiveConstraint()
+    {
+        // Loose bounds that the plain least-squares filter already meets.
+        var b = FIRDesign.ConstrainedLeastSquare(10, new[] { 0, 0.5, 1.0 }, new double[] { 1, 0 }, new[] { 1.1, 0.1 }, new[] { 0.9, -0.1 });
+        Assert.InRange(Gain(b, 0), 0.9, 1.1);
+        Assert.True(Gain(b, 0.8) < 0.1);
+        // Bounds too tight for 9 taps drop every constraint and still give a symmetric filter.
+        var tight = FIRDesign.ConstrainedLeastSquare(8, new[] { 0, 0.164, 0.302, 1.0 }, new double[] { 1, 0, 1 }, new[] { 1.069, 0.0017, 1.069 }, new[] { 0.931, -0.0017, 0.931 });
+        Assert.Equal(tight, tight.Reverse().ToArray());
+    }
+
+    [Fact]
     public void IirFilterSumsEveryTapAndDividesByA0()
     {
         Assert.Equal(new[] { 2e10, 4e10 }, IIRFiltering.IIRFilter(new double[] { 1, 1 }, new double[] { 1 }, new[] { 2e10, 2e10 }));
@@ -304,6 +332,9 @@ public class Filter1DTests
         var (be, ae) = IIRDesign.Ellip(4, new[] { 0.3 }, 0.5, 40);
         Near(new[] { 0.98927, 0.94406, 0.047372, -0.0085395, 0.0030515, 0.0089135 }, IIRAnalysis.ZeroPhaseResponse(be, ae, new[] { 0.1, 0.3, 0.40625, 0.5, 0.75, 0.9 }), 1e-4);
         Near(new[] { 0.0030515 }, IIRAnalysis.ZeroPhaseResponse(be, ae, new[] { 0.75 }), 1e-4);
+        // A highpass has no DC gain to take the sign from; its amplitude starts positive.
+        var (bh, ah) = IIRDesign.Butter(3, new[] { 0.3 }, IIRBandType.Highpass);
+        Near(new[] { 0.1, 0.3, 0.6 }.Select(f => Gain(bh, ah, f)).ToArray(), IIRAnalysis.ZeroPhaseResponse(bh, ah, new[] { 0.1, 0.3, 0.6 }), 1e-4);
     }
 
     [Fact]
@@ -327,5 +358,12 @@ public class Filter1DTests
         var s = Sine(200, 0.05);
         foreach (double t in new[] { 100.0, 100.5, 100.4, 100.8 })
             Assert.InRange(resampler.InterpolateX(t, s, 0.4) - Math.Sin(2 * Math.PI * 0.05 * t), -2e-3, 2e-3);
+        // A single time point, and a buffer whose rows are not yet allocated.
+        double[] one = null;
+        resampler.InterpolateX(new[] { 100.37 }, s, ref one);
+        Assert.InRange(one[0] - Math.Sin(2 * Math.PI * 0.05 * 100.37), -2e-3, 2e-3);
+        var rows = new double[2][];
+        resampler.InterpolateX(new[] { 100.37, 101.0 }, new[] { s, s }, ref rows);
+        Assert.Equal(one[0], rows[1][0]);
     }
 }

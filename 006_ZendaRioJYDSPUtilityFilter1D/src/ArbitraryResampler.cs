@@ -149,9 +149,10 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 resampledX = new double[T.Length];
             }
             int lenT = T.Length;
-            // The first point has no predecessor, so it uses the spacing of the first pair; later
-            // points use the spacing back to the previous time.
-            double deltaT = T[1]- T[0];
+            // The first point has no predecessor, so it uses the spacing of the first pair (1, the
+            // input's own spacing, for a single point); later points use the spacing back to the
+            // previous time.
+            double deltaT = lenT > 1 ? T[1]- T[0] : 1;
             for (int i = 0; i < lenT; i++)
             {
                 if (i > 0)
@@ -176,7 +177,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             }
 
             // Only the length of the first row is checked before the buffers are reused.
-            if (resampledXs == null|| resampledXs.Length!= Xs.Length|| resampledXs[0].Length != T.Length)
+            if (resampledXs == null|| resampledXs.Length!= Xs.Length|| resampledXs[0]?.Length != T.Length)
             {
                 resampledXs = new double[Xs.Length][];
                 for(int i = 0;i< Xs.Length; i++)

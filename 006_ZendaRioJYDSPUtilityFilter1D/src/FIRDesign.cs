@@ -442,7 +442,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                     var k_idx = MatrixUtility.GetSubtVector(lower, Itmp2) - P2;
 
                     // Stop when no kept extremum breaks its bound by SN or more.
-                    if (Math.Max(T.Concat(k_idx).Max(), 0) < SN)
+                    if (Math.Max(T.Concat(k_idx).DefaultIfEmpty().Max(), 0) < SN)
                     {
                         break;
                     }
@@ -474,7 +474,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 (double min_xt, int min_idx) = ArrayUtility.Min(xt.ToArray());
 
                 // A negative multiplier means that constraint should not be active. Drop the most
-                // negative one and solve again until every multiplier is zero or above.
+                // negative one and solve again until every multiplier is zero or above, or none
+                // is left.
                 while (min_xt < 0)
                 {
                     Amat = Amat.RemoveRow(min_idx);
@@ -482,8 +483,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                     xt = ((Amat.TransposeAndMultiply(Amat)).QR().Solve(Amat * des - des_pm));
 
                     // Rows are stacked with the upper constraints first, then the lower ones, so
-                    // indices past Nitmp belong to the lower set.
-                    if (min_idx > Nitmp)
+                    // indices from Nitmp on belong to the lower set.
+                    if (min_idx >= Nitmp)
                     {
                         Itmp2 = ArrayUtility.RemoveAt(Itmp2, min_idx - Nitmp);
                         Rtmp2 = MatrixUtility.RemoveAt(Rtmp2, min_idx - Nitmp);
@@ -496,7 +497,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                         Nitmp--;
                     }
 
-                    (min_xt, min_idx) = ArrayUtility.Min(xt.ToArray());
+                    (min_xt, min_idx) = xt.Count == 0 ? (0, 0) : ArrayUtility.Min(xt.ToArray());
                 }
 
                 // Project the unconstrained least-squares solution onto the active constraints.
@@ -931,9 +932,9 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             // Build approximation weights
             var W = Generate.Repeat(ripple.Length, 1.0).Zip(ripple, (a, b) => a * ripple.Max() / b).ToArray();
 
-            // With a nonzero gain at Nyquist an even order is bumped to odd here. KaiseOrd applies
-            // the opposite parity rule.
-            if ((D.Last() != 0) && ord % 2 == 0)
+            // With a nonzero gain at Nyquist an odd order is bumped to even, as in KaiseOrd: an
+            // even-length filter is zero at Nyquist.
+            if ((D.Last() != 0) && ord % 2 != 0)
             {
                 ord += 1;
             }
@@ -1016,12 +1017,14 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                     throw new Exception("分贝标度的纹波必须大于0");
                 }
 
+                ripple = (double[])ripple.Clone();
+
                 for (int i = 0; i < nbands; i++)
                 {
                     if (amplitude[i] == 0)
                     {
-                        // In dB mode the ripple array is overwritten in place, so the caller's
-                        // array changes. Stop bands map attenuation to 10^(-dB/20), and other
+                        // In dB mode a copy of the ripple array is converted, so the caller's
+                        // array is kept. Stop bands map attenuation to 10^(-dB/20), and other
                         // bands map to 1 minus that.
                         ripple[i] = Math.Pow(10, -ripple[i] / 20);
                     }
@@ -2817,7 +2820,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
 
             // Same Nyquist parity rule as ParksMcClellan: a nonzero final gain needs an odd
             // length.
-            if (amplitudes.Last() != 0 && bands.Last() == 1 && n % 2 != 0)
+            if (amplitudes.Last() != 0 && bands.Last() == sampleRate / 2 && n % 2 != 0)
             {
                 n = n + 1;
             }

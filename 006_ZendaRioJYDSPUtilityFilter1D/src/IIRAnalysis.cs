@@ -531,7 +531,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             for (var ii = 0; ii < n; ii++)
             {
                 if (Complex.Abs(p[ii] - 1) < 1e-5) { p[ii] = -p[ii]; }
-                if (Math.Abs(Complex.Abs(p[ii] - 1)) < 1e-5)
+                if (Math.Abs(Complex.Abs(p[ii]) - 1) < 1e-5)
                 {
                     uind[ucnt] = ii;
                     ucnt++;
@@ -568,7 +568,7 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
                 var (maxPole, polej) = ArrayUtility.Max(npoles.Select(num => Complex.Abs(num)).ToArray());
                 // With both kinds of pole present, take the longer of the oscillation length and
                 // the decay length.
-                N = Math.Max(sNm, Mltplcty(p, polej) * (int)(Math.Log10(tol) / Math.Log10(maxPole)) + delay);
+                N = Math.Max(sNm, Mltplcty(npoles, polej) * (int)(Math.Log10(tol) / Math.Log10(maxPole)) + delay);
             }
             return N;
         }
@@ -915,8 +915,8 @@ namespace ZendaRio.JY.DSP.Utility.Filter1D
             while (double.IsNaN(phi[ft])) { ft++; }
             if (ft == 0)
             {
-                // Sign +1 gives e = 1, -1 gives 0, and a zero DC gain gives 0.5.
-                e = Math.Sign(b.Sum() /  a.Sum()) / 2.0 + 0.5;
+                // Sign +1 gives e = 1 and -1 gives 0. A zero DC gain (a highpass) also gives 1.
+                e = Math.Sign(b.Sum() /  a.Sum()) < 0 ? 0 : 1;
             }
             else
             {
