@@ -74,6 +74,8 @@ public class DspTests
         Assert.Equal(-40, tone.THD, 0.5);
         Assert.True(tone.SINAD > 39 && tone.SINAD < 40.5);
         Assert.Equal((tone.SINAD - 1.76) / 6.02, tone.ENOB, 6);
+        // THD+N is in dB like the rest: the noise and distortion below the carrier.
+        Assert.Equal(-tone.SINAD, tone.THDplusN, 6);
         // Uniform noise of width 1e-4 has variance 1e-8/12: SNR = 10·log10(0.5 / σ²), and the
         // carrier stands 10·log10(N/2) dB higher above the noise in one spectral line.
         Assert.Equal(87.8, tone.SNR, 0.5);

@@ -30,9 +30,9 @@ namespace ZendaRio.JY.DSP.SoundVibration
             result.THD = distortionResult.THD;
             result.ENOB = distortionResult.ENOB;
             // SINAD in dB is turned into a power ratio. Its reciprocal is the THD+N power ratio,
-            // for example 40 dB gives 1e-4.
+            // for example 40 dB gives 1e-4, which is -40 dB.
             var sinad2 = Math.Pow(10, distortionResult.SINAD / 10.0);
-            result.THDplusN = 1 / sinad2;
+            result.THDplusN = 10 * Math.Log10(1 / sinad2);
             // The noise floor per spectral line lies below the carrier by SNR plus the gain of
             // N/2 lines, 10·log10(N/2) dB (the amplitude factor sqrt(N/2)). Integer division
             // halves the length: 1001 samples give 500.
@@ -42,9 +42,7 @@ namespace ZendaRio.JY.DSP.SoundVibration
                 result.SINAD = Math.Pow(10, result.SINAD / 20.0);
                 result.SNR = Math.Pow(10, result.SNR / 20.0);
                 result.THD = Math.Pow(10, result.THD / 20.0);
-                // THDplusN is stored as a power ratio, so the linear amplitude ratio is its square
-                // root, not 10^(x/20).
-                result.THDplusN = Math.Sqrt(result.THDplusN);
+                result.THDplusN = Math.Pow(10, result.THDplusN / 20.0);
                 result.NoiseFloor = Math.Pow(10, result.NoiseFloor / 20.0);
             }
             return result;
