@@ -27,7 +27,7 @@ namespace ZendaRio.JY.DSP.Utility.Spectrum
             double[] Xtotal = Fourier.Forward(x).Absolute();
             // Neighbours kk-1 and kk+1 are read below, so the peak is sought between bin 0 and the
             // last bin (a DC offset is not the tone), and the input needs at least three samples.
-            int kk = Xtotal.Skip(1).Take(n - 2).ToArray().Max().Index + 1;//最大值位置
+            int kk = Xtotal.SubArray(1, n - 2).Max().Index + 1;//最大值位置
             //确定信号频率谱最大谱线得左右两侧谱线更大的一侧
             if (Xtotal[kk - 1] >= Xtotal[kk + 1])
             {
